@@ -974,7 +974,7 @@ public class GameController : MonoBehaviour
                             // After a move (kind 20), the unit plans again if it is alive and can
                             // afford another action. So a unit can move and then attack in the
                             // same activation.
-                            if(_selectedUnit.GetActionStatus() != ActionStatus.dead && _selectedUnit.GetNowActionPoint() >= KeepingActionTime)
+                            if(_selectedUnit.GetActionStatus() != Unit.ACTION_STATUS_DESTRUCTION && _selectedUnit.GetNowActionPoint() >= KeepingActionTime)
                             {
                                 _fieldManager.ClearCanAttackWorkMap();
                                 _fieldManager.ClearCanMoveWorkMap();

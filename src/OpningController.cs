@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using MapEditor;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using static DialogPanel;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MapEditor;
 
 /// <summary>
 /// One side of a scenario, built from scenario or save data.

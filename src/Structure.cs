@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using MapEditor;
  
 /// <summary>
 /// Board structure: owner state, hex position, facing, size, durability, selection highlight and

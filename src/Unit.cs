@@ -220,7 +220,7 @@ public class Unit : MonoBehaviour
                 if ( _targetUnit != null )
                 {
                     // ターゲットの対象がユニットの場合
-                    if (_actionAttackType == Define.ACTION_ATTACK_TYPE_CROSS)
+                    if (_actionAttackType == GameConst.ACTION_ATTACK_TYPE_NOMAL)
                     {
                         // 十字攻撃
                         GameObject effect = this.ShowEffectAttack(this.GetPosition(), _targetUnit.GetPosition());
@@ -233,7 +233,7 @@ public class Unit : MonoBehaviour
                             this.EndAttackAction( null, effect, Unit.ACTION_STATUS_WAIT, ACTION_STATUS_ATTACK_START );
                         }));
                     }
-                    else if (_actionAttackType == Define.ACTION_ATTACK_TYPE_STAB)
+                    else if (_actionAttackType == GameConst.ACTION_ATTACK_TYPE_ALLOUT)
                     {
                         // 刺突攻撃
 
@@ -243,7 +243,7 @@ public class Unit : MonoBehaviour
                             this.EndAttackAction(null, effect, Unit.ACTION_STATUS_WAIT, ACTION_STATUS_ATTACK_START);
                         }));
                     }
-                    else if (_actionAttackType == Define.ACTION_ATTACK_TYPE_THRUST)
+                    else if (_actionAttackType == GameConst.ACTION_ATTACK_TYPE_CHARGE)
                     {
                         // 突き押し攻撃
 
@@ -571,23 +571,23 @@ public class Unit : MonoBehaviour
         // unknown branch, including the initial -1, counts as range 1.
         switch (_branchOfArmy)
         {
-            case Define.UNIT_BRANCH_INFANTRY:       //歩兵
+            case GameConst.BRANCH_OF_ARMY_NOTHING:       //歩兵
                 result = 1;
                 break;
 
-            case Define.UNIT_BRANCH_CAVALRY:       //騎兵
+            case GameConst.BRANCH_OF_ARMY_CAVALRY:       //騎兵
                 result = 1;
                 break;
 
-            case Define.UNIT_BRANCH_SPEARMEN:       //槍兵
+            case GameConst.BRANCH_OF_ARMY_SPEAR:       //槍兵
                 result = 1;
                 break;
 
-            case Define.UNIT_BRANCH_ARCHER:       //弓兵
+            case GameConst.BRANCH_OF_ARMY_BOW:       //弓兵
                 result = 3;
                 break;
 
-            case Define.UNIT_BRANCH_ARQUEBUSIER:       //鉄砲兵
+            case GameConst.BRANCH_OF_ARMY_ARQUEBUS:       //鉄砲兵
                 result = 4;
                 break;
 
@@ -607,23 +607,23 @@ public class Unit : MonoBehaviour
         string result = "なし";
         switch (_branchOfArmy)
         {
-            case Define.UNIT_BRANCH_INFANTRY:
+            case GameConst.BRANCH_OF_ARMY_NOTHING:
                 result = "なし";
                 break;
 
-            case Define.UNIT_BRANCH_CAVALRY:
+            case GameConst.BRANCH_OF_ARMY_CAVALRY:
                 result = "騎馬兵";
                 break;
 
-            case Define.UNIT_BRANCH_SPEARMEN:
+            case GameConst.BRANCH_OF_ARMY_SPEAR:
                 result = "槍兵";
                 break;
 
-            case Define.UNIT_BRANCH_ARCHER:
+            case GameConst.BRANCH_OF_ARMY_BOW:
                 result = "弓兵";
                 break;
 
-            case Define.UNIT_BRANCH_ARQUEBUSIER:
+            case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                 result = "鉄砲兵";
                 break;
 
@@ -1021,7 +1021,7 @@ public class Unit : MonoBehaviour
     {
         GameObject effectGameObj = null;
         int attackEffectType = this.GetAttackEffectType();
-        if (attackEffectType == Define.EFFECT_ATTACK_CLOSE )
+        if (attackEffectType == GameConst.EFFECT_ATTACK_CLOSE )
         {
             Vector3 middlePoint = Vector3.Lerp(from, to, 0.5f );
             // Melee effects are placed halfway between attacker and target; the -90 degree X
@@ -1029,7 +1029,7 @@ public class Unit : MonoBehaviour
             effectGameObj = Instantiate(Resources.Load("Prefabs/Effects/EffectCloseAttack"), middlePoint, Quaternion.Euler(-90, 0, 0)) as GameObject;
 
         }
-        else if (attackEffectType == Define.EFFECT_ATTACK_BOW )
+        else if (attackEffectType == GameConst.EFFECT_ATTACK_BOW )
         {
             Vector3 middlePoint = from + new Vector3(0, 2.0f, 0);
             GameObject prefabViewObject = (GameObject)Resources.Load("Prefabs/Effects/EffectBowAttack");
@@ -1039,7 +1039,7 @@ public class Unit : MonoBehaviour
 
             effectGameObj = Instantiate(prefabViewObject, middlePoint, rotQuaternion) as GameObject;
         }
-        else if (attackEffectType == Define.EFFECT_ATTACK_ARQUEBUS )
+        else if (attackEffectType == GameConst.EFFECT_ATTACK_ARQUEBUS )
         {
             Vector3 middlePoint = from + new Vector3(0, 2.0f, 0);
 
@@ -1107,23 +1107,23 @@ public class Unit : MonoBehaviour
         bool result = false;
         switch (this._branchOfArmy)
         {
-            case Define.UNIT_BRANCH_INFANTRY:
+            case GameConst.BRANCH_OF_ARMY_NOTHING:
                 result = true;
                 break;
 
-            case Define.UNIT_BRANCH_CAVALRY:
+            case GameConst.BRANCH_OF_ARMY_CAVALRY:
                 result = true;
                 break;
 
-            case Define.UNIT_BRANCH_SPEARMEN:
+            case GameConst.BRANCH_OF_ARMY_SPEAR:
                 result = true;
                 break;
 
-            case Define.UNIT_BRANCH_ARCHER:
+            case GameConst.BRANCH_OF_ARMY_BOW:
                 result = false;
                 break;
 
-            case Define.UNIT_BRANCH_ARQUEBUSIER:
+            case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                 result = false;
                 break;
 
@@ -1146,15 +1146,15 @@ public class Unit : MonoBehaviour
         // branches; the default case makes that unreachable today.
         if (this.IsCloseAttack() == true)
         {
-            attackEffectType = Define.EFFECT_ATTACK_CLOSE;
+            attackEffectType = GameConst.EFFECT_ATTACK_CLOSE;
         }
-        else if (_branchOfArmy == Define.UNIT_BRANCH_ARCHER)
+        else if (_branchOfArmy == GameConst.BRANCH_OF_ARMY_BOW)
         {
-            attackEffectType = Define.EFFECT_ATTACK_BOW;
+            attackEffectType = GameConst.EFFECT_ATTACK_BOW;
         }
-        else if (_branchOfArmy == Define.UNIT_BRANCH_ARQUEBUSIER)
+        else if (_branchOfArmy == GameConst.BRANCH_OF_ARMY_ARQUEBUS)
         {
-            attackEffectType = Define.EFFECT_ATTACK_ARQUEBUS;
+            attackEffectType = GameConst.EFFECT_ATTACK_ARQUEBUS;
         }
         
         return attackEffectType;
@@ -1259,23 +1259,23 @@ public class Unit : MonoBehaviour
         int max;
         switch (_branchOfArmy)
         {
-            case Define.UNIT_BRANCH_INFANTRY:       //歩兵
+            case GameConst.BRANCH_OF_ARMY_NOTHING:       //歩兵
                 max = 1;
                 break;
 
-            case Define.UNIT_BRANCH_CAVALRY:       //騎兵
+            case GameConst.BRANCH_OF_ARMY_CAVALRY:       //騎兵
                 max = 2;
                 break;
 
-            case Define.UNIT_BRANCH_SPEARMEN:       //槍兵
+            case GameConst.BRANCH_OF_ARMY_SPEAR:       //槍兵
                 max = 2;
                 break;
 
-            case Define.UNIT_BRANCH_ARCHER:       //弓兵
+            case GameConst.BRANCH_OF_ARMY_BOW:       //弓兵
                 max = 1;
                 break;
 
-            case Define.UNIT_BRANCH_ARQUEBUSIER:       //鉄砲兵
+            case GameConst.BRANCH_OF_ARMY_ARQUEBUS:       //鉄砲兵
                 max = 1;
                 break;
 
@@ -1294,16 +1294,16 @@ public class Unit : MonoBehaviour
         switch (randomValue)
         {
             case 0:
-                result = Define.ACTION_ATTACK_TYPE_CROSS;
+                result = GameConst.ACTION_ATTACK_TYPE_NOMAL;
                 break;
             case 1:
-                result = Define.ACTION_ATTACK_TYPE_STAB;
+                result = GameConst.ACTION_ATTACK_TYPE_ALLOUT;
                 break;
             case 2:
-                result = Define.ACTION_ATTACK_TYPE_THRUST;
+                result = GameConst.ACTION_ATTACK_TYPE_CHARGE;
                 break;
             default:
-                result = Define.ACTION_ATTACK_TYPE_CROSS;
+                result = GameConst.ACTION_ATTACK_TYPE_NOMAL;
                 break;
         }
 
