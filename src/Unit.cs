@@ -1626,7 +1626,7 @@ public class UnitMission
      */
     public SaveUnitMissionModel GetSaveUnitMissionModel()
     {
-        // The mission number and target X and Z are not written into the save model.
+        // The mission number is not written into the save model.
         SaveUnitMissionModel result = new SaveUnitMissionModel();
 
         // ミッションタイプ
@@ -1638,6 +1638,9 @@ public class UnitMission
         result.targetType = _targetType;
         // ターゲットのナンバー
         result.targetNo = _targetNo;
+        // ターゲットの位置
+        result.targetPosX = _targetPosX;
+        result.targetPosZ = _targetPosZ;
         // 服従度
         result.obeyLevel = _obeyLevel;
         // 服従度に対する減衰

@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Test helpers: the host on a copy of the repository's Assets, and reads of private state.
+/// </summary>
+public static class Play
+{
+    /// <summary>
+    /// The host at the opening screen, on a fresh copy of the data folder.
+    /// </summary>
+    public static GameHost Opening()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "hexwar-" + Guid.NewGuid().ToString("N"), "Assets");
+        Copy(GameHost.FindAssets(), data);
+        return new GameHost(data);
+    }
+
+    /// <summary>
+    /// The battle screen of a scenario with the given computer sides, once the first side acts.
+    /// </summary>
+    public static GameHost Battle(string scinario = "00_Default.scsin", int startState = 1, params int[] playerStates)
+    {
+        GameHost host = Opening();
+        GameController.SetScinarioFile(scinario);
+        GameController.ClearPlayerState();
+        foreach (int state in playerStates.Length == 0 ? new[] { 1, 2 } : playerStates)
+        {
+            GameController.AddPlayerState(state);
+        }
+        GameController.SetStartPlayerState(startState);
+        SceneManager.LoadScene("MainScene");
+        Engine.Run(3.1f);
+        host.Execute("show");
+        return host;
+    }
+
+    public static GameController Controller()
+    {
+        return GameObject.Find("GameController").GetComponent<GameController>();
+    }
+
+    public static FieldManager Field()
+    {
+        return GameObject.Find("FieldManager").GetComponent<FieldManager>();
+    }
+
+    public static string Text(string path)
+    {
+        return GameHost.FindPath(path).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    public static T Get<T>(object target, string field)
+    {
+        return (T)Find(target.GetType(), field).GetValue(target);
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        Find(target.GetType(), field).SetValue(target, value);
+    }
+
+    public static object Call(object target, string method, params object[] args)
+    {
+        return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+    }
+
+    private static FieldInfo Find(Type type, string field)
+    {
+        for (; type != null; type = type.BaseType)
+        {
+            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            if (info != null)
+            {
+                return info;
+            }
+        }
+        throw new ArgumentException(field);
+    }
+
+    private static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from))
+        {
+            File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+        }
+        foreach (string dir in Directory.GetDirectories(from))
+        {
+            Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+        }
+    }
+}
