@@ -152,9 +152,9 @@ public static class Scenes
         MakeButton("ChargeButton", command, gc.OnChargeButtonClick);
 
         MakeButton("StateActionEndButton", root, gc.OnStateActionEndButtonClick).interactable = false;
-        MakeText("Text", MakeButton("ConfirmTurnChangeButton", root, gc.OnConfirmTurnChangeButtonButtonClick).transform);
+        MakeText("Text", MakeButton("ConfirmTurnChangeButton", root, gc.OnConfirmTurnChangeButtonButtonClick).transform).text = "終了確認切替\r\n現在：ON";
         MakeButton("ShowStatusButton", root, gc.OnShowStatusButtonClick);
-        MakeText("Text", MakeButton("ShowFixedButton", root, gc.OnShowFixedButtonClick).transform);
+        MakeText("Text", MakeButton("ShowFixedButton", root, gc.OnShowFixedButtonClick).transform).text = " 表示固定";
         MakeButton("CameraPositionResetButton", root, gc.OnCameraPositionResetButtonClick);
         MakeButton("TestButton", root, gc.OnTestButtonClick);
         MakeButton("Test2Button", root, gc.OnTest2ButtonClick);

@@ -46,11 +46,6 @@ public class FieldManager : MonoBehaviour
 
         foreach (MapModel mm in maps)
         {
-            if (mm.fieldPosX < 0 || mm.fieldPosX >= fieldWidth || mm.fieldPosZ < 0 || mm.fieldPosZ >= fieldHeight)
-            {
-                Debug.LogError("MapChip (" + mm.fieldPosX + "," + mm.fieldPosZ + ") is off the field.");
-                continue;
-            }
             GameObject obj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
             MapChip map = obj.GetComponent<MapChip>();
             map.SetMapModel(mm);
