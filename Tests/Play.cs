@@ -19,6 +19,7 @@ public static class Play
     {
         string data = Path.Combine(Path.GetTempPath(), "hexwar-" + Guid.NewGuid().ToString("N"), "Assets");
         Copy(GameHost.FindAssets(), data);
+        File.Delete(Path.Combine(data, "Resources", "Scinario", "save", "savedata.dat"));
         return new GameHost(data);
     }
 
@@ -40,6 +41,12 @@ public static class Play
         host.Execute("show");
         return host;
     }
+
+    public const string Content = "CameraCanvas/StateInfoPanel/ActionUnitInfoPanel/Scroll View/Viewport/Content";
+
+    public static Unit UnitNo(int no) => (Unit)Call(Controller(), "GetUnitByNo", no);
+
+    public static bool Active(string path) => GameHost.FindPath(path).gameObject.activeInHierarchy;
 
     public static GameController Controller()
     {

@@ -803,6 +803,7 @@ public class GameController : MonoBehaviour
                     if (nowEndurance <= 0)
                     {
                         PutMessage(toName + "壊滅！");
+                        CheckScinarioEnd();
                     }
 
                     //行動ポイント削減
@@ -2541,6 +2542,7 @@ public class GameController : MonoBehaviour
 
         _maskCanvas.SetActive(true);
         ClearSystemMenuPanel();
+        _isSysMenuActive = false;
 
         //動作の操作を保留
         _holdAction._mode = _mode;
