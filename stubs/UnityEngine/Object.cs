@@ -41,19 +41,11 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) => Clone(original, null, false, null, default);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, default);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Clone(original, parent, instantiateInWorldSpace, null, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Clone(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Clone(original, parent, false, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
 
         // Deferred to the end of the current frame (or of the next frame when called between frames).
         public static void Destroy(Object obj)
@@ -126,8 +118,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -152,8 +142,6 @@ namespace UnityEngine
             else foreach (var c in Engine.coroutines) if (!c.owner.Live) c.done = true;
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -174,17 +162,6 @@ namespace UnityEngine
         {
             foreach (var c in components) if (c is T t) return t;
             return default;
-        }
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-        public T[] GetComponents<T>()
-        {
-            var l = new List<T>();
-            foreach (var c in components) if (c is T t) l.Add(t);
-            return l.ToArray();
         }
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -235,13 +212,9 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
@@ -325,11 +298,6 @@ namespace UnityEngine
             Engine.coroutines.Add(c);
             Engine.Advance(c);
             return c;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == this) c.done = true;
         }
 
         internal override void OnClone(Dictionary<Object, Object> map)

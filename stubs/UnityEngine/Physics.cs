@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
         public float aspect => Screen.width / (float)Screen.height;
 
         // The first active, enabled camera tagged "MainCamera".
@@ -46,12 +45,6 @@ namespace UnityEngine
             float d = l.z == 0 ? 1e-6f : l.z;
             return new Vector3((l.x / (d * TanHalf * aspect) + 1) / 2 * Screen.width, (l.y / (d * TanHalf) + 1) / 2 * Screen.height, l.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 pos)
-        {
-            float nx = pos.x / Screen.width * 2 - 1, ny = pos.y / Screen.height * 2 - 1;
-            var local = new Vector3(nx * TanHalf * aspect * pos.z, ny * TanHalf * pos.z, pos.z);
-            return transform.position + transform.rotation * local;
-        }
     }
 
     public struct Ray
@@ -61,7 +54,6 @@ namespace UnityEngine
         public Vector3 origin { get; set; }
         public Vector3 direction { get => dir; set => dir = value.normalized; }
         public Vector3 GetPoint(float distance) => origin + dir * distance;
-        public override string ToString() => $"Origin: {origin}, Dir: {dir}";
     }
 
     public struct RaycastHit
@@ -70,7 +62,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider == null ? null : collider.transform;
     }
 
     public abstract class Collider : Component
@@ -115,27 +106,6 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
-        {
-            distance = 0; normal = Vector3.zero;
-            Vector3 c = transform.TransformPoint(center), s = transform.lossyScale;
-            float r = radius * MathF.Max(MathF.Abs(s.x), MathF.Max(MathF.Abs(s.y), MathF.Abs(s.z)));
-            Vector3 oc = ray.origin - c;
-            float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r;
-            if (q < 0) return false;
-            float disc = b * b - q;
-            if (disc < 0 || b > 0) return false;
-            distance = -b - MathF.Sqrt(disc);
-            normal = (ray.GetPoint(distance) - c).normalized;
-            return true;
-        }
-    }
-
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
@@ -165,18 +135,8 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value { get; set; }
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Map" };
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 }

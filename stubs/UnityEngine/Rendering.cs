@@ -39,14 +39,12 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] mats = new Material[0];
-        public bool enabled { get; set; } = true;
 
         public Material sharedMaterial
         {
             get => mats.Length > 0 ? mats[0] : null;
             set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
         }
-        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
 
         public Material material
         {
@@ -85,12 +83,7 @@ namespace UnityEngine
         Vector3[] points = new Vector3[2];
         public float startWidth { get; set; } = 1;
         public float endWidth { get; set; } = 1;
-        public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
-        public int positionCount { get => points.Length; set => Array.Resize(ref points, Math.Max(0, value)); }
-        public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
         public void SetPositions(Vector3[] positions) => Array.Copy(positions, points, Math.Min(positions.Length, points.Length));
     }
 
@@ -98,7 +91,6 @@ namespace UnityEngine
     {
         Dictionary<string, int> ints = new Dictionary<string, int>();
         public void SetInteger(string name, int value) => ints[name] = value;
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
     }
 
     public class Canvas : Behaviour { }

@@ -8,11 +8,6 @@ namespace UnityEngine
     {
         public static Object Load(string path) => Engine.assets.TryGetValue(path, out var a) ? a : null;
         public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            var a = Load(path);
-            return systemTypeInstance.IsInstanceOfType(a) ? a : null;
-        }
     }
 
     public static class Application
@@ -25,8 +20,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float time => (float)Engine.now;
-        public static int frameCount => Engine.frame;
     }
 
     public static class Input
@@ -50,24 +43,16 @@ namespace UnityEngine
     {
         static string Text(object message) => message?.ToString() ?? "Null";
         public static void Log(object message) => Console.Out.WriteLine(Text(message));
-        public static void LogWarning(object message) => Console.Out.WriteLine("[Warning] " + Text(message));
         public static void LogError(object message) => Console.Out.WriteLine("[Error] " + Text(message));
         public static void Assert(bool condition) { if (!condition) Console.Out.WriteLine("[Assert] Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Console.Out.WriteLine("[Assert] " + Text(message)); }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         // Takes effect at the end of the current frame (or at the start of the next one).
         public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
     }
 }

@@ -36,8 +36,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -75,7 +73,6 @@ namespace UnityEngine
             return new Vector3(Div(p.x, ls.x), Div(p.y, ls.y), Div(p.z, ls.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         // Direct children by name; "a/b" descends; inactive children are found too.
         public Transform Find(string path)
@@ -100,8 +97,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(eulers), relativeTo);
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => Turn(Quaternion.AngleAxis(angle, axis), relativeTo);
         void Turn(Quaternion q, Space s)
         {
             if (s == Space.Self) localRotation = lr * q;
@@ -135,10 +130,5 @@ namespace UnityEngine
     {
         internal RectTransform() { }
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
     }
 }

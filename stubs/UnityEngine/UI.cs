@@ -11,7 +11,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal List<Delegate> calls = new List<Delegate>();
-        public void RemoveAllListeners() => calls.Clear();
         // A copy with its own listener list (used by Instantiate).
         internal UnityEventBase Copy()
         {
@@ -24,14 +23,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }
 }
@@ -52,7 +49,6 @@ namespace UnityEngine.EventSystems
             }
         }
         public bool IsPointerOverGameObject() => Engine.pointerOverUI;
-        public bool IsPointerOverGameObject(int pointerId) => Engine.pointerOverUI;
     }
 }
 
@@ -68,7 +64,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : Graphic { }
@@ -87,10 +82,8 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
-        float min, max = 1, val;
+        float min = 0, max = 1, val;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get => min; set { min = value; Set(val); } }
-        public float maxValue { get => max; set { max = value; Set(val); } }
         public float value { get => val; set => Set(value); }
         void Set(float v)
         {
@@ -105,7 +98,6 @@ namespace UnityEngine.UI
     {
         public class OptionData
         {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
         }
@@ -132,7 +124,6 @@ namespace UnityEngine.UI
         public void ClearOptions() { options.Clear(); val = 0; }
         public void AddOptions(List<OptionData> list) => options.AddRange(list);
         public void AddOptions(List<string> list) { foreach (var s in list) options.Add(new OptionData(s)); }
-        public void RefreshShownValue() { }
 
         internal override void OnClone(Dictionary<Object, Object> map)
         {
