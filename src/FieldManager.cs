@@ -81,7 +81,6 @@ public class FieldManager : MonoBehaviour
         float minX = 0f, maxX = 0f, minZ = 0f, maxZ = 0f;
         foreach (MapChip map in _maps)
         {
-            if (map == null) continue;
             Vector3 p = map.GetMyPoint();
             minX = isFound ? Mathf.Min(minX, p.x) : p.x;
             maxX = isFound ? Mathf.Max(maxX, p.x) : p.x;
@@ -100,7 +99,6 @@ public class FieldManager : MonoBehaviour
     {
         foreach (MapChip map in _maps)
         {
-            if (map == null) continue;
             map.gameObject.SetActive(false);
             Destroy(map.gameObject);
         }
@@ -201,7 +199,6 @@ public class FieldManager : MonoBehaviour
     {
         foreach (MapChip map in _maps)
         {
-            if (map == null) continue;
             map._workCanMove = false;
             map._workActionPoint = -1;
         }
@@ -215,7 +212,6 @@ public class FieldManager : MonoBehaviour
     public void SearchCanMoveMap(Unit unit, int x, int z, int actionPoint)
     {
         MapChip start = GetMapByPos(x, z);
-        if (start == null) return;
 
         int branch = unit.GetBranchOfArmy();
         start._workActionPoint = actionPoint;
@@ -266,18 +262,21 @@ public class FieldManager : MonoBehaviour
         if (side < 0) return -1;
         int oppositeSide = GameUtility.GetOppositeSide(side);
 
+        int fromCost = GetHexSideMoveCostOnPos(from, side, branchOfArmy);
+        int toCost = GetHexSideMoveCostOnPos(to, oppositeSide, branchOfArmy);
+        return (fromCost < 0 || toCost < 0) ? -1 : fromCost + toCost;
+    }
+
+    /// <summary>
+    /// マスに建つ辺の構造物の、指定の辺での移動コスト（越えられなければ -1、それ以外は合計）
+    /// </summary>
+    private int GetHexSideMoveCostOnPos(MapChip map, int side, int branchOfArmy)
+    {
         int cost = 0;
-        foreach (Structure structure in GetStructuresOnPos(from.GetFieldPosX(), from.GetFieldPosZ()))
+        foreach (Structure structure in GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ()))
         {
             if (!structure.IsHexSide()) continue;
             int c = structure.GetMoveCostHexSide(side, branchOfArmy);
-            if (c < 0) return -1;
-            cost += c;
-        }
-        foreach (Structure structure in GetStructuresOnPos(to.GetFieldPosX(), to.GetFieldPosZ()))
-        {
-            if (!structure.IsHexSide()) continue;
-            int c = structure.GetMoveCostHexSide(oppositeSide, branchOfArmy);
             if (c < 0) return -1;
             cost += c;
         }
@@ -305,7 +304,6 @@ public class FieldManager : MonoBehaviour
     {
         foreach (MapChip map in _maps)
         {
-            if (map == null) continue;
             map._workCanAttack = false;
             map.SetDefilade(0);
         }
@@ -318,7 +316,6 @@ public class FieldManager : MonoBehaviour
     {
         foreach (MapChip map in _maps)
         {
-            if (map == null) continue;
             int distance = GameUtility.GetMapDistance(x, z, map.GetFieldPosX(), map.GetFieldPosZ());
             if (distance < 1 || distance > range) continue;
 
@@ -349,7 +346,6 @@ public class FieldManager : MonoBehaviour
         defilade = 0;
         MapChip from = GetMapByPos(fromX, fromZ);
         MapChip to = GetMapByPos(toX, toZ);
-        if (from == null || to == null) return GameConst.CAN_ATTACK_NOT;
 
         int distance = GameUtility.GetMapDistance(from, to);
         if (distance < 1 || (unit != null && distance > unit.GetAttackRange())) return GameConst.CAN_ATTACK_NOT;
@@ -385,7 +381,7 @@ public class FieldManager : MonoBehaviour
 
         foreach (MapChip map in _maps)
         {
-            if (map == null || map == fromMap || map == toMap) continue;
+            if (map == fromMap || map == toMap) continue;
 
             Vector3 p = map.GetMyPoint();
             if (GameUtility.GetDistancePointOnLine(p, lineFrom, lineTo) >= SIGHT_CROSS_RADIUS) continue;
@@ -424,11 +420,7 @@ public class FieldManager : MonoBehaviour
 
             GameObject prefab = (GameObject)Resources.Load("Prefabs/Structure/" + sm.modelNo);
             GameObject obj = Instantiate(prefab, placePoint, GameUtility.GetQuaternionByCardinalDirections(sm.direction));
-            Structure structure = obj.GetComponent<Structure>();
-            if (structure == null)
-            {
-                structure = obj.AddComponent<Structure>();
-            }
+            Structure structure = obj.AddComponent<Structure>();
 
             structure.SetStatus(sm, placePoint);
             State state = states.Find(s => s.GetStateNo() == sm.stateNo);

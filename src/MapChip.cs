@@ -80,13 +80,10 @@ public class MapChip : MonoBehaviour
         _textureSelect = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_SELECT);
 
         Renderer renderer = GetComponent<Renderer>();
-        if (renderer != null)
-        {
-            var materialArray = renderer.materials;
-            System.Array.Resize<Material>(ref materialArray, materialArray.Length + 1);
-            materialArray[materialArray.Length - 1] = (Material)Resources.Load("Texture/Select");
-            renderer.materials = materialArray;
-        }
+        var materialArray = renderer.materials;
+        System.Array.Resize<Material>(ref materialArray, materialArray.Length + 1);
+        materialArray[materialArray.Length - 1] = (Material)Resources.Load("Texture/Select");
+        renderer.materials = materialArray;
     }
 
     /// <summary>
@@ -97,11 +94,7 @@ public class MapChip : MonoBehaviour
         Texture2D texture = (_isSelect || _isHoldSelect) ? _textureSelect : _textureNoSelect;
         _isSelect = false;
 
-        Renderer renderer = GetComponent<Renderer>();
-        if (renderer != null && renderer.materials.Length > 1 && renderer.materials[1] != null)
-        {
-            renderer.materials[1].mainTexture = texture;
-        }
+        GetComponent<Renderer>().materials[1].mainTexture = texture;
     }
 
     /// <summary>
@@ -118,21 +111,14 @@ public class MapChip : MonoBehaviour
 
         transform.position = GetMyPoint();
 
-        Renderer renderer = GetComponent<Renderer>();
-        if (renderer != null)
-        {
-            int colorIndex = Mathf.Clamp(_altitude, 0, GameConst.ALTITUDE_COLORS.Length - 1);
-            renderer.material.color = GameUtility.GetAltitudeColorHex(colorIndex);
-        }
+        int colorIndex = Mathf.Clamp(_altitude, 0, GameConst.ALTITUDE_COLORS.Length - 1);
+        GetComponent<Renderer>().material.color = GameUtility.GetAltitudeColorHex(colorIndex);
 
+        float top = _altitude * GameConst.ALTITUDE_HEIGHT;
+        float bottom = -GameConst.ALTITUDE_HEIGHT;
         BoxCollider box = GetComponent<BoxCollider>();
-        if (box != null)
-        {
-            float top = _altitude * GameConst.ALTITUDE_HEIGHT;
-            float bottom = -GameConst.ALTITUDE_HEIGHT;
-            box.center = new Vector3(0f, (top + bottom) / 2f, 0f);
-            box.size = new Vector3(GameConst.MAP_DISTANCE_X, top - bottom, GameConst.MAP_DISTANCE_Z);
-        }
+        box.center = new Vector3(0f, (top + bottom) / 2f, 0f);
+        box.size = new Vector3(GameConst.MAP_DISTANCE_X, top - bottom, GameConst.MAP_DISTANCE_Z);
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using MapEditor;
 
 /// <summary>
 /// セーブデータ（Resources/Scinario/save/savedata.dat）の内容
@@ -32,69 +33,27 @@ public class SaveDataModel
 }
 
 /// <summary>
-/// 保存用のマス
+/// 保存用のマス（MapModel と同じ項目）
 /// </summary>
 [System.Serializable]
-public class SaveMapModel
+public class SaveMapModel : MapModel
 {
-    /// <summary>X位置</summary>
-    public int fieldPosX;
-    /// <summary>Z位置</summary>
-    public int fieldPosZ;
-    /// <summary>標高</summary>
-    public int altitude;
-    /// <summary>地形種別</summary>
-    public string terrainType = "";
-    /// <summary>自然物</summary>
-    public int naturalObject;
 }
 
 /// <summary>
-/// 保存用の陣営
+/// 保存用の陣営（StateModel と同じ項目）
 /// </summary>
 [System.Serializable]
-public class SaveStateModel
+public class SaveStateModel : StateModel
 {
-    /// <summary>陣営No</summary>
-    public int stateNo;
-    /// <summary>陣営名</summary>
-    public string stateName = "";
-    /// <summary>陣営カラー</summary>
-    public string stateColor = "";
-    /// <summary>メモ</summary>
-    public string note = "";
 }
 
 /// <summary>
 /// 保存用の構造物（定義＋現在の耐久力と生存）
 /// </summary>
 [System.Serializable]
-public class SaveStructureModel
+public class SaveStructureModel : StructureModel
 {
-    /// <summary>構造物No</summary>
-    public int no;
-    /// <summary>モデルNo</summary>
-    public int modelNo;
-    /// <summary>構造物名</summary>
-    public string structureName = "";
-    /// <summary>X位置</summary>
-    public int fieldPosX;
-    /// <summary>Z位置</summary>
-    public int fieldPosZ;
-    /// <summary>向き</summary>
-    public int direction;
-    /// <summary>大きさ</summary>
-    public int scale;
-    /// <summary>ユニットがマスに入れるか</summary>
-    public bool isCanMove;
-    /// <summary>防御力</summary>
-    public int defense;
-    /// <summary>耐久力</summary>
-    public int endurance;
-    /// <summary>所属陣営No</summary>
-    public int stateNo;
-    /// <summary>メモ</summary>
-    public string note = "";
     /// <summary>現在の耐久力</summary>
     public int nowEndurance;
     /// <summary>生存しているか</summary>
@@ -153,24 +112,8 @@ public class SaveUnitModel
 /// 保存用のユニットのミッション
 /// </summary>
 [System.Serializable]
-public class SaveUnitMissionModel
+public class SaveUnitMissionModel : UnitMissionModel
 {
-    /// <summary>ミッション種別</summary>
-    public int missionType;
     /// <summary>有効か</summary>
     public bool isEffective;
-    /// <summary>対象の種別</summary>
-    public int targetType;
-    /// <summary>対象のNo</summary>
-    public int targetNo;
-    /// <summary>対象マスのX位置</summary>
-    public int targetPosX;
-    /// <summary>対象マスのZ位置</summary>
-    public int targetPosZ;
-    /// <summary>命令に従う度合い</summary>
-    public int obeyLevel;
-    /// <summary>従う度合いの減衰</summary>
-    public int decreaseObey;
-    /// <summary>見つけた敵を攻撃するか</summary>
-    public bool isAttackNearEnemy;
 }

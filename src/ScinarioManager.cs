@@ -65,14 +65,7 @@ public class ScinarioManager
     /// </summary>
     public StateModel GetStateByNo(int stateNo)
     {
-        foreach (StateModel sm in _scinarioModel.states)
-        {
-            if (sm.stateNo == stateNo)
-            {
-                return sm;
-            }
-        }
-        return null;
+        return _scinarioModel.states.Find(sm => sm.stateNo == stateNo);
     }
 
     /// <summary>
@@ -80,14 +73,7 @@ public class ScinarioManager
     /// </summary>
     public UnitModel GetUnitByNo(int no)
     {
-        foreach (UnitModel um in _scinarioModel.units)
-        {
-            if (um.no == no)
-            {
-                return um;
-            }
-        }
-        return null;
+        return _scinarioModel.units.Find(um => um.no == no);
     }
 
     /// <summary>
@@ -95,14 +81,7 @@ public class ScinarioManager
     /// </summary>
     public StructureModel GetStructureByNo(int no)
     {
-        foreach (StructureModel sm in _scinarioModel.structures)
-        {
-            if (sm.no == no)
-            {
-                return sm;
-            }
-        }
-        return null;
+        return _scinarioModel.structures.Find(sm => sm.no == no);
     }
 
     /// <summary>
