@@ -259,7 +259,7 @@ public class BattlefieldTests
         }
     }
 
-    // Ridges of altitude 6 at (2,0), (2,2) and (2,4) (a base on the last); every other tile at
+    // Ridges of altitude 6 at (2,0), (2,2) and (2,4) (a base on the last, another on flat (2,5)); every other tile at
     // altitude 1 stays below the sight lines (eye = top + SIGHT_SHIFT). Lines 0.6 either side of the
     // centre line; a tile is crossed when its centre is nearer than MAP_DISTANCE_Z / 2.
     [Fact]
@@ -271,6 +271,7 @@ public class BattlefieldTests
             Tile(m, 2, z).altitude = 6;
         }
         AddStructure(m, 1, 501, 2, 2, 4, 0, false);
+        AddStructure(m, 2, 501, 2, 2, 5, 0, false);
         AddUnit(m, 1, 1, BRANCH_OF_ARMY_ARQUEBUS, 0, 0);
         AddUnit(m, 2, 1, BRANCH_OF_ARMY_BOW, 0, 5);
         AddUnit(m, 11, 2, 0, 4, 5);
@@ -290,7 +291,9 @@ public class BattlefieldTests
         f.SearchCanAttackMap(0, 2, gun.GetAttackRange(), gun);
         Assert.True(Map(4, 3)._workCanAttack);
         Assert.Equal(2, Map(4, 3).GetDefilade());
-        Assert.Equal(CAN_ATTACK_SIGHT_STRUCTURE_SHIELED, f.GetMapSightToAttack(0, 4, 4, 4, gun));
+        // a structure on a ridge leaves the ground's block; on flat ground it blocks the lines itself
+        Assert.Equal(CAN_ATTACK_SIGHT_COMPLETE_SHIELED, f.GetMapSightToAttack(0, 4, 4, 4, gun));
+        Assert.Equal(CAN_ATTACK_SIGHT_STRUCTURE_SHIELED, f.GetMapSightToAttack(0, 5, 4, 5, gun));
         Assert.Equal(CAN_ATTACK_SIGHT_PASSES, f.GetMapSightToAttack(0, 1, 4, 1, gun));
         Assert.Equal(CAN_ATTACK_NOT, f.GetMapSightToAttack(0, 1, 4, 1, bow)); // distance 4 > bow range
         Assert.Equal(CAN_ATTACK_SIGHT_PASSES, f.GetMapSightToAttack(2, 1, 2, 2, gun)); // a neighbour is always in sight

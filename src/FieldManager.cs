@@ -339,7 +339,9 @@ public class FieldManager : MonoBehaviour
     /// 攻撃可能判定と遮られた視線の数。射程外は攻撃不能、隣は常に通る。
     /// それより遠ければ、目の高さ（マスの上面＋SIGHT_SHIFT）から相手の目の高さへ3本の視線
     /// （中央と、DEFILADE_CHECK_WIDTH 離れた両脇）を引き、間のマスの上面が視線より高ければその視線は遮られる。
-    /// 0本: 通る、1-2本: 一部遮蔽、3本: 遮るマスに構造物（辺以外）が建っていれば構造物で遮蔽、なければ完全に遮蔽。
+    /// 地形で遮られた視線は、そこに何が建っていても地形で遮られたまま。地形で遮られない視線も、
+    /// 横切るマスに構造物（辺以外）が建っていれば構造物で遮られる。遮られた視線の数が defilade。
+    /// 0本: 通る、1-2本: 一部遮蔽、3本とも地形で遮られれば完全に遮蔽、1本でも構造物だけで遮られれば構造物で遮蔽。
     /// </summary>
     private int GetSightToAttack(int fromX, int fromZ, int toX, int toZ, Unit unit, out int defilade)
     {
@@ -355,10 +357,16 @@ public class FieldManager : MonoBehaviour
         Vector3 target = to.GetPlacePoint() + new Vector3(0f, GameConst.SIGHT_SHIFT, 0f);
         Vector3 side = new Vector3(target.z - eye.z, 0f, eye.x - target.x).normalized * (GameConst.DEFILADE_CHECK_WIDTH / 2f);
 
-        bool isStructureShield = false;
+        int groundBlocked = 0;
         foreach (Vector3 shift in new Vector3[] { Vector3.zero, side, side * -1f })
         {
+            bool isStructureShield = false;
             if (IsSightBlocked(eye + shift, target + shift, from, to, ref isStructureShield))
+            {
+                groundBlocked++;
+                defilade++;
+            }
+            else if (isStructureShield)
             {
                 defilade++;
             }
@@ -366,12 +374,12 @@ public class FieldManager : MonoBehaviour
 
         if (defilade == 0) return GameConst.CAN_ATTACK_SIGHT_PASSES;
         if (defilade < 3) return GameConst.CAN_ATTACK_SIGHT_PARTIAL_SHIELED;
-        return isStructureShield ? GameConst.CAN_ATTACK_SIGHT_STRUCTURE_SHIELED : GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELED;
+        return groundBlocked < 3 ? GameConst.CAN_ATTACK_SIGHT_STRUCTURE_SHIELED : GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELED;
     }
 
     /// <summary>
-    /// 視線が遮られるか。視線の横切る間のマス（GameUtility.GetDistancePointOnLine）の上面が、
-    /// そのマスの位置での視線の高さより上にあれば遮られる。遮るマスに構造物（辺以外）が建っていれば isStructureShield を立てる。
+    /// 視線が地形で遮られるか。視線の横切る間のマス（GameUtility.GetDistancePointOnLine）の上面が、
+    /// そのマスの位置での視線の高さより上にあれば遮られる。横切るマスに構造物（辺以外）が建っていれば isStructureShield を立てる。
     /// </summary>
     private bool IsSightBlocked(Vector3 lineFrom, Vector3 lineTo, MapChip fromMap, MapChip toMap, ref bool isStructureShield)
     {
@@ -392,10 +400,10 @@ public class FieldManager : MonoBehaviour
             if (map.GetPlacePoint().y > sightY)
             {
                 isBlocked = true;
-                foreach (Structure structure in GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ()))
-                {
-                    if (!structure.IsHexSide()) isStructureShield = true;
-                }
+            }
+            foreach (Structure structure in GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ()))
+            {
+                if (!structure.IsHexSide()) isStructureShield = true;
             }
         }
         return isBlocked;
