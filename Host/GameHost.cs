@@ -156,7 +156,14 @@ public class GameHost
             return path + " is " + (button.gameObject.activeInHierarchy ? "not interactable" : "inactive") + "\n";
         }
         Engine.pointerOverUI = true;
-        button.onClick.Invoke();
+        try
+        {
+            button.onClick.Invoke();
+        }
+        catch (Exception e)
+        {
+            Engine.Report(e);
+        }
         Engine.Step();
         return "";
     }
@@ -170,29 +177,72 @@ public class GameHost
         {
             return "no dropdown " + arg + "\n";
         }
-        dropdown.value = (int)Number(arg.Substring(split + 1), 0);
+        try
+        {
+            dropdown.value = (int)Number(arg.Substring(split + 1), 0);
+        }
+        catch (Exception e)
+        {
+            Engine.Report(e);
+        }
         Engine.Step();
         return "";
     }
 
     /// <summary>
-    /// An object by its path from a root of the scene, inactive ones too.
+    /// An object by its path from a root of the scene, inactive ones too. NAME#N is the N-th shown one
+    /// of same-named siblings, counted as ShownTexts counts them; a plain NAME is the first shown one, else the first.
     /// </summary>
     public static Transform FindPath(string path)
     {
+        List<Transform> siblings = new List<Transform>();
         foreach (GameObject obj in Engine.SceneObjects())
         {
-            Transform tr = obj.transform;
-            if (tr.parent == null && path.StartsWith(tr.name) && (path.Length == tr.name.Length || path[tr.name.Length] == '/'))
+            if (obj.transform.parent == null)
             {
-                Transform found = path.Length == tr.name.Length ? tr : tr.Find(path.Substring(tr.name.Length + 1));
-                if (found != null)
+                siblings.Add(obj.transform);
+            }
+        }
+        Transform found = null;
+        foreach (string part in path.Split('/'))
+        {
+            found = FindSibling(siblings, part);
+            if (found == null)
+            {
+                return null;
+            }
+            siblings = new List<Transform>();
+            foreach (Transform child in found)
+            {
+                siblings.Add(child);
+            }
+        }
+        return found;
+    }
+
+    private static Transform FindSibling(List<Transform> siblings, string part)
+    {
+        int hash = part.LastIndexOf('#');
+        int number = 1;
+        string name = part;
+        if (hash > 0 && int.TryParse(part.Substring(hash + 1), out int n))
+        {
+            name = part.Substring(0, hash);
+            number = n;
+        }
+        Transform first = null;
+        foreach (Transform tr in siblings)
+        {
+            if (tr.name == name)
+            {
+                first = first ?? tr;
+                if (tr.gameObject.activeSelf && --number == 0)
                 {
-                    return found;
+                    return tr;
                 }
             }
         }
-        return null;
+        return name == part ? first : null;
     }
 
     /// <summary>

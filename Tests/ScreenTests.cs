@@ -18,8 +18,6 @@ public class ScreenTests
 
     private static Color Tint(Transform root, string path) => root.Find(path).GetComponent<Image>().color;
 
-    private static Button Entry(int index) => GameHost.FindPath(Content).Cast<Transform>().ElementAt(index).GetComponent<Button>();
-
     // the default camera for the 12 x 8 field: SetDefaultPositionByMapSize(11, 7)
     private static readonly Vector3 _defaultCamera = new Vector3(11 * 4.35f / 2f, 7 * 4.35f * 0.18f + 110f, -(11 * 4.35f) * 0.65f - 100f);
 
@@ -35,6 +33,10 @@ public class ScreenTests
         Assert.Contains("東軍足軽隊", Play.Text("CameraCanvas/UnitInfoPanel/UnitNameText"));
         Assert.True(Play.Get<bool>(unit.GetOnMap(), "_isHoldSelect"));
         Near(unit.GetPosition() - Cam.forward * 80f, Cam.position);
+
+        host.Execute("press " + Content + "/UnitPanel(Clone)#2");
+        Assert.Same(UnitNo(2), Play.Get<Unit>(Play.Controller(), "_selectedUnit"));
+        Assert.Contains(UnitNo(2).GetUnitName(), Play.Text("CameraCanvas/UnitInfoPanel/UnitNameText"));
     }
 
     [Fact]
@@ -44,7 +46,7 @@ public class ScreenTests
         GameController gc = Play.Controller();
         UnitNo(2).ReceiveDamage(1000);
         Vector3 before = Cam.position;
-        Entry(1).onClick.Invoke(); // the destroyed 東軍騎馬隊
+        host.Execute("press " + Content + "/UnitPanel(Clone)#2"); // the destroyed 東軍騎馬隊
         Assert.Equal(before, Cam.position);
         Assert.Null(Play.Get<Unit>(gc, "_selectedUnit"));
 
@@ -52,7 +54,7 @@ public class ScreenTests
         host.Execute("press CameraCanvas/DialogOkCancelPanel/OkButton");
         Unit acting = Play.Get<Unit>(gc, "_selectedUnit");
         Assert.Equal(11, acting.GetNo());
-        Entry(2).onClick.Invoke(); // 西軍槍隊 (13)
+        host.Execute("press " + Content + "/UnitPanel(Clone)#3"); // 西軍槍隊 (13)
         Near(UnitNo(13).GetPosition() - Cam.forward * 80f, Cam.position);
         Assert.Same(acting, Play.Get<Unit>(gc, "_selectedUnit"));
         Assert.Contains("西軍足軽隊", Play.Text("CameraCanvas/UnitInfoPanel/UnitNameText"));

@@ -225,7 +225,8 @@ namespace UnityEngine
             c.waitFor = y as Coroutine ?? (y is IEnumerator nested ? c.owner.StartCoroutine(nested) : null);
         }
 
-        internal static void Report(Exception e)
+        // Prints an exception a script threw; the frame loop and the host's UI presses go on.
+        public static void Report(Exception e)
         {
             // The first frame outside the runtime's own code.
             var frames = new StackTrace(e, true).GetFrames();
