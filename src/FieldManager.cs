@@ -60,11 +60,12 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     public MapChip GetMapByPos(int x, int z)
     {
-        if (x < 0 || x >= GetFieldSizeX() || z < 0 || z >= GetFieldSizeZ())
+        MapChip result = null;
+        if (x >= 0 && x < GetFieldSizeX() && z >= 0 && z < GetFieldSizeZ())
         {
-            return null;
+            result = _maps[x, z];
         }
-        return _maps[x, z];
+        return result;
     }
 
     public int GetFieldSizeX() { return _maps.GetLength(0); }
@@ -82,10 +83,20 @@ public class FieldManager : MonoBehaviour
         foreach (MapChip map in _maps)
         {
             Vector3 p = map.GetMyPoint();
-            minX = isFound ? Mathf.Min(minX, p.x) : p.x;
-            maxX = isFound ? Mathf.Max(maxX, p.x) : p.x;
-            minZ = isFound ? Mathf.Min(minZ, p.z) : p.z;
-            maxZ = isFound ? Mathf.Max(maxZ, p.z) : p.z;
+            if (isFound)
+            {
+                minX = Mathf.Min(minX, p.x);
+                maxX = Mathf.Max(maxX, p.x);
+                minZ = Mathf.Min(minZ, p.z);
+                maxZ = Mathf.Max(maxZ, p.z);
+            }
+            else
+            {
+                minX = p.x;
+                maxX = p.x;
+                minZ = p.z;
+                maxZ = p.z;
+            }
             isFound = true;
         }
         return new Vector3((minX + maxX) / 2f, GameConst.MAP_START_Y, (minZ + maxZ) / 2f);
@@ -104,7 +115,10 @@ public class FieldManager : MonoBehaviour
         }
         foreach (Structure structure in _structures)
         {
-            if (structure == null) continue;
+            if (structure == null)
+            {
+                continue;
+            }
             structure.gameObject.SetActive(false);
             Destroy(structure.gameObject);
         }
@@ -117,6 +131,7 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     public MapChip SelectMap(Ray ray)
     {
+        MapChip result = null;
         RaycastHit hit;
         int layerMask = 1 << LayerMask.NameToLayer("Map");
         if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask))
@@ -125,10 +140,10 @@ public class FieldManager : MonoBehaviour
             if (map != null)
             {
                 map.SetIsSelect(true);
-                return map;
+                result = map;
             }
         }
-        return null;
+        return result;
     }
 
     /// <summary>
@@ -195,6 +210,9 @@ public class FieldManager : MonoBehaviour
 
     #region 移動範囲
 
+    /// <summary>
+    /// 全マスの移動探索の作業値（到達・残り行動力）を消す
+    /// </summary>
     public void ClearCanMoveWorkMap()
     {
         foreach (MapChip map in _maps)
@@ -224,10 +242,16 @@ public class FieldManager : MonoBehaviour
             MapChip from = queue.Dequeue();
             foreach (MapChip to in GetAroundMaps(from.GetFieldPosX(), from.GetFieldPosZ()))
             {
-                if (to == null || !IsCanEnter(to)) continue;
+                if (to == null || !IsCanEnter(to))
+                {
+                    continue;
+                }
 
                 int sideCost = GetHexSideMoveCost(branch, from, to);
-                if (sideCost < 0) continue;
+                if (sideCost < 0)
+                {
+                    continue;
+                }
 
                 int rest = from._workActionPoint - GameUtility.GetMoveCost(branch, to) - sideCost;
                 if (rest >= 0 && rest > to._workActionPoint)
@@ -245,12 +269,23 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     private bool IsCanEnter(MapChip map)
     {
-        if (IsExistsUnit(map.GetFieldPosX(), map.GetFieldPosZ())) return false;
-        foreach (Structure structure in GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ()))
+        bool result = true;
+        if (IsExistsUnit(map.GetFieldPosX(), map.GetFieldPosZ()))
         {
-            if (!structure.IsCanMove()) return false;
+            result = false;
         }
-        return true;
+        else
+        {
+            foreach (Structure structure in GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ()))
+            {
+                if (!structure.IsCanMove())
+                {
+                    result = false;
+                    break;
+                }
+            }
+        }
+        return result;
     }
 
     /// <summary>
@@ -258,13 +293,20 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     private int GetHexSideMoveCost(int branchOfArmy, MapChip from, MapChip to)
     {
+        int result = -1;
         int side = GameUtility.GetToMapDirectionByMapChip(from, to);
-        if (side < 0) return -1;
-        int oppositeSide = GameUtility.GetOppositeSide(side);
+        if (side >= 0)
+        {
+            int oppositeSide = GameUtility.GetOppositeSide(side);
 
-        int fromCost = GetHexSideMoveCostOnPos(from, side, branchOfArmy);
-        int toCost = GetHexSideMoveCostOnPos(to, oppositeSide, branchOfArmy);
-        return (fromCost < 0 || toCost < 0) ? -1 : fromCost + toCost;
+            int fromCost = GetHexSideMoveCostOnPos(from, side, branchOfArmy);
+            int toCost = GetHexSideMoveCostOnPos(to, oppositeSide, branchOfArmy);
+            if (fromCost >= 0 && toCost >= 0)
+            {
+                result = fromCost + toCost;
+            }
+        }
+        return result;
     }
 
     /// <summary>
@@ -275,9 +317,16 @@ public class FieldManager : MonoBehaviour
         int cost = 0;
         foreach (Structure structure in GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ()))
         {
-            if (!structure.IsHexSide()) continue;
+            if (!structure.IsHexSide())
+            {
+                continue;
+            }
             int c = structure.GetMoveCostHexSide(side, branchOfArmy);
-            if (c < 0) return -1;
+            if (c < 0)
+            {
+                cost = -1;
+                break;
+            }
             cost += c;
         }
         return cost;
@@ -291,7 +340,10 @@ public class FieldManager : MonoBehaviour
         if (_gameController == null)
         {
             GameObject obj = GameObject.Find("GameController");
-            if (obj != null) _gameController = obj.GetComponent<GameController>();
+            if (obj != null)
+            {
+                _gameController = obj.GetComponent<GameController>();
+            }
         }
         return _gameController != null && _gameController.IsExistsUnit(x, z);
     }
@@ -300,6 +352,9 @@ public class FieldManager : MonoBehaviour
 
     #region 攻撃範囲
 
+    /// <summary>
+    /// 全マスの攻撃探索の作業値（攻撃できるか・遮られた視線の数）を消す
+    /// </summary>
     public void ClearCanAttackWorkMap()
     {
         foreach (MapChip map in _maps)
@@ -317,7 +372,10 @@ public class FieldManager : MonoBehaviour
         foreach (MapChip map in _maps)
         {
             int distance = GameUtility.GetMapDistance(x, z, map.GetFieldPosX(), map.GetFieldPosZ());
-            if (distance < 1 || distance > range) continue;
+            if (distance < 1 || distance > range)
+            {
+                continue;
+            }
 
             int defilade;
             int sight = GetSightToAttack(x, z, map.GetFieldPosX(), map.GetFieldPosZ(), unit, out defilade);
@@ -345,36 +403,59 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     private int GetSightToAttack(int fromX, int fromZ, int toX, int toZ, Unit unit, out int defilade)
     {
+        int result;
         defilade = 0;
         MapChip from = GetMapByPos(fromX, fromZ);
         MapChip to = GetMapByPos(toX, toZ);
 
         int distance = GameUtility.GetMapDistance(from, to);
-        if (distance < 1 || (unit != null && distance > unit.GetAttackRange())) return GameConst.CAN_ATTACK_NOT;
-        if (distance == 1) return GameConst.CAN_ATTACK_SIGHT_PASSES;
-
-        Vector3 eye = from.GetPlacePoint() + new Vector3(0f, GameConst.SIGHT_SHIFT, 0f);
-        Vector3 target = to.GetPlacePoint() + new Vector3(0f, GameConst.SIGHT_SHIFT, 0f);
-        Vector3 side = new Vector3(target.z - eye.z, 0f, eye.x - target.x).normalized * (GameConst.DEFILADE_CHECK_WIDTH / 2f);
-
-        int groundBlocked = 0;
-        foreach (Vector3 shift in new Vector3[] { Vector3.zero, side, side * -1f })
+        if (distance < 1 || (unit != null && distance > unit.GetAttackRange()))
         {
-            bool isStructureShield = false;
-            if (IsSightBlocked(eye + shift, target + shift, from, to, ref isStructureShield))
+            result = GameConst.CAN_ATTACK_NOT;
+        }
+        else if (distance == 1)
+        {
+            result = GameConst.CAN_ATTACK_SIGHT_PASSES;
+        }
+        else
+        {
+            Vector3 eye = from.GetPlacePoint() + new Vector3(0f, GameConst.SIGHT_SHIFT, 0f);
+            Vector3 target = to.GetPlacePoint() + new Vector3(0f, GameConst.SIGHT_SHIFT, 0f);
+            Vector3 side = new Vector3(target.z - eye.z, 0f, eye.x - target.x).normalized * (GameConst.DEFILADE_CHECK_WIDTH / 2f);
+
+            int groundBlocked = 0;
+            foreach (Vector3 shift in new Vector3[] { Vector3.zero, side, side * -1f })
             {
-                groundBlocked++;
-                defilade++;
+                bool isStructureShield = false;
+                if (IsSightBlocked(eye + shift, target + shift, from, to, ref isStructureShield))
+                {
+                    groundBlocked++;
+                    defilade++;
+                }
+                else if (isStructureShield)
+                {
+                    defilade++;
+                }
             }
-            else if (isStructureShield)
+
+            if (defilade == 0)
             {
-                defilade++;
+                result = GameConst.CAN_ATTACK_SIGHT_PASSES;
+            }
+            else if (defilade < 3)
+            {
+                result = GameConst.CAN_ATTACK_SIGHT_PARTIAL_SHIELED;
+            }
+            else if (groundBlocked < 3)
+            {
+                result = GameConst.CAN_ATTACK_SIGHT_STRUCTURE_SHIELED;
+            }
+            else
+            {
+                result = GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELED;
             }
         }
-
-        if (defilade == 0) return GameConst.CAN_ATTACK_SIGHT_PASSES;
-        if (defilade < 3) return GameConst.CAN_ATTACK_SIGHT_PARTIAL_SHIELED;
-        return groundBlocked < 3 ? GameConst.CAN_ATTACK_SIGHT_STRUCTURE_SHIELED : GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELED;
+        return result;
     }
 
     /// <summary>
@@ -389,10 +470,16 @@ public class FieldManager : MonoBehaviour
 
         foreach (MapChip map in _maps)
         {
-            if (map == fromMap || map == toMap) continue;
+            if (map == fromMap || map == toMap)
+            {
+                continue;
+            }
 
             Vector3 p = map.GetMyPoint();
-            if (GameUtility.GetDistancePointOnLine(p, lineFrom, lineTo) >= SIGHT_CROSS_RADIUS) continue;
+            if (GameUtility.GetDistancePointOnLine(p, lineFrom, lineTo) >= SIGHT_CROSS_RADIUS)
+            {
+                continue;
+            }
 
             // マスの中心に最も近い視線上の点での視線の高さ
             float t = Mathf.Clamp01(((p.x - lineFrom.x) * line.x + (p.z - lineFrom.z) * line.z) / lengthSq);
@@ -403,7 +490,10 @@ public class FieldManager : MonoBehaviour
             }
             foreach (Structure structure in GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ()))
             {
-                if (!structure.IsHexSide()) isStructureShield = true;
+                if (!structure.IsHexSide())
+                {
+                    isStructureShield = true;
+                }
             }
         }
         return isBlocked;
@@ -431,7 +521,15 @@ public class FieldManager : MonoBehaviour
             Structure structure = obj.AddComponent<Structure>();
 
             structure.SetStatus(sm, placePoint);
-            State state = states.Find(s => s.GetStateNo() == sm.stateNo);
+            State state = null;
+            foreach (State st in states)
+            {
+                if (st.GetStateNo() == sm.stateNo)
+                {
+                    state = st;
+                    break;
+                }
+            }
             structure.SetState(state);
 
             if (structure.IsAttackTarget())
@@ -457,12 +555,32 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     public List<Structure> GetStructuresForAttack()
     {
-        return _structures.FindAll(s => s.IsAttackTarget());
+        var result = new List<Structure>();
+        foreach (Structure structure in _structures)
+        {
+            if (structure.IsAttackTarget())
+            {
+                result.Add(structure);
+            }
+        }
+        return result;
     }
 
+    /// <summary>
+    /// 構造物Noの構造物（破壊されたものも含む、無ければ null）
+    /// </summary>
     public Structure GetStructureByNo(int no)
     {
-        return _structures.Find(s => s.GetNo() == no);
+        Structure result = null;
+        foreach (Structure structure in _structures)
+        {
+            if (structure.GetNo() == no)
+            {
+                result = structure;
+                break;
+            }
+        }
+        return result;
     }
 
     /// <summary>
@@ -473,7 +591,10 @@ public class FieldManager : MonoBehaviour
         var result = new List<Structure>();
         foreach (Structure structure in _structures)
         {
-            if (!structure.IsAlive()) continue;
+            if (!structure.IsAlive())
+            {
+                continue;
+            }
             foreach (Vector2Int pos in structure.GetOnPosition())
             {
                 if (pos.x == x && pos.y == z)
@@ -491,7 +612,15 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     public List<Structure> GetStructuresOnPosForAttack(int x, int z, int stateNo)
     {
-        return GetStructuresOnPos(x, z).FindAll(s => s.IsAttackTarget() && s.GetState().GetStateNo() != stateNo);
+        var result = new List<Structure>();
+        foreach (Structure structure in GetStructuresOnPos(x, z))
+        {
+            if (structure.IsAttackTarget() && structure.GetState().GetStateNo() != stateNo)
+            {
+                result.Add(structure);
+            }
+        }
+        return result;
     }
 
     /// <summary>
@@ -499,6 +628,7 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     public Structure GetStructureOnMouse(Ray ray)
     {
+        Structure result = null;
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit))
         {
@@ -507,11 +637,15 @@ public class FieldManager : MonoBehaviour
                 Structure structure = t.GetComponent<Structure>();
                 if (structure != null)
                 {
-                    return structure.IsAlive() ? structure : null;
+                    if (structure.IsAlive())
+                    {
+                        result = structure;
+                    }
+                    break;
                 }
             }
         }
-        return null;
+        return result;
     }
 
     #endregion

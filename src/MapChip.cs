@@ -91,7 +91,15 @@ public class MapChip : MonoBehaviour
     /// </summary>
     void Update()
     {
-        Texture2D texture = (_isSelect || _isHoldSelect) ? _textureSelect : _textureNoSelect;
+        Texture2D texture;
+        if (_isSelect || _isHoldSelect)
+        {
+            texture = _textureSelect;
+        }
+        else
+        {
+            texture = _textureNoSelect;
+        }
         _isSelect = false;
 
         GetComponent<Renderer>().materials[1].mainTexture = texture;
@@ -189,16 +197,38 @@ public class MapChip : MonoBehaviour
     /// </summary>
     private int GetFieldKind()
     {
-        if (_naturalObject >= 500 && _naturalObject < 700) return FIELD_FOREST;
-        if (_terrainType == "5") return FIELD_RIVER;
-        if (_terrainType == "9") return FIELD_POND;
-        if (_terrainType == "7") return FIELD_ROAD;
-        if (_terrainType == "0")
+        int result = FIELD_PLAIN;
+        if (_naturalObject >= 500 && _naturalObject < 700)
         {
-            if (_naturalObject >= 100 && _naturalObject < 200) return FIELD_GRASS;
-            if (_naturalObject >= 200 && _naturalObject < 300) return FIELD_WASTELAND;
-            if (_naturalObject >= 400 && _naturalObject < 500) return FIELD_BUSH;
+            result = FIELD_FOREST;
         }
-        return FIELD_PLAIN;
+        else if (_terrainType == "5")
+        {
+            result = FIELD_RIVER;
+        }
+        else if (_terrainType == "9")
+        {
+            result = FIELD_POND;
+        }
+        else if (_terrainType == "7")
+        {
+            result = FIELD_ROAD;
+        }
+        else if (_terrainType == "0")
+        {
+            if (_naturalObject >= 100 && _naturalObject < 200)
+            {
+                result = FIELD_GRASS;
+            }
+            else if (_naturalObject >= 200 && _naturalObject < 300)
+            {
+                result = FIELD_WASTELAND;
+            }
+            else if (_naturalObject >= 400 && _naturalObject < 500)
+            {
+                result = FIELD_BUSH;
+            }
+        }
+        return result;
     }
 }

@@ -65,7 +65,16 @@ public class ScinarioManager
     /// </summary>
     public StateModel GetStateByNo(int stateNo)
     {
-        return _scinarioModel.states.Find(sm => sm.stateNo == stateNo);
+        StateModel result = null;
+        foreach (StateModel sm in _scinarioModel.states)
+        {
+            if (sm.stateNo == stateNo)
+            {
+                result = sm;
+                break;
+            }
+        }
+        return result;
     }
 
     /// <summary>
@@ -73,7 +82,16 @@ public class ScinarioManager
     /// </summary>
     public UnitModel GetUnitByNo(int no)
     {
-        return _scinarioModel.units.Find(um => um.no == no);
+        UnitModel result = null;
+        foreach (UnitModel um in _scinarioModel.units)
+        {
+            if (um.no == no)
+            {
+                result = um;
+                break;
+            }
+        }
+        return result;
     }
 
     /// <summary>
@@ -81,7 +99,16 @@ public class ScinarioManager
     /// </summary>
     public StructureModel GetStructureByNo(int no)
     {
-        return _scinarioModel.structures.Find(sm => sm.no == no);
+        StructureModel result = null;
+        foreach (StructureModel sm in _scinarioModel.structures)
+        {
+            if (sm.no == no)
+            {
+                result = sm;
+                break;
+            }
+        }
+        return result;
     }
 
     /// <summary>
@@ -89,13 +116,15 @@ public class ScinarioManager
     /// </summary>
     public string GetVictoryConditionMessage(int no)
     {
+        string result = "";
         foreach (VictoryConditionModel vcm in _scinarioModel.victoryConditions)
         {
             if (vcm.no == no)
             {
-                return vcm.message;
+                result = vcm.message;
+                break;
             }
         }
-        return "";
+        return result;
     }
 }
