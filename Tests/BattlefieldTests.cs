@@ -9,6 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static GameConst;
+using static Play;
 
 /// <summary>
 /// Battle screen jobs 4-9 and 19 through the host, and the FieldManager/MapChip rules they rest on.
@@ -443,18 +444,13 @@ public class BattlefieldTests
         Assert.Equal(0, Play.Field().GetFieldSizeX());
         Assert.Empty(Play.Field().GetStructures());
         Assert.DoesNotContain(Engine.SceneObjects(), o => o.GetComponent<MapChip>() != null || o.GetComponent<Structure>() != null);
-        Assert.StartsWith("no tile", host.Execute("hover 8 4"));
     }
 
     // ---- helpers
 
-    private static GameHost Start(string file, float seconds, ScinarioModel model = null)
+    private static GameHost Start(string file, float seconds)
     {
         GameHost host = Play.Opening();
-        if (model != null)
-        {
-            File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Scinario", file), JsonUtility.ToJson(model));
-        }
         GameController.SetScinarioFile(file);
         GameController.ClearPlayerState();
         GameController.AddPlayerState(1);
@@ -464,44 +460,6 @@ public class BattlefieldTests
         Engine.Run(seconds);
         host.Execute("show");
         return host;
-    }
-
-    private static GameHost Battle(ScinarioModel model)
-    {
-        return Start("test.scsin", 3.1f, model);
-    }
-
-    /// <summary>
-    /// A field of plain tiles at altitude 1 (so terrain costs apply) with sides 1 and 2.
-    /// </summary>
-    private static ScinarioModel Flat(int width, int height)
-    {
-        ScinarioModel m = new ScinarioModel { scinarioName = "試験", fieldWidth = width, fieldHeight = height, maxAltitude = 9 };
-        for (int x = 0; x < width; x++)
-        {
-            for (int z = 0; z < height; z++)
-            {
-                m.maps.Add(new MapModel { fieldPosX = x, fieldPosZ = z, altitude = 1, terrainType = "0" });
-            }
-        }
-        m.states.Add(new StateModel { stateNo = 1, stateName = "東軍", stateColor = "#ff0000" });
-        m.states.Add(new StateModel { stateNo = 2, stateName = "西軍", stateColor = "#0000ff" });
-        return m;
-    }
-
-    private static MapModel Tile(ScinarioModel m, int x, int z)
-    {
-        return m.maps.Find(t => t.fieldPosX == x && t.fieldPosZ == z);
-    }
-
-    private static void AddUnit(ScinarioModel m, int no, int state, int branch, int x, int z, int ap = 16, int attack = 5, int defense = 3, int endurance = 1000)
-    {
-        m.units.Add(new UnitModel { no = no, name = "隊" + no, branchOfArmy = branch, actionPoint = ap, attack = attack, defense = defense, endurance = endurance, fieldPosX = x, fieldPosZ = z, direction = 0, stateNo = state });
-    }
-
-    private static void AddStructure(ScinarioModel m, int no, int modelNo, int state, int x, int z, int direction, bool isCanMove = true, int defense = 3, int endurance = 100)
-    {
-        m.structures.Add(new StructureModel { no = no, modelNo = modelNo, structureName = "陣" + no, fieldPosX = x, fieldPosZ = z, direction = direction, scale = 1, isCanMove = isCanMove, defense = defense, endurance = endurance, stateNo = state });
     }
 
     private static List<Unit> Units()

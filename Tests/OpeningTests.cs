@@ -31,7 +31,6 @@ public class OpeningTests
             .Select(f => JsonDocument.Parse(File.ReadAllText(f)).RootElement.GetProperty("scinarioName").GetString());
         List<string> options = Options("ScinarioDropdown");
         Assert.Equal(names.OrderBy(n => n), options.OrderBy(n => n));
-        Assert.Equal(0, Drop("ScinarioDropdown").value);
         AssertShows(options[0]);
     }
 

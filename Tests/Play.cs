@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using MapEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -28,7 +29,21 @@ public static class Play
     /// </summary>
     public static GameHost Battle(string scinario = "00_Default.scsin", int startState = 1, params int[] playerStates)
     {
+        return Begin(Opening(), scinario, startState, playerStates);
+    }
+
+    /// <summary>
+    /// The same on a field of the test's own, written to the data folder as test.scsin.
+    /// </summary>
+    public static GameHost Battle(ScinarioModel model, int startState = 1, params int[] playerStates)
+    {
         GameHost host = Opening();
+        File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Scinario", "test.scsin"), JsonUtility.ToJson(model));
+        return Begin(host, "test.scsin", startState, playerStates);
+    }
+
+    private static GameHost Begin(GameHost host, string scinario, int startState, int[] playerStates)
+    {
         GameController.SetScinarioFile(scinario);
         GameController.ClearPlayerState();
         foreach (int state in playerStates.Length == 0 ? new[] { 1, 2 } : playerStates)
@@ -40,6 +55,39 @@ public static class Play
         Engine.Run(3.1f);
         host.Execute("show");
         return host;
+    }
+
+    /// <summary>
+    /// A field of plain tiles at altitude 1 (so terrain costs apply) with sides 1 and 2.
+    /// </summary>
+    public static ScinarioModel Flat(int width, int height)
+    {
+        ScinarioModel m = new ScinarioModel { scinarioName = "試験", fieldWidth = width, fieldHeight = height, maxAltitude = 9 };
+        for (int x = 0; x < width; x++)
+        {
+            for (int z = 0; z < height; z++)
+            {
+                m.maps.Add(new MapModel { fieldPosX = x, fieldPosZ = z, altitude = 1, terrainType = "0" });
+            }
+        }
+        m.states.Add(new StateModel { stateNo = 1, stateName = "東軍", stateColor = "#ff0000" });
+        m.states.Add(new StateModel { stateNo = 2, stateName = "西軍", stateColor = "#0000ff" });
+        return m;
+    }
+
+    public static MapModel Tile(ScinarioModel m, int x, int z)
+    {
+        return m.maps.Find(t => t.fieldPosX == x && t.fieldPosZ == z);
+    }
+
+    public static void AddUnit(ScinarioModel m, int no, int state, int branch, int x, int z, int ap = 16, int attack = 5, int defense = 3, int endurance = 1000)
+    {
+        m.units.Add(new UnitModel { no = no, name = "隊" + no, branchOfArmy = branch, actionPoint = ap, attack = attack, defense = defense, endurance = endurance, fieldPosX = x, fieldPosZ = z, direction = 0, stateNo = state });
+    }
+
+    public static void AddStructure(ScinarioModel m, int no, int modelNo, int state, int x, int z, int direction, bool isCanMove = true, int defense = 3, int endurance = 100)
+    {
+        m.structures.Add(new StructureModel { no = no, modelNo = modelNo, structureName = "陣" + no, fieldPosX = x, fieldPosZ = z, direction = direction, scale = 1, isCanMove = isCanMove, defense = defense, endurance = endurance, stateNo = state });
     }
 
     public const string Content = "CameraCanvas/StateInfoPanel/ActionUnitInfoPanel/Scroll View/Viewport/Content";

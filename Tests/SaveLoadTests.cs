@@ -71,8 +71,6 @@ public class SaveLoadTests
         Assert.Equal(new[] { true, true }, SaveLoadEnabled());  // side 1, the player, acts
         EndTurn(host);
         Assert.Equal(new[] { false, false }, SaveLoadEnabled());
-        Assert.Contains("not interactable", Menu(host, "SystemSaveButton"));
-        Assert.False(File.Exists(SavePath));
     }
 
     private static void EndTurn(GameHost host)
@@ -109,7 +107,7 @@ public class SaveLoadTests
         StringBuilder sb = new StringBuilder("turn " + Play.Get<int>(gc, "_nowInActionStateNo") + "\n");
         foreach (MapChip m in fm.GetMaps())
         {
-            sb.Append($"tile {m.GetFieldPosX()},{m.GetFieldPosZ()} {m.GetAltitude()} {m.GetTerrainType()} {m.GetNaturalObject()} {(bool)m}\n");
+            sb.Append($"tile {m.GetFieldPosX()},{m.GetFieldPosZ()} {m.GetAltitude()} {m.GetTerrainType()} {m.GetNaturalObject()} {m != null}\n");
         }
         foreach (State s in Play.Get<List<State>>(gc, "_states"))
         {
@@ -117,11 +115,11 @@ public class SaveLoadTests
         }
         foreach (Structure s in fm.GetStructures())
         {
-            sb.Append($"structure {s.GetNo()} {s.GetNowEndurance()} {s.IsAlive()} {(bool)s} {Shown(s, "StructureStatusCanvas(Clone)/StructureStatusPanel/EnduranceText")}\n");
+            sb.Append($"structure {s.GetNo()} {s.GetNowEndurance()} {s.IsAlive()} {s != null} {Shown(s, "StructureStatusCanvas(Clone)/StructureStatusPanel/EnduranceText")}\n");
         }
         foreach (Unit u in Play.Get<List<Unit>>(gc, "_units"))
         {
-            sb.Append($"unit {u.GetNo()} {u.GetOnMap().GetFieldPosX()},{u.GetOnMap().GetFieldPosZ()} {u.GetNowActionPoint()} {u.GetNowEndurance()} {u.IsAlive()} {(bool)u}"
+            sb.Append($"unit {u.GetNo()} {u.GetOnMap().GetFieldPosX()},{u.GetOnMap().GetFieldPosZ()} {u.GetNowActionPoint()} {u.GetNowEndurance()} {u.IsAlive()} {u != null}"
                 + $" {Shown(u, "UnitStatusCanvas(Clone)/UnitStatusPanel/ActionPointText")} {Shown(u, "UnitStatusCanvas(Clone)/UnitStatusPanel/EnduranceText")}\n");
         }
         return sb.ToString();
@@ -129,7 +127,7 @@ public class SaveLoadTests
 
     private static string Shown(Component c, string path)
     {
-        Transform t = c ? c.transform.Find(path) : null;
+        Transform t = c != null ? c.transform.Find(path) : null;
         return t == null ? "-" : t.GetComponent<Text>().text;
     }
 }

@@ -169,7 +169,7 @@ public class ScreenTests
         Vector3 expected = Cam.position;
         for (int i = 0; i < 10; i++)
         {
-            expected -= (Cam.right * 10f + Cam.up * 5f) * 0.02f * expected.magnitude / 150f;
+            expected -= (Cam.rotation * Vector3.right * 10f + Cam.rotation * Vector3.up * 5f) * 0.02f * expected.magnitude / 150f;
         }
         host.Execute("drag 100 50");
         Near(expected, Cam.position);

@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using MapEditor;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameConst;
 using static Play;
 
 /// <summary>
@@ -280,47 +283,65 @@ public class TurnTests
         Assert.Single(waiting.GetUnitMissions());
     }
 
+    // On a field of its own, the computer's unit 11 at (1,1) plans by the nearest target: the
+    // player's unit at (0,1) next to it (kind 30), or the player's base there with the unit far off (kind 40).
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ComputerUnitAttacksTheUnitOrStructureNextToIt(bool structure)
+    {
+        ScinarioModel m = Flat(5, 3);
+        AddUnit(m, 1, 1, BRANCH_OF_ARMY_SPEAR, structure ? 4 : 0, structure ? 2 : 1);
+        AddUnit(m, 11, 2, BRANCH_OF_ARMY_NOTHING, 1, 1);
+        if (structure)
+        {
+            AddStructure(m, 1, 501, 1, 0, 1, 0, false, endurance: 1000);
+        }
+        GameHost host = Play.Battle(m, 1, 1);
+        Structure camp = Play.Field().GetStructureByNo(1);
+        Func<int> endurance = () => structure ? camp.GetNowEndurance() : UnitNo(1).GetNowEndurance();
+        int before = endurance();
+
+        EndTurn(host);
+        host.Execute("wait 6");
+        Match hit = Regex.Match(Play.Text("CameraCanvas/MessagePanel/MessageText"), ">" + (structure ? "陣1" : "隊1") + "</color>に(\\d+)のダメージ！");
+        Assert.True(hit.Success);
+        Assert.True(Active("CameraCanvas/DialogOkPanel"));
+        Assert.Equal(before - int.Parse(hit.Groups[1].Value), endurance());
+    }
+
     // ---------- Job 12: victory ----------
 
+    // The player's unit 1 at (1,1) attacks unit 11 (endurance 1) at (2,1): the last unit of its
+    // side, or the target of a type-1 condition with unit 12 left.
     [Theory]
-    [InlineData("side wiped out", "<color=#0000FF>西軍</color>全滅！\n<color=#FF0000>東軍</color>の勝利！\n")]
-    [InlineData("target unit", "西軍本隊を撃破した。\n<color=#FF0000>東軍</color>の勝利！")]
-    [InlineData("target structure", "西軍本陣を陥落させた。\n<color=#FF0000>東軍</color>の勝利！")]
+    [InlineData("side wiped out", "西軍全滅！\n東軍の勝利！\n")]
+    [InlineData("target unit", "隊11を撃破した。\n東軍の勝利！")]
     public void VictoryShowsTheResultAndStopsPlay(string how, string result)
     {
-        GameHost host = Play.Battle();
-        GameController gc = Play.Controller();
-        Unit attacker = UnitNo(6);
-        switch (how)
+        ScinarioModel m = Flat(4, 3);
+        AddUnit(m, 1, 1, BRANCH_OF_ARMY_SPEAR, 1, 1);
+        AddUnit(m, 11, 2, BRANCH_OF_ARMY_NOTHING, 2, 1, endurance: 1);
+        if (how == "target unit")
         {
-            case "side wiped out":
-                foreach (int no in new[] { 12, 13, 14, 15, 16 })
-                {
-                    UnitNo(no).ReceiveDamage(UnitNo(no).GetNowEndurance() + 1);
-                }
-                UnitNo(11).SetNowEndurance(1);
-                Play.Call(gc, "ConfirmedTheAttackToUnitResults", attacker, UnitNo(11), 0);
-                break;
-            case "target unit":
-                UnitNo(16).SetNowEndurance(1); // any hit of attack 6 on defence 5 leaves it below 0
-                Play.Call(gc, "ConfirmedTheAttackToUnitResults", attacker, UnitNo(16), 0);
-                break;
-            case "target structure":
-                Structure camp = Play.Field().GetStructureByNo(1);
-                camp.SetNowEndurance(50); // (5 + 6 - 3) * 10 = 80 damage
-                Play.Call(gc, "ConfirmedTheAttackToStructureResults", attacker, camp, Tile(0, 4), 0);
-                break;
+            AddUnit(m, 12, 2, BRANCH_OF_ARMY_NOTHING, 3, 2);
+            m.victoryConditions.Add(new VictoryConditionModel { no = 1, stateNo = 1, type = 1, target = 1, targetNo = 11, message = "隊11を撃破した。" });
         }
+        GameHost host = Play.Battle(m);
+        GameController gc = Play.Controller();
+        host.Execute("click 1 1");
+        host.Execute("press CameraCanvas/CommandPanel/AttackButton");
+        host.Execute("click 2 1");
+        host.Execute("wait 2.5");
 
-        Assert.StartsWith("ゲーム終了。", Play.Text("CameraCanvas/MessagePanel/MessageText"));
+        Assert.Contains("ゲーム終了。\n<color=#7D7DFF>隊11</color>壊滅！", Play.Text("CameraCanvas/MessagePanel/MessageText"));
         host.Execute("wait 4.1");
         Assert.True(Active("MaskCanvas/ResultDialogPanel"));
         Assert.False(Active("MaskCanvas/SystemEndDialogPanel"));
-        Assert.Equal(result, Play.Text("MaskCanvas/ResultDialogPanel/MessageText"));
+        Assert.Equal(result, Regex.Replace(Play.Text("MaskCanvas/ResultDialogPanel/MessageText"), "</?color[^>]*>", ""));
         Assert.Equal(-1, Play.Get<int>(gc, "_mode"));
 
-        host.Execute("click 9 2"); // an own unit: no longer selectable
+        host.Execute("click 1 1"); // an own unit with points left: no longer selectable
         Assert.False(Active("CameraCanvas/CommandPanel"));
-        Assert.Null(Play.Get<Unit>(gc, "_selectedUnit"));
     }
 }

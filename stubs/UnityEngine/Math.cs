@@ -228,7 +228,6 @@ namespace UnityEngine
 
         static int B(float f) => (int)MathF.Round(Mathf.Clamp01(f) * 255f);
         public static string ToHtmlStringRGB(Color c) => $"{B(c.r):X2}{B(c.g):X2}{B(c.b):X2}";
-        public static string ToHtmlStringRGBA(Color c) => $"{B(c.r):X2}{B(c.g):X2}{B(c.b):X2}{B(c.a):X2}";
     }
 
     public static class Mathf

@@ -28,7 +28,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
         public override int GetHashCode() => id;
 
@@ -43,7 +42,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Clone(original, null, false, null, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
 

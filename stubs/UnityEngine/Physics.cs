@@ -59,16 +59,14 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
     }
 
     public abstract class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         // Distance along the (unit) ray to the entry point; rays starting inside do not hit.
-        internal abstract bool Intersect(Ray ray, out float distance, out Vector3 normal);
+        internal abstract bool Intersect(Ray ray, out float distance);
     }
 
     public class BoxCollider : Collider
@@ -76,9 +74,9 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
-        internal override bool Intersect(Ray ray, out float distance, out Vector3 normal)
+        internal override bool Intersect(Ray ray, out float distance)
         {
-            distance = 0; normal = Vector3.zero;
+            distance = 0;
             Transform t = transform;
             // In local space the ray is o + s*d with the same parameter s as the world distance.
             Vector3 o = t.InverseTransformPoint(ray.origin) - center;
@@ -98,10 +96,6 @@ namespace UnityEngine
             }
             if (axis < 0 || tmin < 0) return false;
             distance = tmin;
-            float sign = (axis == 0 ? d.x : axis == 1 ? d.y : d.z) > 0 ? -1 : 1;
-            Vector3 n = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
-            Vector3 s = t.lossyScale;
-            normal = (t.rotation * new Vector3(n.x / s.x, n.y / s.y, n.z / s.z)).normalized;
             return true;
         }
     }
@@ -125,8 +119,8 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << g.layer)) == 0 || !g.activeInHierarchy) continue;
                 foreach (var c in g.components)
-                    if (c is Collider col && col.enabled && col.Intersect(ray, out float d, out Vector3 n) && d <= maxDistance)
-                        hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = col });
+                    if (c is Collider col && col.Intersect(ray, out float d) && d <= maxDistance)
+                        hits.Add(new RaycastHit { point = ray.GetPoint(d), distance = d, collider = col });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();

@@ -9,15 +9,11 @@ namespace UnityEngine
         public static Shader Find(string name) => new Shader { name = name };
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 
     public class Material : Object
@@ -25,13 +21,12 @@ namespace UnityEngine
         internal Renderer owner;
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public Shader shader { get; set; }
 
-        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
+        public Material(Shader shader) { name = shader?.name ?? ""; }
         public Material(Material source)
         {
             if (source == null) return;
-            name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader;
+            name = source.name; color = source.color; mainTexture = source.mainTexture;
         }
     }
 

@@ -81,17 +81,8 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
         float min = 0, max = 1, val;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float value { get => val; set => Set(value); }
-        void Set(float v)
-        {
-            v = Mathf.Clamp(v, min, max);
-            if (v.Equals(val)) return;
-            val = v;
-            onValueChanged.Invoke(v);
-        }
+        public float value { get => val; set => val = Mathf.Clamp(value, min, max); }
     }
 
     public class Dropdown : Selectable
