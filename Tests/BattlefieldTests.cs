@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using MapEditor;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static GameConst;
@@ -25,7 +23,7 @@ public class BattlefieldTests
     [Fact]
     public void SetupBuildsTheBattlefieldAndTheFirstSideActsAfterThreeSeconds()
     {
-        Start("00_Default.scsin", 2.9f);
+        Begin(Play.Opening(), "00_Default.scsin", 1, new int[0], 2.9f);
         ScinarioModel model = new ScinarioManager().GetScinarioDataFromFile(Application.dataPath + "/Resources/Scinario/00_Default.scsin");
         Assert.False(Button("CameraCanvas/StateActionEndButton").interactable);
 
@@ -448,20 +446,6 @@ public class BattlefieldTests
 
     // ---- helpers
 
-    private static GameHost Start(string file, float seconds)
-    {
-        GameHost host = Play.Opening();
-        GameController.SetScinarioFile(file);
-        GameController.ClearPlayerState();
-        GameController.AddPlayerState(1);
-        GameController.AddPlayerState(2);
-        GameController.SetStartPlayerState(1);
-        SceneManager.LoadScene("MainScene");
-        Engine.Run(seconds);
-        host.Execute("show");
-        return host;
-    }
-
     private static List<Unit> Units()
     {
         return Play.Get<List<Unit>>(Play.Controller(), "_units");
@@ -485,11 +469,6 @@ public class BattlefieldTests
     private static string[] StructureTexts()
     {
         return Enumerable.Range(1, 6).Select(i => Plain(Play.Text(FieldInfo + "StructureText" + i))).ToArray();
-    }
-
-    private static string Plain(string text)
-    {
-        return Regex.Replace(text, "</?color[^>]*>", "");
     }
 
     /// <summary>

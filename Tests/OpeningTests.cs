@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -56,12 +55,11 @@ public class OpeningTests
         host.Execute("wait 3.1");
 
         Assert.Equal(12, Play.Field().GetFieldSizeX());  // 00_Default.scsin's fieldWidth
-        Assert.Contains("西軍の行動。", Plain(Play.Text("CameraCanvas/MessagePanel/MessageText")));
+        Assert.Contains("西軍の行動。", Play.Plain(Play.Text("CameraCanvas/MessagePanel/MessageText")));
         Button end = GameHost.FindPath("CameraCanvas/StateActionEndButton").GetComponent<Button>();
         Assert.True(end.interactable);  // 西軍 is the player
-        host.Execute("press CameraCanvas/StateActionEndButton");
-        host.Execute("press CameraCanvas/DialogOkCancelPanel/OkButton");
-        Assert.Contains("東軍の行動開始。", Plain(Play.Text("CameraCanvas/MessagePanel/MessageText")));
+        Play.EndTurn(host);
+        Assert.Contains("東軍の行動開始。", Play.Plain(Play.Text("CameraCanvas/MessagePanel/MessageText")));
         Assert.False(end.interactable);  // 東軍 is played by the computer
     }
 
@@ -127,11 +125,6 @@ public class OpeningTests
     private static List<string> Options(string name)
     {
         return Drop(name).options.Select(o => o.text).ToList();
-    }
-
-    private static string Plain(string text)
-    {
-        return Regex.Replace(text, "<[^>]+>", "");
     }
 }
 

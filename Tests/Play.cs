@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using MapEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -29,7 +30,7 @@ public static class Play
     /// </summary>
     public static GameHost Battle(string scinario = "00_Default.scsin", int startState = 1, params int[] playerStates)
     {
-        return Begin(Opening(), scinario, startState, playerStates);
+        return Begin(Opening(), scinario, startState, playerStates, 3.1f);
     }
 
     /// <summary>
@@ -39,10 +40,13 @@ public static class Play
     {
         GameHost host = Opening();
         File.WriteAllText(Path.Combine(Application.dataPath, "Resources", "Scinario", "test.scsin"), JsonUtility.ToJson(model));
-        return Begin(host, "test.scsin", startState, playerStates);
+        return Begin(host, "test.scsin", startState, playerStates, 3.1f);
     }
 
-    private static GameHost Begin(GameHost host, string scinario, int startState, int[] playerStates)
+    /// <summary>
+    /// Starts the battle screen from the opening and runs the given seconds.
+    /// </summary>
+    public static GameHost Begin(GameHost host, string scinario, int startState, int[] playerStates, float seconds)
     {
         GameController.SetScinarioFile(scinario);
         GameController.ClearPlayerState();
@@ -52,7 +56,7 @@ public static class Play
         }
         GameController.SetStartPlayerState(startState);
         SceneManager.LoadScene("MainScene");
-        Engine.Run(3.1f);
+        Engine.Run(seconds);
         host.Execute("show");
         return host;
     }
@@ -88,6 +92,23 @@ public static class Play
     public static void AddStructure(ScinarioModel m, int no, int modelNo, int state, int x, int z, int direction, bool isCanMove = true, int defense = 3, int endurance = 100)
     {
         m.structures.Add(new StructureModel { no = no, modelNo = modelNo, structureName = "陣" + no, fieldPosX = x, fieldPosZ = z, direction = direction, scale = 1, isCanMove = isCanMove, defense = defense, endurance = endurance, stateNo = state });
+    }
+
+    /// <summary>
+    /// Ends the acting side's turn with 行動完了 and OK.
+    /// </summary>
+    public static void EndTurn(GameHost host)
+    {
+        host.Execute("press CameraCanvas/StateActionEndButton");
+        host.Execute("press CameraCanvas/DialogOkCancelPanel/OkButton");
+    }
+
+    /// <summary>
+    /// The text without its colour tags.
+    /// </summary>
+    public static string Plain(string text)
+    {
+        return Regex.Replace(text, "</?color[^>]*>", "");
     }
 
     public const string Content = "CameraCanvas/StateInfoPanel/ActionUnitInfoPanel/Scroll View/Viewport/Content";

@@ -73,12 +73,6 @@ public class SaveLoadTests
         Assert.Equal(new[] { false, false }, SaveLoadEnabled());
     }
 
-    private static void EndTurn(GameHost host)
-    {
-        host.Execute("press CameraCanvas/StateActionEndButton");
-        host.Execute("press CameraCanvas/DialogOkCancelPanel/OkButton");
-    }
-
     /// <summary>
     /// Opens the system menu if it is closed and presses one of its buttons.
     /// </summary>

@@ -50,8 +50,7 @@ public class ScreenTests
         Assert.Equal(before, Cam.position);
         Assert.Null(Play.Get<Unit>(gc, "_selectedUnit"));
 
-        host.Execute("press CameraCanvas/StateActionEndButton");
-        host.Execute("press CameraCanvas/DialogOkCancelPanel/OkButton");
+        Play.EndTurn(host);
         Unit acting = Play.Get<Unit>(gc, "_selectedUnit");
         Assert.Equal(11, acting.GetNo());
         host.Execute("press " + Content + "/UnitPanel(Clone)#3"); // 西軍槍隊 (13)
@@ -103,8 +102,7 @@ public class ScreenTests
     {
         GameHost host = Play.Battle("00_Default.scsin", 1, 1);
         host.Execute("press CameraCanvas/ShowFixedButton");
-        host.Execute("press CameraCanvas/StateActionEndButton");
-        host.Execute("press CameraCanvas/DialogOkCancelPanel/OkButton");
+        Play.EndTurn(host);
         host.Execute("wait 10");
         Near(_defaultCamera, Cam.position);
     }

@@ -47,12 +47,6 @@ public class TurnTests
         throw new Xunit.Sdk.XunitException("not done within " + seconds + " s");
     }
 
-    private static void EndTurn(GameHost host)
-    {
-        host.Execute("press CameraCanvas/StateActionEndButton");
-        host.Execute("press CameraCanvas/DialogOkCancelPanel/OkButton");
-    }
-
     // ---------- Job 10: end of turn ----------
 
     [Theory]
@@ -338,7 +332,7 @@ public class TurnTests
         host.Execute("wait 4.1");
         Assert.True(Active("MaskCanvas/ResultDialogPanel"));
         Assert.False(Active("MaskCanvas/SystemEndDialogPanel"));
-        Assert.Equal(result, Regex.Replace(Play.Text("MaskCanvas/ResultDialogPanel/MessageText"), "</?color[^>]*>", ""));
+        Assert.Equal(result, Plain(Play.Text("MaskCanvas/ResultDialogPanel/MessageText")));
         Assert.Equal(-1, Play.Get<int>(gc, "_mode"));
 
         host.Execute("click 1 1"); // an own unit with points left: no longer selectable

@@ -78,26 +78,15 @@ public class FieldManager : MonoBehaviour
     /// </summary>
     public Vector3 GetFieldCenterPosition()
     {
-        bool isFound = false;
-        float minX = 0f, maxX = 0f, minZ = 0f, maxZ = 0f;
+        // マスが無ければ MaxValue と MinValue が打ち消し合い、中心は原点になる
+        float minX = float.MaxValue, maxX = float.MinValue, minZ = float.MaxValue, maxZ = float.MinValue;
         foreach (MapChip map in _maps)
         {
             Vector3 p = map.GetMyPoint();
-            if (isFound)
-            {
-                minX = Mathf.Min(minX, p.x);
-                maxX = Mathf.Max(maxX, p.x);
-                minZ = Mathf.Min(minZ, p.z);
-                maxZ = Mathf.Max(maxZ, p.z);
-            }
-            else
-            {
-                minX = p.x;
-                maxX = p.x;
-                minZ = p.z;
-                maxZ = p.z;
-            }
-            isFound = true;
+            minX = Mathf.Min(minX, p.x);
+            maxX = Mathf.Max(maxX, p.x);
+            minZ = Mathf.Min(minZ, p.z);
+            maxZ = Mathf.Max(maxZ, p.z);
         }
         return new Vector3((minX + maxX) / 2f, GameConst.MAP_START_Y, (minZ + maxZ) / 2f);
     }
