@@ -317,6 +317,9 @@ public class BattlefieldTests
         Assert.Equal(16 - 5, a.GetNowActionPoint());
         Assert.StartsWith("隊1に" + taken + "のダメージ！\n隊11に" + dealt + "のダメージ！\n隊1が隊11に攻撃！\n", Message());
         Assert.Equal("耐久：" + (1000 - dealt) + " / 1000", d.transform.Find("UnitStatusCanvas(Clone)/UnitStatusPanel/EnduranceText").GetComponent<Text>().text);
+        // Damage that leaves exactly 0 endurance destroys the unit.
+        Assert.Equal(0, d.ReceiveDamage(d.GetNowEndurance()));
+        Assert.False(d.IsAlive());
     }
 
     // Cavalry with attack 41 always charges through: GetRandomInt(1, 100) < 20 + 41 * 2.
@@ -391,21 +394,32 @@ public class BattlefieldTests
         ScinarioModel m = Flat(5, 5);
         AddUnit(m, 1, 1, BRANCH_OF_ARMY_SPEAR, 2, 3, attack: 5);
         AddUnit(m, 11, 2, 0, 4, 0);
-        AddStructure(m, 1, 501, 2, 2, 2, 0, false, defense: 3, endurance: 100);
+        AddStructure(m, 1, 501, 2, 2, 2, 0, false, defense: 3, endurance: 140);
         GameHost host = Battle(m);
         Unit a = UnitAt(2, 3);
         Structure s = Play.Field().GetStructureByNo(1);
         // (CertainDamageValue + attack - defence) * 10, no random factor
         const int damage = (5 + 5 - 3) * 10;
-        Attack(host, "2 3", "AttackButton", "2 2", 2.5f);
-        Assert.Equal(100 - damage, s.GetNowEndurance());
-        Assert.Equal("耐久：" + (100 - damage) + " / 100", Play.Text("501(Clone)/StructureStatusCanvas(Clone)/StructureStatusPanel/EnduranceText"));
+        // Choosing a target: the pointer on the structure with no tile beneath it (moved off the
+        // field) lights nothing and throws nothing.
+        host.Execute("click 2 3");
+        host.Execute("press " + Cmd + "AttackButton");
+        Vector3 place = s.transform.position;
+        s.transform.position = place + new Vector3(-100f, 0f, 0f);
+        Engine.pointer = Camera.main.WorldToScreenPoint(s.transform.position);
+        Assert.DoesNotContain("[Exception]", Console(Engine.Step));
+        s.transform.position = place;
+        host.Execute("click 2 2");
+        host.Execute("wait 2.5");
+        host.Execute("click 0 0");
+        Assert.Equal(140 - damage, s.GetNowEndurance());
+        Assert.Equal("耐久：" + (140 - damage) + " / 140", Play.Text("501(Clone)/StructureStatusCanvas(Clone)/StructureStatusPanel/EnduranceText"));
         Assert.StartsWith("陣1に" + damage + "のダメージ！\n隊1が陣1に攻撃！\n", Message());
         Assert.Equal(16 - 5, a.GetNowActionPoint());
 
-        Attack(host, "2 3", "AttackButton", "2 2", 2.5f);
+        Attack(host, "2 3", "AttackButton", "2 2", 2.5f); // leaves exactly 0
         Assert.False(s.IsAlive());
-        Assert.Equal("耐久：0 / 100", Play.Text("501(Clone)/StructureStatusCanvas(Clone)/StructureStatusPanel/EnduranceText"));
+        Assert.Equal("耐久：0 / 140", Play.Text("501(Clone)/StructureStatusCanvas(Clone)/StructureStatusPanel/EnduranceText"));
         Assert.StartsWith("陣1壊滅！\n陣1に" + damage + "のダメージ！\n", Message());
         Assert.False(s == null);
         host.Execute("wait 3");

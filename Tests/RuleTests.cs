@@ -44,6 +44,10 @@ public class RuleTests
         // Not a neighbour: the same tile, or two rows away.
         Assert.Equal(-1, GameUtility.GetToMapDirectionByMapChip(me, me));
         Assert.Equal(-1, GameUtility.GetToMapDirectionByMapChip(me, field.GetMapByPos(x, z + 2)));
+        // Gathering twice round (a scale-3 structure's tiles) reaches all 19 tiles within 2 steps.
+        List<Vector2Int> area = GameUtility.AddAroundPosNoDuplicat(x, z, 2, new List<Vector2Int>());
+        Assert.Equal(19, area.Count);
+        Assert.All(area, p => Assert.InRange(GameUtility.GetMapDistance(x, z, p.x, p.y), 0, 2));
     }
 
     // Expected = fewest steps over GetAroundPos neighbours (counted on the grid); each row takes one
@@ -90,7 +94,33 @@ public class RuleTests
             Assert.Equal(angle, GameUtility.GetVector3ByCardinalDirections(code).y, 2);
             Assert.Equal(angle, GameUtility.GetAngleFromCardinal(code));
             Assert.Equal((code + 3) % 6, GameUtility.GetOppositeSide(code));
+            // The hex-side shift: x = ±2.525 * cos 30° on the slanting sides.
+            Assert.Equal(code % 3 == 0 ? 0f : code < 3 ? 2.1865f : -2.1865f, GameUtility.GetShiftHexSideByDirection(code).x, 3);
         }
+    }
+
+    // The target side facing me comes first, then the nearer of its two neighbours: a bearing of
+    // -130° lies nearer side 3 (-180°) than side 5, and -80° nearer side 4 (-120°) than side 0.
+    [Theory]
+    [InlineData(-130f, 4, 3)]
+    [InlineData(-80f, 5, 4)]
+    public void HexSidePriorityPutsTheNearerNeighbourSecond(float bearing, int first, int second)
+    {
+        Vector3 me = new Vector3(Mathf.Sin(bearing * Mathf.Deg2Rad), 0f, Mathf.Cos(bearing * Mathf.Deg2Rad)) * 10f;
+        List<int> priority = GameUtility.GetHexSidePriority(me, Vector3.zero);
+        Assert.Equal(new[] { first, second }, priority.GetRange(0, 2));
+    }
+
+    // Calls in quick succession draw from the running generator; no clock reseed repeats a value.
+    [Fact]
+    public void RandomIntsInQuickSuccessionDiffer()
+    {
+        var drawn = new HashSet<int>();
+        for (int i = 0; i < 20; i++)
+        {
+            drawn.Add(GameUtility.GetRandomInt(0, 1000000));
+        }
+        Assert.True(drawn.Count > 10);
     }
 
     // ----- move costs -----
@@ -157,6 +187,8 @@ public class RuleTests
             MapChip to = field.GetMapToDirection(from, blockedSide);
             Assert.Equal(-1, field.GetMapHexSideMoveCost(unit, from, to));
             Assert.Equal(-1, field.GetMapHexSideMoveCost(unit, to, from));
+            // Seen from the structure, the blocked side is its own side 0.
+            Assert.Equal(0, s.GetDirectionGrobalToLocal(blockedSide));
         }
     }
 

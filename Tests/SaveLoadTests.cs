@@ -92,7 +92,8 @@ public class SaveLoadTests
     }
 
     /// <summary>
-    /// Whose turn, the field, sides, structures and units with what their status panels show.
+    /// Whose turn, the field, sides, structures and units with what their status panels show and
+    /// their missions.
     /// </summary>
     private static string Snapshot()
     {
@@ -114,7 +115,8 @@ public class SaveLoadTests
         foreach (Unit u in Play.Get<List<Unit>>(gc, "_units"))
         {
             sb.Append($"unit {u.GetNo()} {u.GetOnMap().GetFieldPosX()},{u.GetOnMap().GetFieldPosZ()} {u.GetNowActionPoint()} {u.GetNowEndurance()} {u.IsAlive()} {u != null}"
-                + $" {Shown(u, "UnitStatusCanvas(Clone)/UnitStatusPanel/ActionPointText")} {Shown(u, "UnitStatusCanvas(Clone)/UnitStatusPanel/EnduranceText")}\n");
+                + $" {Shown(u, "UnitStatusCanvas(Clone)/UnitStatusPanel/ActionPointText")} {Shown(u, "UnitStatusCanvas(Clone)/UnitStatusPanel/EnduranceText")}"
+                + $" {string.Join(" ", u.GetUnitMissions().Select(um => um.GetNo() + ":" + um.GetMissionType() + "@" + um.GetTargetPosX() + "," + um.GetTargetPosZ()))}\n");
         }
         return sb.ToString();
     }

@@ -211,6 +211,10 @@ public class ScreenTests
         controller.SettPosition(new Vector3(795f, 100f, 0f));
         host.Execute("drag -500 0");
         Assert.InRange(Cam.position.x, 800f - 0.2f * new Vector3(800f, 100f, 0f).magnitude / 150f, 800f);
+        // from outside the range a pan back toward it goes through
+        controller.SettPosition(new Vector3(900f, 100f, 0f));
+        host.Execute("drag 500 0");
+        Assert.True(Cam.position.x < 900f);
 
         // looking at the sky: the orbit centre is the field centre
         controller.PositionReset();

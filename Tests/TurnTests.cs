@@ -279,10 +279,12 @@ public class TurnTests
 
     // On a field of its own, the computer's unit 11 at (1,1) plans by the nearest target: the
     // player's unit at (0,1) next to it (kind 30), or the player's base there with the unit far off (kind 40).
+    // The seed makes the unit pick the attack type given.
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void ComputerUnitAttacksTheUnitOrStructureNextToIt(bool structure)
+    [InlineData(false, ACTION_ATTACK_TYPE_NOMAL, 1)]
+    [InlineData(false, ACTION_ATTACK_TYPE_ALLOUT, 3)]
+    [InlineData(true, ACTION_ATTACK_TYPE_NOMAL, 1)]
+    public void ComputerUnitAttacksTheUnitOrStructureNextToIt(bool structure, int attackType, int seed)
     {
         ScinarioModel m = Flat(5, 3);
         AddUnit(m, 1, 1, BRANCH_OF_ARMY_SPEAR, structure ? 4 : 0, structure ? 2 : 1);
@@ -296,12 +298,22 @@ public class TurnTests
         Func<int> endurance = () => structure ? camp.GetNowEndurance() : UnitNo(1).GetNowEndurance();
         int before = endurance();
 
+        UnityEngine.Random.InitState(seed);
         EndTurn(host);
         host.Execute("wait 6");
         Match hit = Regex.Match(Play.Text("CameraCanvas/MessagePanel/MessageText"), ">" + (structure ? "陣1" : "隊1") + "</color>に(\\d+)のダメージ！");
         Assert.True(hit.Success);
         Assert.True(Active("CameraCanvas/DialogOkPanel"));
         Assert.Equal(before - int.Parse(hit.Groups[1].Value), endurance());
+        // KeepingActionTime is spent once; an all-out attack spends the rest after its damage,
+        // which the 11 points left raise by 11 / 5 = 2: (5 + 5 - 3) * 10 * (0.5-1.5 + 2).
+        Unit attacker = UnitNo(11);
+        Assert.Equal(attackType, attacker.GetAttackType());
+        Assert.Equal(attackType == ACTION_ATTACK_TYPE_ALLOUT ? 0 : 16 - 5, attacker.GetNowActionPoint());
+        if (attackType == ACTION_ATTACK_TYPE_ALLOUT)
+        {
+            Assert.InRange(int.Parse(hit.Groups[1].Value), 175, 245);
+        }
     }
 
     // ---------- Job 12: victory ----------

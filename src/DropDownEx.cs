@@ -108,7 +108,8 @@ public class DropDownEx : MonoBehaviour
     {
         string[] keys = new string[_options.Count];
         _options.Keys.CopyTo(keys, 0);
-        return keys[index];
+        // No option at the index (none added yet) gives null.
+        return index < keys.Length ? keys[index] : null;
     }
 
     /// <summary>

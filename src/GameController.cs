@@ -585,9 +585,7 @@ public class GameController : MonoBehaviour
             {
                 MapChip selectMap3 = _fieldManager.SelectMap(ray);
                 Structure structure = _fieldManager.GetStructureOnMouse(ray);
-                // Structure highlighting happens before the null check on selectMap3. With the
-                // pointer off the map, a non-null structure would dereference a null tile.
-                if (structure != null && selectMap3._workCanAttack)
+                if (structure != null && selectMap3 != null && selectMap3._workCanAttack)
                 {
                     structure.SetIsSelect(true);
                 }
@@ -903,19 +901,19 @@ public class GameController : MonoBehaviour
                             ap_AttackTargetUnit.UnitToBeAttackedEnd(_selectedUnit);
 
                             // DoNonPlayerUnitActionStart has already spent KeepingActionTime for
-                            // this attack, so the attack costs twice here.
-                            int spendActionPoint2 = KeepingActionTime;
+                            // this attack, so only an all-out attack spends the rest, after the
+                            // damage that its remaining points raise.
+                            int spendActionPoint2 = 0;
                             if (_selectedUnit.GetAttackType() == 1)
                             {
                                 spendActionPoint2 = _selectedUnit.GetNowActionPoint();
                             }
 
-                            //行動ポイント削減
-                            _selectedUnit.SpendActionPoint(spendActionPoint2);
-
-
                             //攻撃結果の確定
                             ConfirmedTheAttackToUnitResults(_selectedUnit, ap_AttackTargetUnit, _selectedUnit.GetAttackType());
+
+                            //行動ポイント削減
+                            _selectedUnit.SpendActionPoint(spendActionPoint2);
                             //遠距離攻撃状態ではないか
                             if (_selectedUnit.IsCloseAttack())
                             {
@@ -941,8 +939,8 @@ public class GameController : MonoBehaviour
                         {
                             Structure ap_AttackTargetStructure = ap.GetAttackTargetStructure();
 
-                            //行動ポイント削減
-                            int spendActionPoint2 = KeepingActionTime;
+                            //行動ポイント削減（KeepingActionTimeはDoNonPlayerUnitActionStartで削減済み）
+                            int spendActionPoint2 = 0;
                             if (_selectedUnit.GetAttackType() == 1)
                             {
                                 spendActionPoint2 = _selectedUnit.GetNowActionPoint();
@@ -4267,6 +4265,7 @@ public class GameController : MonoBehaviour
     private UnitMissionModel ConvertSaveToUnitMissionModel(SaveUnitMissionModel summ)
     {
         UnitMissionModel umm = new UnitMissionModel();
+        umm.no = summ.no;
         umm.missionType = summ.missionType;
         umm.targetType = summ.targetType;
         umm.targetNo = summ.targetNo;

@@ -252,11 +252,11 @@ public static class GameUtility
         float l2 = l_z * l_z;
         float ll = l + l2;
         float wrk = -(l_x * (from.x - p.x) + l_z * (from.z - p.z));
-        // A projection before the start uses the distance to from, and one past the end uses the
+        // A projection at or before the start uses the distance to from, and one past the end uses the
         // distance to to. Between them the cross product gives the perpendicular distance.
         // Example: p (1,0,1) on from (0,0,0) to (2,0,0) gives ll 4, wrk 2, n -2 and a distance of
         // 1.
-        if (wrk < 0) {
+        if (wrk <= 0) {
             dis = (from.x - p.x) * (from.x - p.x) + ((from.z - p.z) * (from.z - p.z));
         } else if (wrk > ll) {
             dis = (to.x - p.x) * (to.x - p.x) + (to.z - p.z) * (to.z - p.z);
@@ -466,9 +466,6 @@ public static class GameUtility
     /// <param name="min">Minimum.</param>
     /// <param name="max">Max.</param>
     public static int GetRandomInt(int min, int max) {
-        // The generator is reseeded from the current millisecond on every call, so two calls in
-        // the same millisecond return the same value.
-        Random.InitState(System.DateTime.Now.Millisecond);
         // Unity's int Range excludes max, so the +1 makes max reachable. Example: (0, 1) returns 0
         // or 1.
         return Random.Range(min, max + 1);
@@ -541,13 +538,11 @@ public static class GameUtility
         foreach (Vector2Int i in GetAroundPos(x, y)) {
             if (!p.Contains(i)) p.Add(i);
 
-            // count drops by one after each neighbour. Later neighbours in the same loop therefore
-            // recurse with a smaller count, and recursion stops once it reaches 0.
-            count--;
-            if (count > 0) {
+            // Each neighbour recurses with one less count, and recursion stops once it reaches 0.
+            if (count > 1) {
                 int ax = i.x;
                 int ay = i.y;
-                AddAroundPosNoDuplicat(ax, ay, count, p);
+                AddAroundPosNoDuplicat(ax, ay, count - 1, p);
             }
         }
         return p;
@@ -1258,7 +1253,6 @@ public static class GameUtility
         // meから見てtargetがどのくらい回転しているか求める
         float angle = GeAngleWithNothAsZero(target, me);
         // The random value breaks ties on the two-digit border codes and at exact sector angles.
-        // GetRandomInt reseeds Unity's shared generator on every call.
         int rnd = GetRandomInt(0, 1);
 
         // A toward value outside the listed codes returns an empty list.
@@ -1278,10 +1272,10 @@ public static class GameUtility
                 }
                 break;
             case 1:
-                if (angle < 60f || (angle == 0f && rnd == 0)) {
+                if (angle < 60f || (angle == 60f && rnd == 0)) {
                     priority = new List<int> { 1, 0, 2, 5, 3, 4 };
                 }
-                if (angle > 60f || (angle == 0f && rnd == 1)) {
+                if (angle > 60f || (angle == 60f && rnd == 1)) {
                     priority = new List<int> { 1, 2, 0, 3, 5, 4 };
                 }
                 break;
@@ -1323,10 +1317,10 @@ public static class GameUtility
                 }
                 break;
             case 4:
-                if (angle < -150f || (angle == -150f && rnd == 0)) {
+                if (angle < -120f || (angle == -120f && rnd == 0)) {
                     priority = new List<int> { 4, 3, 5, 2, 0, 1 };
                 }
-                if (angle > -150f || (angle == -150f && rnd == 1)) {
+                if (angle > -120f || (angle == -120f && rnd == 1)) {
                     priority = new List<int> { 4, 5, 3, 0, 2, 1 };
                 }
                 break;
@@ -1338,10 +1332,10 @@ public static class GameUtility
                 }
                 break;
             case 5:
-                if (angle < -90f || (angle == -90f && rnd == 0)) {
+                if (angle < -60f || (angle == -60f && rnd == 0)) {
                     priority = new List<int> { 5, 4, 0, 3, 1, 2 };
                 }
-                if (angle > -90f || (angle == -90f && rnd == 1)) {
+                if (angle > -60f || (angle == -60f && rnd == 1)) {
                     priority = new List<int> { 5, 0, 4, 1, 3, 2 };
                 }
                 break;
@@ -1379,13 +1373,13 @@ public static class GameUtility
                 break;
             case 1:
                 // 1であるのでRED
-                x = 2.525f * Mathf.Cos(30f);
-                z = -(2.525f / Mathf.Sin(30)); // arccos(2.525 / ((2√3)/3))
+                x = 2.525f * Mathf.Cos(30f * Mathf.Deg2Rad);
+                z = -(2.525f / Mathf.Sin(30f * Mathf.Deg2Rad)); // arccos(2.525 / ((2√3)/3))
                 break;
             case 2:
                 // 2であるのでCYAN
-                x = 2.525f * Mathf.Cos(30f);
-                z = 2.525f / Mathf.Sin(30f);
+                x = 2.525f * Mathf.Cos(30f * Mathf.Deg2Rad);
+                z = 2.525f / Mathf.Sin(30f * Mathf.Deg2Rad);
                 break;
             case 3:
                 // 3であるので下方向からはGREEN
@@ -1393,13 +1387,13 @@ public static class GameUtility
                 break;
             case 4:
                 // 4であるのでYELLOW
-                x = -2.525f * Mathf.Cos(30f);
-                z = 2.525f / Mathf.Sin(30f);
+                x = -2.525f * Mathf.Cos(30f * Mathf.Deg2Rad);
+                z = 2.525f / Mathf.Sin(30f * Mathf.Deg2Rad);
                 break;
             case 5:
                 // 5であるのでMAGENTA
-                x = -2.525f * Mathf.Cos(30f);
-                z = -(2.525f / Mathf.Sin(30f));
+                x = -2.525f * Mathf.Cos(30f * Mathf.Deg2Rad);
+                z = -(2.525f / Mathf.Sin(30f * Mathf.Deg2Rad));
                 break;
             default:
                 break;

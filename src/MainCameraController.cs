@@ -195,10 +195,10 @@ public class MainCameraController : MonoBehaviour
                 this.transform.Translate(-movement * Time.deltaTime * _moveSpeed); // *時間で移動スピード速く
 
                 //座標範囲内に入っていない場合は元に座標に戻す
-                if (!IsWithinXYZRange(this.transform.position))
+                if (!IsWithinXYZRange(this.transform.position) && IsWithinXYZRange(preCameraPos))
                 {
-                    // Out-of-range moves are undone as a whole rather than clamped, so the camera
-                    // stops at the last valid spot.
+                    // A move that leaves the range is undone as a whole rather than clamped, so the
+                    // camera stops at the last valid spot. From outside the range it pans freely.
                     this.transform.position = preCameraPos;
                 }
             }

@@ -359,10 +359,10 @@ public class Structure : MonoBehaviour
 				break;
 		}
 
-		// Adds the offset rather than subtracting it, the same as GetDirectionLocalToGrobal. A
-		// single -6 wraps only sums below 12.
-		int ans = localDirection;
-		ans += grobalDirection;
+		// Subtracts the offset that GetDirectionLocalToGrobal adds; the +6 keeps the sum at 0 or
+		// above, and a single -6 wraps it back below 6.
+		int ans = grobalDirection + 6;
+		ans -= localDirection;
 
 		if (ans >= 6)
 		{
@@ -449,11 +449,11 @@ public class Structure : MonoBehaviour
 	public int ReceiveDamage(int damage)
 	{
 
-		// Destruction fires only when endurance goes below zero. A hit that leaves exactly 0 keeps
-		// the structure alive. Calling again after destruction starts a second destroy coroutine.
+		// Destruction fires once endurance reaches zero. Calling again after destruction starts a
+		// second destroy coroutine.
 		_nowEndurance -= damage;
 
-		if (_nowEndurance < 0)
+		if (_nowEndurance <= 0)
 		{
 			_nowEndurance = 0;
 			destruction();
@@ -480,9 +480,11 @@ public class Structure : MonoBehaviour
 		StartCoroutine(GameUtility.DelayMethod(2.5f, () =>
 		{
 			Destroy(e);
-			// Resets to normal after 2.5 s even if destruction has started meanwhile, which would
-			// overwrite STATUS_WAY_TO_CLLAPSE.
-			_status = STATUS_NOMAL;
+			// Resets to normal after 2.5 s unless destruction has started meanwhile.
+			if (_status == STATUS_TO_BE_ATTACKED)
+			{
+				_status = STATUS_NOMAL;
+			}
 
 		}));
 

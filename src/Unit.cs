@@ -699,8 +699,7 @@ public class Unit : MonoBehaviour
      */
     public void FaceToDirectionToMap(MapChip map)
     {
-        // Assigns a position difference directly as Euler angles.
-        this.transform.localEulerAngles = map.GetMyPoint() - this._map.GetMyPoint(); 
+        this.transform.localEulerAngles = GameUtility.GetAngleByInt(GameUtility.GetToMapDirectionByMapChip(this._map, map));
     }
 
     /**
@@ -814,9 +813,9 @@ public class Unit : MonoBehaviour
     {
 
         _nowEndurance -= damage;
-        // The check is strictly below zero, so damage that leaves exactly 0 endurance does not
-        // destroy the unit; 10 endurance taking 11 damage clamps to 0 and destroys it.
-        if (_nowEndurance < 0)
+        // Damage that leaves 0 endurance or less destroys the unit; 10 endurance taking 11 damage
+        // clamps to 0.
+        if (_nowEndurance <= 0)
         {
             _nowEndurance = 0;
 
@@ -1626,8 +1625,10 @@ public class UnitMission
      */
     public SaveUnitMissionModel GetSaveUnitMissionModel()
     {
-        // The mission number is not written into the save model.
         SaveUnitMissionModel result = new SaveUnitMissionModel();
+
+        // ミッションナンバー
+        result.no = _no;
 
         // ミッションタイプ
         result.missionType = _missionType;
