@@ -304,7 +304,8 @@ public class TurnTests
         Match hit = Regex.Match(Play.Text("CameraCanvas/MessagePanel/MessageText"), ">" + (structure ? "陣1" : "隊1") + "</color>に(\\d+)のダメージ！");
         Assert.True(hit.Success);
         Assert.True(Active("CameraCanvas/DialogOkPanel"));
-        Assert.Equal(before - int.Parse(hit.Groups[1].Value), endurance());
+        int damage = int.Parse(hit.Groups[1].Value);
+        Assert.Equal(before - damage, endurance());
         // KeepingActionTime is spent once; an all-out attack spends the rest after its damage,
         // which the 11 points left raise by 11 / 5 = 2: (5 + 5 - 3) * 10 * (0.5-1.5 + 2).
         Unit attacker = UnitNo(11);
@@ -312,7 +313,7 @@ public class TurnTests
         Assert.Equal(attackType == ACTION_ATTACK_TYPE_ALLOUT ? 0 : 16 - 5, attacker.GetNowActionPoint());
         if (attackType == ACTION_ATTACK_TYPE_ALLOUT)
         {
-            Assert.InRange(int.Parse(hit.Groups[1].Value), 175, 245);
+            Assert.InRange(damage, 175, 245);
         }
     }
 

@@ -914,6 +914,7 @@ public class GameController : MonoBehaviour
 
                             //行動ポイント削減
                             _selectedUnit.SpendActionPoint(spendActionPoint2);
+
                             //遠距離攻撃状態ではないか
                             if (_selectedUnit.IsCloseAttack())
                             {

@@ -252,8 +252,8 @@ public static class GameUtility
         float l2 = l_z * l_z;
         float ll = l + l2;
         float wrk = -(l_x * (from.x - p.x) + l_z * (from.z - p.z));
-        // A projection at or before the start uses the distance to from, and one past the end uses the
-        // distance to to. Between them the cross product gives the perpendicular distance.
+        // A projection at or before the start uses the distance to from, and one past the end uses
+        // the distance to to. Between them the cross product gives the perpendicular distance.
         // Example: p (1,0,1) on from (0,0,0) to (2,0,0) gives ll 4, wrk 2, n -2 and a distance of
         // 1.
         if (wrk <= 0) {
