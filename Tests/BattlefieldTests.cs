@@ -10,7 +10,7 @@ using static GameConst;
 using static Play;
 
 /// <summary>
-/// Battle screen jobs 4-9 and 19 through the host, and the FieldManager/MapChip rules they rest on.
+/// The battle screen through the host, and the FieldManager/MapChip rules it rests on.
 /// Expected values come from GameConst and GameController's private constants
 /// (KeepingActionTime 5, ChargeApCost 8, CertainDamageValue 5, ChargeProbability 20, ChargeSuccessRateAttackAmp 2).
 /// </summary>
@@ -61,7 +61,7 @@ public class BattlefieldTests
         Assert.Equal("1 ターン：東軍", Play.Text("CameraCanvas/StateInfoPanel/NowActionStateText"));
         Assert.Equal(red, GameHost.FindPath("CameraCanvas/StateInfoPanel").GetComponent<Image>().color);
         Transform list = GameHost.FindPath("CameraCanvas/StateInfoPanel/ActionUnitInfoPanel/Scroll View/Viewport/Content");
-        Assert.Equal(units.Where(u => u.GetStateNo() == 1).Select(u => u.GetUnitName() + "(" + u.GetBranchObArmyName() + ")"),
+        Assert.Equal(units.Where(u => u.GetStateNo() == 1).Select(u => u.GetUnitName() + "(" + u.GetBranchOfArmyName() + ")"),
             list.Cast<Transform>().Select(t => t.Find("UnitNameText").GetComponent<Text>().text));
         Assert.Equal("東軍の行動。", Plain(Play.Text("CameraCanvas/MessagePanel/MessageText")).Trim());
 
@@ -162,7 +162,7 @@ public class BattlefieldTests
         Assert.True(Map(6, 4)._workCanMove);
         Assert.Equal(rest, Map(6, 4)._workActionPoint);
         host.Execute("click 6 4");
-        Assert.Equal(new[] { Map(7, 3), Map(6, 4) }, spear.GetActionPurpose().GetNowMoveRouties());
+        Assert.Equal(new[] { Map(7, 3), Map(6, 4) }, spear.GetActionPurpose().GetNowMoveRoutes());
         host.Execute("wait 2");
         Assert.Same(Map(6, 4), spear.GetOnMap());
         Assert.Equal(Map(6, 4).GetPlacePoint(), spear.transform.position);
@@ -284,15 +284,15 @@ public class BattlefieldTests
         Assert.False(Map(4, 0)._workCanAttack);
         Assert.Equal(3, Map(4, 0).GetDefilade());
         Assert.True(Map(4, 1)._workCanAttack);
-        Assert.Equal(CAN_ATTACK_SIGHT_COMPLETE_SHIELED, f.GetMapSightToAttack(0, 0, 4, 0, gun));
+        Assert.Equal(CAN_ATTACK_SIGHT_COMPLETE_SHIELDED, f.GetMapSightToAttack(0, 0, 4, 0, gun));
         // (0,2)-(4,3): (2,2) is 2.43 from the centre line, 1.83 and 3.03 from the side lines
-        Assert.Equal(CAN_ATTACK_SIGHT_PARTIAL_SHIELED, f.GetMapSightToAttack(0, 2, 4, 3, gun));
+        Assert.Equal(CAN_ATTACK_SIGHT_PARTIAL_SHIELDED, f.GetMapSightToAttack(0, 2, 4, 3, gun));
         f.SearchCanAttackMap(0, 2, gun.GetAttackRange(), gun);
         Assert.True(Map(4, 3)._workCanAttack);
         Assert.Equal(2, Map(4, 3).GetDefilade());
         // a structure on a ridge leaves the ground's block; on flat ground it blocks the lines itself
-        Assert.Equal(CAN_ATTACK_SIGHT_COMPLETE_SHIELED, f.GetMapSightToAttack(0, 4, 4, 4, gun));
-        Assert.Equal(CAN_ATTACK_SIGHT_STRUCTURE_SHIELED, f.GetMapSightToAttack(0, 5, 4, 5, gun));
+        Assert.Equal(CAN_ATTACK_SIGHT_COMPLETE_SHIELDED, f.GetMapSightToAttack(0, 4, 4, 4, gun));
+        Assert.Equal(CAN_ATTACK_SIGHT_STRUCTURE_SHIELDED, f.GetMapSightToAttack(0, 5, 4, 5, gun));
         Assert.Equal(CAN_ATTACK_SIGHT_PASSES, f.GetMapSightToAttack(0, 1, 4, 1, gun));
         Assert.Equal(CAN_ATTACK_NOT, f.GetMapSightToAttack(0, 1, 4, 1, bow)); // distance 4 > bow range
         Assert.Equal(CAN_ATTACK_SIGHT_PASSES, f.GetMapSightToAttack(2, 1, 2, 2, gun)); // a neighbour is always in sight
@@ -426,7 +426,7 @@ public class BattlefieldTests
         Assert.True(s == null); // destroyed 3 s after its endurance ran out
     }
 
-    // Job 12 through the player's path: a victory-target structure destroyed ends the game.
+    // Victory through the player's path: a victory-target structure destroyed ends the game.
     [Fact]
     public void DestroyingTheTargetStructureEndsTheGame()
     {

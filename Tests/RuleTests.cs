@@ -6,7 +6,7 @@ using Xunit;
 using static GameConst;
 
 /// <summary>
-/// The rules the jobs rest on, called directly: GameUtility's hex geometry, move costs, hex-side
+/// The rules that play rests on, called directly: GameUtility's hex geometry, move costs, hex-side
 /// costs and colours, and GameController's damage formulas on the default scenario's real units.
 /// </summary>
 public class RuleTests
@@ -188,7 +188,7 @@ public class RuleTests
             Assert.Equal(-1, field.GetMapHexSideMoveCost(unit, from, to));
             Assert.Equal(-1, field.GetMapHexSideMoveCost(unit, to, from));
             // Seen from the structure, the blocked side is its own side 0.
-            Assert.Equal(0, s.GetDirectionGrobalToLocal(blockedSide));
+            Assert.Equal(0, s.GetDirectionGlobalToLocal(blockedSide));
         }
     }
 
@@ -211,7 +211,7 @@ public class RuleTests
     // base = (CertainDamageValue 5 + 6 - (2 + 1)) * 10 = 80. Factor = GetRandomInt(5, 15, base) / 10
     // (0.5-1.5), + now points / 5 (integer) for all-out, + 2 for a charge; result rounded.
     [Theory]
-    [InlineData(ACTION_ATTACK_TYPE_NOMAL, 22, 0)]
+    [InlineData(ACTION_ATTACK_TYPE_NORMAL, 22, 0)]
     [InlineData(ACTION_ATTACK_TYPE_ALLOUT, 22, 4)] // 22 / 5 = 4
     [InlineData(ACTION_ATTACK_TYPE_ALLOUT, 9, 1)]  // 9 / 5 = 1
     [InlineData(ACTION_ATTACK_TYPE_ALLOUT, 4, 0)]  // fewer than 5 points add nothing

@@ -5,7 +5,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Jobs 13-15, 17, 18: unit list, toggles, system menu, camera, status panels.
+/// The unit list, toggles, system menu, camera, status panels.
 /// </summary>
 public class ScreenTests
 {
@@ -21,7 +21,7 @@ public class ScreenTests
     // the default camera for the 12 x 8 field: SetDefaultPositionByMapSize(11, 7)
     private static readonly Vector3 _defaultCamera = new Vector3(11 * 4.35f / 2f, 7 * 4.35f * 0.18f + 110f, -(11 * 4.35f) * 0.65f - 100f);
 
-    // ---------- Job 13: unit list ----------
+    // ---------- Unit list ----------
 
     [Fact]
     public void UnitListEntrySelectsTheUnitAndMovesTheCameraToIt()
@@ -59,7 +59,7 @@ public class ScreenTests
         Assert.Contains("西軍足軽隊", Play.Text("CameraCanvas/UnitInfoPanel/UnitNameText"));
     }
 
-    // ---------- Job 14: toggles ----------
+    // ---------- Toggles ----------
 
     [Fact]
     public void TogglesSwitchConfirmationStatusPanelsFixedViewAndResetTheCamera()
@@ -107,7 +107,7 @@ public class ScreenTests
         Near(_defaultCamera, Cam.position);
     }
 
-    // ---------- Job 15: system menu ----------
+    // ---------- System menu ----------
 
     [Fact]
     public void SystemMenuOpensClosesAndItsEndDialogHoldsThenResumesPlay()
@@ -152,7 +152,7 @@ public class ScreenTests
         Assert.Null(GameObject.Find("GameController"));
     }
 
-    // ---------- Job 17: camera ----------
+    // ---------- Camera ----------
 
     [Fact]
     public void CameraZoomsPansOrbitsAndCentresADoubleClickedTile()
@@ -196,23 +196,23 @@ public class ScreenTests
         MainCameraController controller = Camera.main.GetComponent<MainCameraController>();
 
         // zoom is refused above y 1000 going out and below y -800 going in
-        controller.SettPosition(new Vector3(0f, 1001f, 0f));
+        controller.SetPosition(new Vector3(0f, 1001f, 0f));
         host.Execute("wheel -1");
         Assert.Equal(1001f, Cam.position.y, 3);
         host.Execute("wheel 1");
         Assert.True(Cam.position.y < 1001f);
-        controller.SettPosition(new Vector3(0f, -801f, 0f));
+        controller.SetPosition(new Vector3(0f, -801f, 0f));
         host.Execute("wheel 1");
         Assert.Equal(-801f, Cam.position.y, 3);
 
         // a pan that would leave x <= 800 stops at the last step inside; a step of 10 px is at
         // most 10 * 0.02 * |(800, 100, 0)| / 150 here
         controller.PositionReset();
-        controller.SettPosition(new Vector3(795f, 100f, 0f));
+        controller.SetPosition(new Vector3(795f, 100f, 0f));
         host.Execute("drag -500 0");
         Assert.InRange(Cam.position.x, 800f - 0.2f * new Vector3(800f, 100f, 0f).magnitude / 150f, 800f);
         // from outside the range a pan back toward it goes through
-        controller.SettPosition(new Vector3(900f, 100f, 0f));
+        controller.SetPosition(new Vector3(900f, 100f, 0f));
         host.Execute("drag 500 0");
         Assert.True(Cam.position.x < 900f);
 
@@ -226,7 +226,7 @@ public class ScreenTests
         Assert.Equal(50f, Cam.eulerAngles.y, 2);
     }
 
-    // ---------- Job 18: status panels ----------
+    // ---------- Status panels ----------
 
     [Fact]
     public void StatusPanelsShowNameInSideColourBranchPointsEnduranceAndFaceTheCamera()

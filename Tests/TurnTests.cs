@@ -11,7 +11,7 @@ using static GameConst;
 using static Play;
 
 /// <summary>
-/// Jobs 10-12: end of turn, the computer side, victory.
+/// End of turn, the computer side, victory.
 /// </summary>
 public class TurnTests
 {
@@ -47,7 +47,7 @@ public class TurnTests
         throw new Xunit.Sdk.XunitException("not done within " + seconds + " s");
     }
 
-    // ---------- Job 10: end of turn ----------
+    // ---------- End of turn ----------
 
     [Theory]
     [InlineData(1, "東軍", "西軍")]
@@ -83,7 +83,7 @@ public class TurnTests
         Assert.Equal("2 ターン：" + firstName, Play.Text("CameraCanvas/StateInfoPanel/NowActionStateText"));
     }
 
-    // ---------- Job 11: computer side ----------
+    // ---------- Computer side ----------
 
     [Fact]
     public void ComputerSidePlansEachUnitByItsMissionThenAsksToHandOver()
@@ -136,7 +136,7 @@ public class TurnTests
 
         // all units done: queue empty, no acting unit, idling for the hand-over
         RunUntil(() => Play.Get<int>(gc, "_mode") == 2 && Play.Get<int>(gc, "_modeLevel1") == 0
-            && Play.Get<List<Unit>>(gc, "_nonPlayerUunits").Count == 0 && Play.Get<Unit>(gc, "_selectedUnit") == null, 200f);
+            && Play.Get<List<Unit>>(gc, "_nonPlayerUnits").Count == 0 && Play.Get<Unit>(gc, "_selectedUnit") == null, 200f);
         int handOver = RunUntil(() => Play.Text("CameraCanvas/StateInfoPanel/NowActionStateText") == "2 ターン：東軍", 10f,
             () => Assert.False(Active("CameraCanvas/DialogOkPanel")));
         Assert.InRange(handOver, 149, 151); // DelayMethod(3f) = 150 frames of 0.02 s
@@ -164,8 +164,8 @@ public class TurnTests
     private static void AssertRouteToward(Unit me, ActionPurpose ap, MapChip goal)
     {
         MapChip prev = me.GetOnMap();
-        Assert.NotEmpty(ap.GetNowMoveRouties());
-        foreach (MapChip step in ap.GetNowMoveRouties())
+        Assert.NotEmpty(ap.GetNowMoveRoutes());
+        foreach (MapChip step in ap.GetNowMoveRoutes())
         {
             Assert.Equal(1, GameUtility.GetMapDistance(prev, step));
             Assert.True(step._workCanMove);
@@ -281,9 +281,9 @@ public class TurnTests
     // player's unit at (0,1) next to it (kind 30), or the player's base there with the unit far off (kind 40).
     // The seed makes the unit pick the attack type given.
     [Theory]
-    [InlineData(false, ACTION_ATTACK_TYPE_NOMAL, 1)]
+    [InlineData(false, ACTION_ATTACK_TYPE_NORMAL, 1)]
     [InlineData(false, ACTION_ATTACK_TYPE_ALLOUT, 3)]
-    [InlineData(true, ACTION_ATTACK_TYPE_NOMAL, 1)]
+    [InlineData(true, ACTION_ATTACK_TYPE_NORMAL, 1)]
     public void ComputerUnitAttacksTheUnitOrStructureNextToIt(bool structure, int attackType, int seed)
     {
         ScinarioModel m = Flat(5, 3);
@@ -317,7 +317,7 @@ public class TurnTests
         }
     }
 
-    // ---------- Job 12: victory ----------
+    // ---------- Victory ----------
 
     // The player's unit 1 at (1,1) attacks unit 11 (endurance 1) at (2,1): the last unit of its
     // side, or the target of a type-1 condition with unit 12 left.

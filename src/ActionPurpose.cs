@@ -28,7 +28,7 @@ public class ActionPurpose
     private MapChip _attackTargetMap;
     
     //移動経路
-    private List<MapChip> _nowMoveRouties;
+    private List<MapChip> _nowMoveRoutes;
 
     public ActionPurpose(Unit me)
     {
@@ -39,7 +39,7 @@ public class ActionPurpose
         _attackTargetUnit = null;
         _attackTargetStructure = null;
 
-        _nowMoveRouties = new List<MapChip>();
+        _nowMoveRoutes = new List<MapChip>();
     }
 
     /*
@@ -49,21 +49,21 @@ public class ActionPurpose
         //移動ルートの最後から取得
         
         MapChip map = null;
-        if(_nowMoveRouties.Count > 0){
-            var index = _nowMoveRouties.Count - 1;
+        if(_nowMoveRoutes.Count > 0){
+            var index = _nowMoveRoutes.Count - 1;
             // The route's last entry is the destination; an empty route returns null.
-            map = _nowMoveRouties[index];
+            map = _nowMoveRoutes[index];
         }
 
         return map;
     }
 
-    public void SetNowMoveRouties(List<MapChip> routies){
+    public void SetNowMoveRoutes(List<MapChip> routes){
         // Stores the list itself, so later changes by the caller show up here.
-        _nowMoveRouties = routies;
+        _nowMoveRoutes = routes;
     }
-    public List<MapChip> GetNowMoveRouties(){
-        return _nowMoveRouties;
+    public List<MapChip> GetNowMoveRoutes(){
+        return _nowMoveRoutes;
     }
 
     /*

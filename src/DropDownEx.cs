@@ -47,15 +47,15 @@ public class DropDownEx : MonoBehaviour
     public void ResetOptions()
     {
         GetComponent<Dropdown>().ClearOptions();
-        List<Dropdown.OptionData> LS_DTDownDate = new List<Dropdown.OptionData>();
+        List<Dropdown.OptionData> optionDataList = new List<Dropdown.OptionData>();
 
         // Relies on Dictionary enumeration following insertion order, which holds only while no
         // entry has been removed; Clear resets it.
         foreach (KeyValuePair<string, string> item in _options)
         {
-            LS_DTDownDate.Add(new Dropdown.OptionData(item.Value));
+            optionDataList.Add(new Dropdown.OptionData(item.Value));
         }
-        GetComponent<Dropdown>().AddOptions(LS_DTDownDate);
+        GetComponent<Dropdown>().AddOptions(optionDataList);
     }
     /// <summary>
     /// 選択したキーを返却

@@ -368,7 +368,7 @@ public class FieldManager : MonoBehaviour
 
             int defilade;
             int sight = GetSightToAttack(x, z, map.GetFieldPosX(), map.GetFieldPosZ(), unit, out defilade);
-            map._workCanAttack = sight != GameConst.CAN_ATTACK_NOT && sight != GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELED;
+            map._workCanAttack = sight != GameConst.CAN_ATTACK_NOT && sight != GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELDED;
             map.SetDefilade(defilade);
         }
     }
@@ -433,15 +433,15 @@ public class FieldManager : MonoBehaviour
             }
             else if (defilade < 3)
             {
-                result = GameConst.CAN_ATTACK_SIGHT_PARTIAL_SHIELED;
+                result = GameConst.CAN_ATTACK_SIGHT_PARTIAL_SHIELDED;
             }
             else if (groundBlocked < 3)
             {
-                result = GameConst.CAN_ATTACK_SIGHT_STRUCTURE_SHIELED;
+                result = GameConst.CAN_ATTACK_SIGHT_STRUCTURE_SHIELDED;
             }
             else
             {
-                result = GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELED;
+                result = GameConst.CAN_ATTACK_SIGHT_COMPLETE_SHIELDED;
             }
         }
         return result;

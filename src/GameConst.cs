@@ -19,9 +19,9 @@ public static class GameConst{
     public const int DIRECTION_NOT = -1;
     
     // 向き：北
-    public const int CARDINAL_DIRECTION_NOTH = 0;
+    public const int CARDINAL_DIRECTION_NORTH = 0;
     // 向き：北東
-    public const int CARDINAL_DIRECTION_EAST_NOTH_EAST = 1;
+    public const int CARDINAL_DIRECTION_EAST_NORTH_EAST = 1;
     // 向き：南東
     public const int CARDINAL_DIRECTION_EAST_SOUTH_EAST = 2;
     // 向き：南
@@ -29,7 +29,7 @@ public static class GameConst{
     // 向き：南西
     public const int CARDINAL_DIRECTION_WEST_SOUTH_WEST = 4;
     // 向き：北西
-    public const int CARDINAL_DIRECTION_WEST_NOTH_WEST = 5;
+    public const int CARDINAL_DIRECTION_WEST_NORTH_WEST = 5;
 
 
     // 向き：北北東
@@ -125,7 +125,7 @@ public static class GameConst{
     // 2次モード: 自軍の手番の移動指示可能ユニット選択判定
     public const int MODE_PLAYER_LEVEL2_COMMAND_MOVE_SELECT = 110;
     // 2次モード: 自軍の手番の移動計算開始
-    public const int MODE_PLAYER_LEVEL2_MOOVE_START = 111;
+    public const int MODE_PLAYER_LEVEL2_MOVE_START = 111;
     // 2次モード: 自軍の手番の移動計算中
     public const int MODE_PLAYER_LEVEL2_MOVING = 112;
 
@@ -204,15 +204,15 @@ public static class GameConst{
     public const string BRANCH_OF_ARMY_NAME_ARQUEBUS = "鉄砲兵";
 
     // 兵科略式名称： なし
-    public const string BRANCH_OF_ARMY_ABBREVATED_NAME_NOTHING = "なし";
+    public const string BRANCH_OF_ARMY_ABBREVIATED_NAME_NOTHING = "なし";
     // 兵科略式名称： 騎兵
-    public const string BRANCH_OF_ARMY_ABBREVATED_NAME_CAVALRY = "騎馬";
+    public const string BRANCH_OF_ARMY_ABBREVIATED_NAME_CAVALRY = "騎馬";
     // 兵科略式名称： 槍兵
-    public const string BRANCH_OF_ARMY_ABBREVATED_NAME_SPEAR = "槍兵";
+    public const string BRANCH_OF_ARMY_ABBREVIATED_NAME_SPEAR = "槍兵";
     // 兵科略式名称： 弓兵
-    public const string BRANCH_OF_ARMY_ABBREVATED_NAME_BOW = "弓兵";
+    public const string BRANCH_OF_ARMY_ABBREVIATED_NAME_BOW = "弓兵";
     // 兵科略式名称： 鉄砲兵
-    public const string BRANCH_OF_ARMY_ABBREVATED_NAME_ARQUEBUS = "鉄砲";
+    public const string BRANCH_OF_ARMY_ABBREVIATED_NAME_ARQUEBUS = "鉄砲";
 
     // 兵科カラー
     public const string BRANCH_OF_ARMY_COLOR_NOTHING = "#646464";
@@ -329,28 +329,28 @@ public static class GameConst{
     // 行軍方針： 通常
     public const string ACTION_POLICY_DEFAULT = "Nomal";
     // 行軍方針： 機動強調
-    public const string ACTION_POLICY_EMPHASYS_MOVE = "EmphasisMove";
+    public const string ACTION_POLICY_EMPHASIS_MOVE = "EmphasisMove";
     // 行軍方針： 強行軍
     public const string ACTION_POLICY_FULL_FORCE_MOVE = "FullForceMove";
     // 行軍方針： 攻撃強調
-    public const string ACTION_POLICY_EMPHASYS_ATTACK = "EmphasisAttack";
+    public const string ACTION_POLICY_EMPHASIS_ATTACK = "EmphasisAttack";
     // 行軍方針： 守備強調
-    public const string ACTION_POLICY_EMPHASYS_DIFENCE = "EmphasisDifence";
+    public const string ACTION_POLICY_EMPHASIS_DEFENCE = "EmphasisDifence";
 
 
     // 攻撃時の行動に対する補正
     // 攻撃時の行動：　なし
-    public const int ACTION_ATTACK_TYPE_NOMAL = 0;
+    public const int ACTION_ATTACK_TYPE_NORMAL = 0;
     // 攻撃時の行動：　総攻撃
     public const int ACTION_ATTACK_TYPE_ALLOUT = 1;
     // 攻撃時の行動：　突撃
     public const int ACTION_ATTACK_TYPE_CHARGE = 2;
 
     /// <summary>
-    /// Display names that pair with ACTION_ATTACK_TYPE_NOMAL, ALLOUT and CHARGE, which are 0, 1 and
+    /// Display names that pair with ACTION_ATTACK_TYPE_NORMAL, ALLOUT and CHARGE, which are 0, 1 and
     /// 2.
     /// </summary>
-    public const string ACTION_ATTACK_TYPE_NAME_NOMAL = "通常攻撃";
+    public const string ACTION_ATTACK_TYPE_NAME_NORMAL = "通常攻撃";
     public const string ACTION_ATTACK_TYPE_NAME_ALLOUT = "総攻撃";
     public const string ACTION_ATTACK_TYPE_NAME_CHARGE = "突撃";
 
@@ -359,21 +359,21 @@ public static class GameConst{
 
     // 身を守る性質
     // 身を守る性質 平地
-    public const int PROTEDTIVE_EFFECT_PLAIN = 0;
+    public const int PROTECTIVE_EFFECT_PLAIN = 0;
     // 身を守る性質　草地
-    public const int PROTEDTIVE_EFFECT_GRASS = 0;
+    public const int PROTECTIVE_EFFECT_GRASS = 0;
     // 身を守る性質　荒野
-    public const int PROTEDTIVE_EFFECT_WASTELAND = -1;
+    public const int PROTECTIVE_EFFECT_WASTELAND = -1;
     // 身を守る性質　茂み
-    public const int PROTEDTIVE_EFFECT_BUSH = 1;
+    public const int PROTECTIVE_EFFECT_BUSH = 1;
     // 身を守る性質　森
-    public const int PROTEDTIVE_EFFECT_FOREST = 3;
+    public const int PROTECTIVE_EFFECT_FOREST = 3;
     // 身を守る性質　道
-    public const int PROTEDTIVE_EFFECT_ROAD = 0;
+    public const int PROTECTIVE_EFFECT_ROAD = 0;
     // 身を守る性質　河川
-    public const int PROTEDTIVE_EFFECT_RIVER = -3;
+    public const int PROTECTIVE_EFFECT_RIVER = -3;
     // 身を守る性質　池
-    public const int PROTEDTIVE_EFFECT_POND = -3;
+    public const int PROTECTIVE_EFFECT_POND = -3;
 
 
     // シフト値： 視線のシフト値
@@ -383,11 +383,11 @@ public static class GameConst{
     // 攻撃可能判定： 射線がとおる
     public const int CAN_ATTACK_SIGHT_PASSES = 0;
     // 攻撃可能判定： 射線が部分的に遮蔽
-    public const int CAN_ATTACK_SIGHT_PARTIAL_SHIELED = 10;
+    public const int CAN_ATTACK_SIGHT_PARTIAL_SHIELDED = 10;
     // 攻撃可能判定： 射線が構造物で遮蔽
-    public const int CAN_ATTACK_SIGHT_STRUCTURE_SHIELED = 20;
+    public const int CAN_ATTACK_SIGHT_STRUCTURE_SHIELDED = 20;
     // 攻撃可能判定： 射線が（非構造物で）完全に遮蔽
-    public const int CAN_ATTACK_SIGHT_COMPLETE_SHIELED = 90;
+    public const int CAN_ATTACK_SIGHT_COMPLETE_SHIELDED = 90;
 
 
 

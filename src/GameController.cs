@@ -59,7 +59,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// 操作非プレイヤーのユニットリスト
     /// </summary>
-    private List<Unit> _nonPlayerUunits = new List<Unit>();
+    private List<Unit> _nonPlayerUnits = new List<Unit>();
 
 
 
@@ -244,7 +244,7 @@ public class GameController : MonoBehaviour
         _nowInActionStateNo = _startActionStateNo;
         _turn = 1;
         State state = GetNowActionState();
-        ShowStateInfomation(state);
+        ShowStateInformation(state);
 
         string stateName = GameUtility.GetStringWithLightColorTag(state.GetStateName(), state.GetColor());
         PutMessage(stateName + "の行動。");
@@ -295,7 +295,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            SetNpnPlayerUnit(_nowInActionStateNo);
+            SetNonPlayerUnit(_nowInActionStateNo);
 
             // The computer side starts at level 10, so FixedUpdate begins taking units from the
             // queue.
@@ -329,27 +329,27 @@ public class GameController : MonoBehaviour
                 _pointDown = Input.mousePosition;
             }
 
-            ClearMapInfomation();
-            ClearStructureInfomation();
-            ClearFieldUnitInfomation();
+            ClearMapInformation();
+            ClearStructureInformation();
+            ClearFieldUnitInformation();
 
             MapChip map = _fieldManager.SelectMap(ray);
             if (map != null)
             {
-                ShowMapInfomation(map);
+                ShowMapInformation(map);
 
                 List<Structure> structures = _fieldManager.GetStructuresOnPos(map.GetFieldPosX(), map.GetFieldPosZ());
                 if(structures.Count > 0)
                 {
                     // Only the first structure on the tile is flagged as selected.
                     structures[0]._isSelect = true;
-                    ShowStructureInfomation(structures);
+                    ShowStructureInformation(structures);
                 }
 
                 Unit unit = GetUnitOnMap(map);
                 if (unit != null)
                 {
-                    ShowFieldUnitInfomation(unit);                    
+                    ShowFieldUnitInformation(unit);                    
                 }
             }
 
@@ -372,7 +372,7 @@ public class GameController : MonoBehaviour
                         // The camera is placed 80 units back along its own forward axis, so the
                         // tile ends up in the center of the view.
                         Vector3 targetPoint = map.GetMyPoint() - _mainCamera.transform.forward * 80f;
-                        _mainCamera.GetComponent<MainCameraController>().SettPosition(targetPoint);
+                        _mainCamera.GetComponent<MainCameraController>().SetPosition(targetPoint);
                         _isSingleClick = false;
                     }
                     _clickCount = 0;
@@ -419,7 +419,7 @@ public class GameController : MonoBehaviour
                     Unit unit = GetUnitOnMap(map);
                     if (unit != null)
                     {
-                        ShowUnitInfomation(unit);
+                        ShowUnitInformation(unit);
 
                         // Only units of the side whose turn it is get a command panel. Other units
                         // only show their info.
@@ -451,7 +451,7 @@ public class GameController : MonoBehaviour
             // A click on the map while the command panel is open cancels the selection.
             if(IsClick() && EventSystem.current.IsPointerOverGameObject() == false)
             {
-                ClearUnitInfomation();
+                ClearUnitInformation();
                 ClearCommandPanel();
 
                 _fieldManager.ClearAllMapStatus(_selectedMap);
@@ -468,29 +468,29 @@ public class GameController : MonoBehaviour
         else if (_modeLevel1 == 100)
         {
             //移動処理
-            ClearMapInfomation();
-            ClearStructureInfomation();
-            ClearFieldUnitInfomation();
+            ClearMapInformation();
+            ClearStructureInformation();
+            ClearFieldUnitInformation();
 
             //移動を行うマスの選択中
             if (_modeLevel2 == 110) {
                 MapChip selectMap2 = _fieldManager.SelectMap(ray);
 
                 if(selectMap2 != null) {
-                    ShowMapInfomation(selectMap2);
+                    ShowMapInformation(selectMap2);
 
                     List<Structure> structures = _fieldManager.GetStructuresOnPos(selectMap2.GetFieldPosX(), selectMap2.GetFieldPosZ());
                     if(structures.Count > 0)
                     {
                         structures[0]._isSelect = true;
-                        ShowStructureInfomation(structures);
+                        ShowStructureInformation(structures);
 
                     }
 
                     Unit unit = GetUnitOnMap(selectMap2);
                     if (unit != null)
                     {
-                        ShowFieldUnitInfomation(unit);
+                        ShowFieldUnitInformation(unit);
                     }
 
                     // プレイヤーの入力
@@ -512,7 +512,7 @@ public class GameController : MonoBehaviour
 
                             //移動ルート作成
                             List<MapChip> routes = GetMoveRoutes(_selectedUnit, nowUnitMap, selectMap2);
-                            ap.SetNowMoveRouties(routes);
+                            ap.SetNowMoveRoutes(routes);
                             _selectedUnit.SetActionPurpose(ap);
 
                             //目的地での残り移動ポイント（消費ポイント）のセット
@@ -561,7 +561,7 @@ public class GameController : MonoBehaviour
             {
                 if (_selectedUnit.IsInAction() == false)
                 {
-                    ShowUnitInfomation(_selectedUnit);
+                    ShowUnitInformation(_selectedUnit);
                     UpdateUnitListItem(_selectedUnit);
 
                     _clickCount = 0;
@@ -576,9 +576,9 @@ public class GameController : MonoBehaviour
         else if (_modeLevel1 == 200)
         {
             //攻撃処理
-            ClearMapInfomation();
-            ClearStructureInfomation();
-            ClearFieldUnitInfomation();
+            ClearMapInformation();
+            ClearStructureInformation();
+            ClearFieldUnitInformation();
 
             //選択中
             if (_modeLevel2 == 220)
@@ -592,18 +592,18 @@ public class GameController : MonoBehaviour
 
                 if (selectMap3 != null)
                 {
-                    ShowMapInfomation(selectMap3);
+                    ShowMapInformation(selectMap3);
 
                     List<Structure> structures = _fieldManager.GetStructuresOnPos(selectMap3.GetFieldPosX(), selectMap3.GetFieldPosZ());
                     if (structures.Count > 0)
                     {
-                        ShowStructureInfomation(structures);
+                        ShowStructureInformation(structures);
                     }
 
                     Unit unit = GetUnitOnMap(selectMap3);
                     if (unit != null)
                     {
-                        ShowFieldUnitInfomation(unit);
+                        ShowFieldUnitInformation(unit);
                     }
 
                     // プレイヤーの入力
@@ -630,7 +630,7 @@ public class GameController : MonoBehaviour
                                 // On a tile with several structures, the target is picked by which
                                 // hex side faces the attacker.
                                 Structure structure2 = GetTargetStructureOnMapByPriority(_selectedUnit, selectMap3);
-                                Vector2Int targetPos = GetNearPoaStructureOnPos(_selectedUnit, structure2);
+                                Vector2Int targetPos = GetNearPosStructureOnPos(_selectedUnit, structure2);
                                 MapChip targetMap = _fieldManager.GetMapByPos(targetPos.x, targetPos.y);
                                 structure2._isSelect = true;
 
@@ -732,7 +732,7 @@ public class GameController : MonoBehaviour
                     }
                     else
                     {
-                        ShowUnitInfomation(_selectedUnit);
+                        ShowUnitInformation(_selectedUnit);
                         UpdateUnitListItem(_selectedUnit);
 
                         _selectedUnit = null;
@@ -750,7 +750,7 @@ public class GameController : MonoBehaviour
                 Unit toUnit = _selectedUnit.GetActionPurpose().GetAttackTargetUnit();
                 //両方の移動完了を待つ
                 if ((_selectedUnit == null || !_selectedUnit.IsInAction()) && (toUnit == null || !toUnit.IsInAction()) ) {
-                    ShowUnitInfomation(_selectedUnit);
+                    ShowUnitInformation(_selectedUnit);
                     UpdateUnitListItem(_selectedUnit);
 
                     _selectedUnit = null;
@@ -813,7 +813,7 @@ public class GameController : MonoBehaviour
 
                     _selectedUnit.SpendActionPoint(spendActionPoint);
 
-                    ShowUnitInfomation(_selectedUnit);
+                    ShowUnitInformation(_selectedUnit);
                     UpdateUnitListItem(_selectedUnit);
 
                     _selectedUnit = null;
@@ -838,18 +838,18 @@ public class GameController : MonoBehaviour
         if (_modeLevel1 == 10)
         {
             //ユニット毎の行動開始
-            if (_nonPlayerUunits.Count > 0)
+            if (_nonPlayerUnits.Count > 0)
             {
                 // The queue is consumed from the front. Each unit acts once, in _units order, and
                 // is removed when its action starts.
-                _selectedUnit = _nonPlayerUunits[0];
+                _selectedUnit = _nonPlayerUnits[0];
                 if (_selectedUnit != null)
                 {
                     MapChip _selectedUnitMap = _selectedUnit.GetOnMap();
                     _selectedUnitMap.SetIsHoldSelect(true);
-                    ShowUnitInfomation(_selectedUnit);
+                    ShowUnitInformation(_selectedUnit);
                     DoNonPlayerUnitActionStart(_selectedUnit, _fieldManager);
-                    _nonPlayerUunits.RemoveAt(0);
+                    _nonPlayerUnits.RemoveAt(0);
 
                     _modeLevel1 = 20;
 
@@ -857,7 +857,7 @@ public class GameController : MonoBehaviour
                     if (!_isShowFixed)
                     {
                         Vector3 targetPoint = _selectedUnitMap.GetMyPoint() - _mainCamera.transform.forward * 80f;
-                        _mainCamera.GetComponent<MainCameraController>().SettPosition(targetPoint);
+                        _mainCamera.GetComponent<MainCameraController>().SetPosition(targetPoint);
                     }
                     
                 }
@@ -883,14 +883,14 @@ public class GameController : MonoBehaviour
                 ActionPurpose ap = _selectedUnit.GetActionPurpose();
                 if(ap != null)
                 {
-                    int actoionKind = ap.GetActionKind();
+                    int actionKind = ap.GetActionKind();
 
                     // Kind 10 (wait) finishes through the delayed callback set in
                     // DoNonPlayerUnitActionStart, so nothing is done here.
-                    if (actoionKind != 10)
+                    if (actionKind != 10)
                     {
 
-                        if (actoionKind == 30)
+                        if (actionKind == 30)
                         {
                             Unit ap_AttackTargetUnit = ap.GetAttackTargetUnit();
 
@@ -936,7 +936,7 @@ public class GameController : MonoBehaviour
                             }
 
                         }
-                        else if (actoionKind == 40)
+                        else if (actionKind == 40)
                         {
                             Structure ap_AttackTargetStructure = ap.GetAttackTargetStructure();
 
@@ -1159,11 +1159,11 @@ public class GameController : MonoBehaviour
 
         //行動実行
         ActionPurpose actionPurpose = me.GetActionPurpose();
-        int actoionKind = actionPurpose.GetActionKind();
+        int actionKind = actionPurpose.GetActionKind();
 
         MapChip ap_AttackTargetMap = actionPurpose.GetAttackTargetMap();
 
-        if (actoionKind == 10)
+        if (actionKind == 10)
         {
             //移動情報の削除
             fieldManager.ClearCanMoveWorkMap();
@@ -1178,7 +1178,7 @@ public class GameController : MonoBehaviour
                 _modeLevel1 = 40;
             }));
         }
-        else if (actoionKind == 30)
+        else if (actionKind == 30)
         {
             //移動情報の削除
             fieldManager.ClearCanMoveWorkMap();
@@ -1207,7 +1207,7 @@ public class GameController : MonoBehaviour
             me.SpendActionPoint(KeepingActionTime);
             
         }
-        else if (actoionKind == 40)
+        else if (actionKind == 40)
         {
             //移動情報の削除
             fieldManager.ClearCanMoveWorkMap();
@@ -1239,7 +1239,7 @@ public class GameController : MonoBehaviour
             me.SpendActionPoint(KeepingActionTime);
 
         }
-        else if (actoionKind == 20)
+        else if (actionKind == 20)
         {
             if (actionPurpose.GetNowMoveMap() != null)
             {
@@ -1288,7 +1288,7 @@ public class GameController : MonoBehaviour
         MapChip moveMap = null;
         MapChip nowUnitMap = me.GetOnMap();
         MapChip targetMap = null;
-        int targerApDistance = 0;
+        int targetApDistance = 0;
         bool canTargetAttack = false;
         bool canStructureAttack = false;
         int targetDefilade = 0;
@@ -1308,7 +1308,7 @@ public class GameController : MonoBehaviour
             targetMap = targetUnit.GetOnMap();
             canTargetAttack = targetMap._workCanAttack;
             
-            targerApDistance = GameUtility.GetMapDistance(nowUnitMap.GetFieldPosX(), nowUnitMap.GetFieldPosZ(), targetMap.GetFieldPosX(), targetMap.GetFieldPosZ());
+            targetApDistance = GameUtility.GetMapDistance(nowUnitMap.GetFieldPosX(), nowUnitMap.GetFieldPosZ(), targetMap.GetFieldPosX(), targetMap.GetFieldPosZ());
             targetDefilade = _fieldManager.GetMapByPos(targetMap.GetFieldPosX(), targetMap.GetFieldPosZ()).GetDefilade();
         }
         else if (um.GetTargetType() == 2)
@@ -1317,14 +1317,14 @@ public class GameController : MonoBehaviour
             targetMap = _fieldManager.GetMapByPos(targetStructure.GetFieldPosX(), targetStructure.GetFieldPosZ());
             canStructureAttack = targetMap._workCanAttack;
 
-            targerApDistance = GameUtility.GetMapDistance(nowUnitMap.GetFieldPosX(), nowUnitMap.GetFieldPosZ(), targetMap.GetFieldPosX(), targetMap.GetFieldPosZ());
+            targetApDistance = GameUtility.GetMapDistance(nowUnitMap.GetFieldPosX(), nowUnitMap.GetFieldPosZ(), targetMap.GetFieldPosX(), targetMap.GetFieldPosZ());
             targetDefilade = _fieldManager.GetMapByPos(targetMap.GetFieldPosX(), targetMap.GetFieldPosZ()).GetDefilade();
         }
 
         // The unit attacks without moving only if: it is not standing on a tile where moving is
         // preferred, the target is in range, the target tile's defilade is below 2, and at least
         // one action's worth of points remains.
-        if ( !IsGivePriorityToMove(nowUnitMap) && targerApDistance <= me.GetAttackRange() && targetDefilade < 2 && me.GetNowActionPoint() >= KeepingActionTime )
+        if ( !IsGivePriorityToMove(nowUnitMap) && targetApDistance <= me.GetAttackRange() && targetDefilade < 2 && me.GetNowActionPoint() >= KeepingActionTime )
         {
             //移動の必要がなく、生存時間ぎりぎりでないなら即アタック
             int onMapApType = 0;
@@ -1403,7 +1403,7 @@ public class GameController : MonoBehaviour
                 ap.SetActionKind(20);
 
                 List<MapChip> routes = GetMoveRoutes(_selectedUnit, me.GetOnMap(), moveMap);
-                ap.SetNowMoveRouties(routes);
+                ap.SetNowMoveRoutes(routes);
             }
             else
             {
@@ -1439,7 +1439,7 @@ public class GameController : MonoBehaviour
         ap.SetActionKind(20);
 
         List<MapChip> routes = GetMoveRoutes(me, me.GetOnMap(), moveMap);
-        ap.SetNowMoveRouties(routes);
+        ap.SetNowMoveRoutes(routes);
 
 
         return ap;
@@ -1504,11 +1504,11 @@ public class GameController : MonoBehaviour
                     _fieldManager.ClearCanMoveWorkMap();
                     _fieldManager.SearchCanMoveMap(me, me.GetOnMap().GetFieldPosX(), me.GetOnMap().GetFieldPosZ(), me.GetNowActionPoint());
 
-                    MapChip forwordMap = GetMovePurposeMap(me, enemy.GetOnMap().GetFieldPosX(), enemy.GetOnMap().GetFieldPosZ());
+                    MapChip forwardMap = GetMovePurposeMap(me, enemy.GetOnMap().GetFieldPosX(), enemy.GetOnMap().GetFieldPosZ());
                     ap.SetActionKind(20);
 
-                    List<MapChip> routes2 = GetMoveRoutes(me, me.GetOnMap(), forwordMap);
-                    ap.SetNowMoveRouties(routes2);
+                    List<MapChip> routes2 = GetMoveRoutes(me, me.GetOnMap(), forwardMap);
+                    ap.SetNowMoveRoutes(routes2);
                 }
                 else
                 {
@@ -1525,7 +1525,7 @@ public class GameController : MonoBehaviour
                 ap.SetActionKind(20);
 
                 List<MapChip> routes2 = GetMoveRoutes(me, me.GetOnMap(), moveMap2);
-                ap.SetNowMoveRouties(routes2);
+                ap.SetNowMoveRoutes(routes2);
             }
         }
 
@@ -1560,7 +1560,7 @@ public class GameController : MonoBehaviour
         int structureDistance = -1;
         if(structure != null)
         {
-            structureMap = GetNearPoaStructureOnPos(myUnit, structure);
+            structureMap = GetNearPosStructureOnPos(myUnit, structure);
             structureDistance = GameUtility.GetMapDistance(nowUnitMap.GetFieldPosX(), nowUnitMap.GetFieldPosZ(), structureMap.x, structureMap.y);
             bool hasStructure = structure != null;
         }
@@ -1627,7 +1627,7 @@ public class GameController : MonoBehaviour
             ap.SetActionKind(20);
 
             List<MapChip> routes = GetMoveRoutes(myUnit, nowUnitMap, moveMap);
-            ap.SetNowMoveRouties(routes);
+            ap.SetNowMoveRoutes(routes);
         }
         else
         {
@@ -1700,16 +1700,16 @@ public class GameController : MonoBehaviour
             
             MapChip toUnitMap = toUnit.GetOnMap();
             //直進方向へ移動できるマスの取得
-            MapChip retret = GetRetreatMapByCharge(toUnitMap, toUnit.GetDirection());
+            MapChip retreat = GetRetreatMapByCharge(toUnitMap, toUnit.GetDirection());
 
             //移動座標を型変換
-            Vector2Int retreatPos = new Vector2Int(retret.GetFieldPosX(), retret.GetFieldPosZ());
+            Vector2Int retreatPos = new Vector2Int(retreat.GetFieldPosX(), retreat.GetFieldPosZ());
             Vector2Int toUnitPos = new Vector2Int(toUnitMap.GetFieldPosX(), toUnitMap.GetFieldPosZ());
 
             //移動元と移動先から移動向きの算出
-            int retDirction = GameUtility.GetToMapDirectionByVector2(retreatPos, toUnitPos);
+            int retDirection = GameUtility.GetToMapDirectionByVector2(retreatPos, toUnitPos);
 
-            toUnit.MoveMap(retret,retDirction);
+            toUnit.MoveMap(retreat,retDirection);
         }
     }
 
@@ -1800,81 +1800,81 @@ public class GameController : MonoBehaviour
     /// 直進方向へ移動できるマスがあるか
     /// </summary>
     /// <param name="nowMap">現マス</param>
-    /// <param name="forword">直進方向</param>
+    /// <param name="forward">直進方向</param>
     /// <returns></returns>
-    private MapChip GetRetreatMapByCharge(MapChip nowMap, int forword)
+    private MapChip GetRetreatMapByCharge(MapChip nowMap, int forward)
     {
         bool[] isCanMoveAroundMaps =  _fieldManager.IsCanMoveAround(nowMap);
         // Directions here are offsets from the unit's facing. Offset 3 is directly behind; 2 and 4
         // are the rear diagonals; 1 and 5 are the front diagonals.
-        int backDirection = GameUtility.GetCardinalByDirection(forword, 3);
+        int backDirection = GameUtility.GetCardinalByDirection(forward, 3);
 
         bool isCanMoveBackMap = isCanMoveAroundMaps[backDirection];
 
         //後ろに行けるマスがあるか
-        int resultDirecion = forword;
+        int resultDirection = forward;
         // The push prefers straight back, then either rear diagonal, then either front diagonal.
         // When both sides of a pair are open, a coin flip decides.
         if (isCanMoveBackMap)
         {
             //直進方向に後退
-            resultDirecion = GameUtility.GetOppositeSide(forword);
+            resultDirection = GameUtility.GetOppositeSide(forward);
         }
         else
         {
             //斜め背後の選択
             //基本方角を決めて%で交互に行く
 
-            int forwordDl = GameUtility.GetCardinalByDirection(forword, 2);
-            int forwordDr = GameUtility.GetCardinalByDirection(forword, 4);
-            int forwordUl = GameUtility.GetCardinalByDirection(forword, 1);
-            int forwordUr = GameUtility.GetCardinalByDirection(forword, 5);
+            int forwardDl = GameUtility.GetCardinalByDirection(forward, 2);
+            int forwardDr = GameUtility.GetCardinalByDirection(forward, 4);
+            int forwardUl = GameUtility.GetCardinalByDirection(forward, 1);
+            int forwardUr = GameUtility.GetCardinalByDirection(forward, 5);
 
             
 
             int rnd2 = GameUtility.GetRandomInt(0, 1);
-            if (isCanMoveAroundMaps[forwordDl] && isCanMoveAroundMaps[forwordDr])
+            if (isCanMoveAroundMaps[forwardDl] && isCanMoveAroundMaps[forwardDr])
             {
                 if (rnd2 == 0)
                 {
-                    resultDirecion = forwordDl;
+                    resultDirection = forwardDl;
                 }
                 else
                 {
-                    resultDirecion = forwordDr;
+                    resultDirection = forwardDr;
                 }
             }
-            else if (isCanMoveAroundMaps[forwordDl] && !isCanMoveAroundMaps[forwordDr])
+            else if (isCanMoveAroundMaps[forwardDl] && !isCanMoveAroundMaps[forwardDr])
             {
-                resultDirecion = forwordDl;
+                resultDirection = forwardDl;
             }
-            else if (!isCanMoveAroundMaps[forwordDl] && isCanMoveAroundMaps[forwordDr])
+            else if (!isCanMoveAroundMaps[forwardDl] && isCanMoveAroundMaps[forwardDr])
             {
-                resultDirecion = forwordDr;
+                resultDirection = forwardDr;
             }
             
-            else if (isCanMoveAroundMaps[forwordUl] && isCanMoveAroundMaps[forwordUr])
+            else if (isCanMoveAroundMaps[forwardUl] && isCanMoveAroundMaps[forwardUr])
             {
                 if (rnd2 == 0)
                 {
-                    resultDirecion = forwordUl;
+                    resultDirection = forwardUl;
                 }
                 else
                 {
-                    resultDirecion = forwordUr;
+                    resultDirection = forwardUr;
                 }
             }
-            else if (isCanMoveAroundMaps[forwordUl] && !isCanMoveAroundMaps[forwordUr])
+            else if (isCanMoveAroundMaps[forwardUl] && !isCanMoveAroundMaps[forwardUr])
             {
-                resultDirecion = forwordUl;
+                resultDirection = forwardUl;
             }
-            else if (!isCanMoveAroundMaps[forwordUl] && isCanMoveAroundMaps[forwordUr])
+            else if (!isCanMoveAroundMaps[forwardUl] && isCanMoveAroundMaps[forwardUr])
             {
-                resultDirecion = forwordUr;
+                resultDirection = forwardUr;
             }
         }
 
-        return _fieldManager.GetMapToDirection(nowMap, resultDirecion);
+        return _fieldManager.GetMapToDirection(nowMap, resultDirection);
     }
 
     /// <summary>
@@ -1913,10 +1913,10 @@ public class GameController : MonoBehaviour
         // The model is placed at the tile's placement point, turned toward the scenario direction.
         GameObject unitObject = Instantiate(mainUnitBase, map.GetComponent<MapChip>().GetPlacePoint(), GameUtility.GetQuaternionByCardinalDirections(utm.direction));
 
-        Unit unitCompornent = unitObject.AddComponent<Unit>();
+        Unit unitComponent = unitObject.AddComponent<Unit>();
 
         State state = GetStateByNo(utm.stateNo);
-        unitCompornent.SetUnit(
+        unitComponent.SetUnit(
             utm.no,
             map,
             utm.direction,
@@ -1925,35 +1925,35 @@ public class GameController : MonoBehaviour
             state
             );
 
-        unitCompornent.SetPotential(
+        unitComponent.SetPotential(
             utm.actionPoint,
             utm.attack,
             utm.defense,
             utm.endurance
             );
-        unitCompornent.SetBranchOfArmy(utm.branchOfArmy);
-        unitCompornent.SetNote(utm.note);
+        unitComponent.SetBranchOfArmy(utm.branchOfArmy);
+        unitComponent.SetNote(utm.note);
 
         foreach (UnitMissionModel umm in utm.unitMissions)
         {
             UnitMission um = new UnitMission();
             um.SetMission(umm);
-            unitCompornent.AddMission(um);
+            unitComponent.AddMission(um);
         }
 
         // The unit is registered before its status canvas is built. SystemLoadData relies on the
         // new unit being the last entry in _units.
-        _units.Add(unitCompornent);
+        _units.Add(unitComponent);
 
         //以下Image用スライダー
-        GameObject canvasObtaject = (GameObject)Resources.Load("Prefabs/UI/UnitStatusCanvas");
+        GameObject canvasObject = (GameObject)Resources.Load("Prefabs/UI/UnitStatusCanvas");
         Vector3 placePoint = map.GetComponent<MapChip>().GetPlacePoint() + new Vector3(-1f, 3f, 0f);
-        GameObject unitStatus = Instantiate(canvasObtaject, placePoint, Quaternion.identity);
+        GameObject unitStatus = Instantiate(canvasObject, placePoint, Quaternion.identity);
         UnitStatusCanvas unitStatusCanvas = unitStatus.GetComponent<UnitStatusCanvas>();
-        unitStatusCanvas.SetUnitName(unitCompornent.GetUnitName(), state.GetColor());
-        unitStatusCanvas.SetBranchOfArmy(unitCompornent.GetBranchOfArmy());
-        unitStatusCanvas.SetNowActionPoint(unitCompornent.GetNowActionPoint(),unitCompornent.GetActionPoint());
-        unitStatusCanvas.SetNowEndurance(unitCompornent.GetNowEndurance(),unitCompornent.GetEndurance());
+        unitStatusCanvas.SetUnitName(unitComponent.GetUnitName(), state.GetColor());
+        unitStatusCanvas.SetBranchOfArmy(unitComponent.GetBranchOfArmy());
+        unitStatusCanvas.SetNowActionPoint(unitComponent.GetNowActionPoint(),unitComponent.GetActionPoint());
+        unitStatusCanvas.SetNowEndurance(unitComponent.GetNowEndurance(),unitComponent.GetEndurance());
         // The status canvas is parented to the unit so it follows the unit. It is turned once to
         // face the camera and then flipped 180 degrees so the text reads the right way round.
         unitStatus.transform.SetParent(unitObject.transform);
@@ -1991,7 +1991,7 @@ public class GameController : MonoBehaviour
     /// 行動陣営情報表示
     /// </summary>
     /// <param name="state">陣営</param>
-    private void ShowStateInfomation(State state)
+    private void ShowStateInformation(State state)
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("StateInfoPanel").gameObject;
         Image panelImage = panel.GetComponent<Image>();
@@ -2006,7 +2006,7 @@ public class GameController : MonoBehaviour
     /// ユニット情報表示
     /// </summary>
     /// <param name="unit">ユニット</param>
-    private void ShowUnitInfomation(Unit unit)
+    private void ShowUnitInformation(Unit unit)
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("UnitInfoPanel").gameObject;
 
@@ -2021,12 +2021,12 @@ public class GameController : MonoBehaviour
         string belongState = GameUtility.GetStringWithLightColorTag(state.GetStateName(), state.GetColor());;
         
         Transform belongStateText = panel.transform.Find("BelongStateText");
-        Text belongtStateMsgText = belongStateText.GetComponent<Text>();
-        belongtStateMsgText.text = "所属：" + belongState;
+        Text belongStateMsgText = belongStateText.GetComponent<Text>();
+        belongStateMsgText.text = "所属：" + belongState;
 
         Transform branchOfArmyNameText = panel.transform.Find("BranchOfArmyNameText");
         Text branchOfArmyNameMsgText = branchOfArmyNameText.GetComponent<Text>();
-        branchOfArmyNameMsgText.text = "兵種：" + unit.GetBranchObArmyName();
+        branchOfArmyNameMsgText.text = "兵種：" + unit.GetBranchOfArmyName();
 
 
         Transform attackDifenceText = panel.transform.Find("AttackDifenceText");
@@ -2048,7 +2048,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// ユニット情報表示消去
     /// </summary>
-    private void ClearUnitInfomation()
+    private void ClearUnitInformation()
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("UnitInfoPanel").gameObject;
 
@@ -2057,8 +2057,8 @@ public class GameController : MonoBehaviour
         unitNameMsgText.text = "";
 
         Transform belongStateText = panel.transform.Find("BelongStateText");
-        Text belongtStateMsgText = belongStateText.GetComponent<Text>();
-        belongtStateMsgText.text = "所属：";
+        Text belongStateMsgText = belongStateText.GetComponent<Text>();
+        belongStateMsgText.text = "所属：";
 
 
         
@@ -2083,7 +2083,7 @@ public class GameController : MonoBehaviour
     /// マップ情報表示
     /// </summary>
     /// <param name="map">フィールド</param>
-    private void ShowMapInfomation(MapChip map)
+    private void ShowMapInformation(MapChip map)
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("FieldInfoPanel").gameObject;
 
@@ -2105,7 +2105,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// マップ情報表示消去
     /// </summary>
-    private void ClearMapInfomation()
+    private void ClearMapInformation()
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("FieldInfoPanel").gameObject;
 
@@ -2128,7 +2128,7 @@ public class GameController : MonoBehaviour
     /// マップ上の構造物情報表示
     /// </summary>
     /// <param name="structures">構造物</param>
-    private void ShowStructureInfomation(List<Structure> structures)
+    private void ShowStructureInformation(List<Structure> structures)
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("FieldInfoPanel").gameObject;
 
@@ -2250,7 +2250,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// マップ上の構造物情報表示消去
     /// </summary>
-    private void ClearStructureInfomation()
+    private void ClearStructureInformation()
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("FieldInfoPanel").gameObject;
 
@@ -2289,7 +2289,7 @@ public class GameController : MonoBehaviour
     /// フィールド上に存在している選択したユニットの情報表示
     /// </summary>
     /// <param name="unit">ユニット</param>
-    private void ShowFieldUnitInfomation(Unit unit)
+    private void ShowFieldUnitInformation(Unit unit)
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("FieldInfoPanel").gameObject;
 
@@ -2302,13 +2302,13 @@ public class GameController : MonoBehaviour
 
         string belongState = GameUtility.GetStringWithLightColorTag(state.GetStateName(), state.GetColor());
         Transform belongStateText = panel.transform.Find("BelongStateText");
-        Text belonState = belongStateText.GetComponent<Text>();
-        belonState.text = "所属：" + belongState;
+        Text belongStateMsgText = belongStateText.GetComponent<Text>();
+        belongStateMsgText.text = "所属：" + belongState;
 
 
         Transform branchOfArmyNameText = panel.transform.Find("BranchOfArmyNameText");
         Text branchOfArmyNameMsgText = branchOfArmyNameText.GetComponent<Text>();
-        branchOfArmyNameMsgText.text = "兵種：" + unit.GetBranchObArmyName();
+        branchOfArmyNameMsgText.text = "兵種：" + unit.GetBranchOfArmyName();
 
         Transform attackDifenceText = panel.transform.Find("AttackDifenceText");
         Text attackDifenceMsgText = attackDifenceText.GetComponent<Text>();
@@ -2322,7 +2322,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// フィールド上に存在している選択したユニットの情報表示消去
     /// </summary>
-    private void ClearFieldUnitInfomation()
+    private void ClearFieldUnitInformation()
     {
         GameObject panel = _cameraCanvas.gameObject.transform.Find("FieldInfoPanel").gameObject;
 
@@ -2331,8 +2331,8 @@ public class GameController : MonoBehaviour
         unitNameMsgText.text = "";
 
         Transform belongStateText = panel.transform.Find("BelongStateText");
-        Text belonState = belongStateText.GetComponent<Text>();
-        belonState.text = "所属：";
+        Text belongStateMsgText = belongStateText.GetComponent<Text>();
+        belongStateMsgText.text = "所属：";
 
 
 
@@ -2457,7 +2457,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     /// <param name="position">表示位置</param>
     /// <returns></returns>
-    private bool IsNotOverScreenWith(Vector3 position)
+    private bool IsNotOverScreenWidth(Vector3 position)
     {
         bool result = false;
         if (position.x <= Screen.width)
@@ -2788,7 +2788,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            SetNpnPlayerUnit(nextActionState.GetStateNo());
+            SetNonPlayerUnit(nextActionState.GetStateNo());
 
             _mode = 2;
             _modeLevel1 = 10;
@@ -2799,7 +2799,7 @@ public class GameController : MonoBehaviour
             packMenuPanel.transform.Find("SystemSaveButton").GetComponent<Button>().interactable = false;
             packMenuPanel.transform.Find("SystemLoadButton").GetComponent<Button>().interactable = false;
         }
-        ShowStateInfomation(nextActionState);
+        ShowStateInformation(nextActionState);
         // The unit list shows only the acting side, so it is rebuilt on every hand-over.
         ClearUnitList();
         ShowUnitListAtState(_nowInActionStateNo);
@@ -2852,7 +2852,7 @@ public class GameController : MonoBehaviour
                 // highlighted below.
                 if (_selectedUnit == null || !_selectedUnit.IsInAction()) {
                     ClearAllActionStatus();
-                    ShowUnitInfomation(select);
+                    ShowUnitInformation(select);
 
                     _selectedUnit = select;
                     _selectedMap = _selectedUnit.GetOnMap();
@@ -2869,7 +2869,7 @@ public class GameController : MonoBehaviour
 
 
             Vector3 targetPoint = select.GetPosition() - _mainCamera.transform.forward * 80f;
-            _mainCamera.GetComponent<MainCameraController>().SettPosition(targetPoint);
+            _mainCamera.GetComponent<MainCameraController>().SetPosition(targetPoint);
 
         }
     }
@@ -2914,7 +2914,7 @@ public class GameController : MonoBehaviour
     /// <param name="me">開始マス</param>
     /// <param name="dest">目的マス</param>
     /// <returns></returns>
-    private List<MapChip> GetMoveRoutesRebers(Unit unit, MapChip me, MapChip dest)
+    private List<MapChip> GetMoveRoutesReverse(Unit unit, MapChip me, MapChip dest)
     {
         List<MapChip> moveRoutes = new List<MapChip>();
 
@@ -3114,22 +3114,22 @@ public class GameController : MonoBehaviour
         string rtnMessage = msg + "\n" + message.text;
 
         //改行を100回以内にする
-        int nextClt = 0;
+        int nextNewlineIndex = 0;
         // Keeps at most 100 lines of history. The newest message is prepended, and everything
         // after the 100th newline is dropped.
         for (int i = 0;i < 100; i++)
         {
-            nextClt = rtnMessage.IndexOf("\n", nextClt+1);
-            if(nextClt < 0)
+            nextNewlineIndex = rtnMessage.IndexOf("\n", nextNewlineIndex+1);
+            if(nextNewlineIndex < 0)
             {
                 break;
             }
         }
 
         // When the text has 100 lines or fewer, IndexOf returns -1 and the text is kept whole.
-        if (nextClt > 0)
+        if (nextNewlineIndex > 0)
         {
-            rtnMessage = rtnMessage.Substring(0, nextClt);
+            rtnMessage = rtnMessage.Substring(0, nextNewlineIndex);
         }
         message.text = rtnMessage;
     }
@@ -3216,7 +3216,7 @@ public class GameController : MonoBehaviour
                 unitPanel[unitPanelNo].transform.SetParent(contentObj.transform);
                 unitPanel[unitPanelNo].GetComponent<Button>().onClick.AddListener(() => OnUnitListSelect(unit.GetNo()));
 
-                unitPanel[unitPanelNo].transform.Find("UnitNameText").GetComponent<Text>().text = unit.GetUnitName() + "(" +  unit.GetBranchObArmyName() + ")";
+                unitPanel[unitPanelNo].transform.Find("UnitNameText").GetComponent<Text>().text = unit.GetUnitName() + "(" +  unit.GetBranchOfArmyName() + ")";
                 unitPanel[unitPanelNo].transform.Find("ActionPointText").GetComponent<Text>().text = "行動ポイント：" + unit.GetNowActionPoint() + "/" + unit.GetActionPoint();
                 unitPanel[unitPanelNo].transform.Find("EnduranceText").GetComponent<Text>().text = "耐久力：" + unit.GetNowEndurance() + "/" + unit.GetEndurance();
 
@@ -3346,7 +3346,7 @@ public class GameController : MonoBehaviour
     private void ClearAllActionStatus()
     {
         ClearCommandPanel();
-        ClearUnitInfomation();
+        ClearUnitInformation();
 
         if (_selectedMap != null)
         {
@@ -3677,12 +3677,12 @@ public class GameController : MonoBehaviour
             
 
             GameObject maskCanvas = _maskCanvas.transform.Find("SystemEndDialogPanel").gameObject;
-            GameObject resultcCanvas = _maskCanvas.transform.Find("ResultDialogPanel").gameObject;
+            GameObject resultCanvas = _maskCanvas.transform.Find("ResultDialogPanel").gameObject;
 
             maskCanvas.SetActive(false);
-            resultcCanvas.SetActive(true);
+            resultCanvas.SetActive(true);
 
-            Text msgText = resultcCanvas.transform.Find("MessageText").GetComponent<Text>();
+            Text msgText = resultCanvas.transform.Find("MessageText").GetComponent<Text>();
 
             string message = "";
             bool[] endFlg = new bool[3]; 
@@ -3825,7 +3825,7 @@ public class GameController : MonoBehaviour
     private bool IsLeftNonPlayerAction()
     {
         bool result = false;
-        if (_nonPlayerUunits.Count > 0)
+        if (_nonPlayerUnits.Count > 0)
         {
             result = true;
         }
@@ -3894,7 +3894,7 @@ public class GameController : MonoBehaviour
     /// <param name="myUnit">基準のユニット</param>
     /// <param name="structure">構造物</param>
     /// <returns>一番近い位置</returns>
-    public Vector2Int GetNearPoaStructureOnPos(Unit myUnit, Structure structure)
+    public Vector2Int GetNearPosStructureOnPos(Unit myUnit, Structure structure)
     {
         // Returns (0,0) when the structure is not an attackable, living enemy structure.
         Vector2Int nearPos = default(Vector2Int);
@@ -3919,16 +3919,16 @@ public class GameController : MonoBehaviour
     /// 非プレイヤーの行動ユニットを設定する
     /// </summary>
     /// <param name="stateNo">陣営</param>
-    private void SetNpnPlayerUnit(int stateNo)
+    private void SetNonPlayerUnit(int stateNo)
     {
-        _nonPlayerUunits.Clear();
+        _nonPlayerUnits.Clear();
         foreach (Unit unit in _units)
         {
             // Only living units of the side are queued. Units killed during the turn stay in the
             // queue until their turn comes.
             if (unit.IsAlive() && unit.GetStateNo() == stateNo)
             {
-                _nonPlayerUunits.Add(unit);
+                _nonPlayerUnits.Add(unit);
             }
         }
     }

@@ -65,8 +65,8 @@ public static class GameUtility
     }
 
     public static Vector3 GetDifferenceVector(Vector3 from, Vector3 to) {
-        Vector3 deffVec = new Vector3(to.x - from.x, to.y - from.y, to.z - from.z);
-        return deffVec;
+        Vector3 diffVec = new Vector3(to.x - from.x, to.y - from.y, to.z - from.z);
+        return diffVec;
     }
 
     /// <summary>
@@ -203,15 +203,15 @@ public static class GameUtility
     /// <returns><c>true</c>, if start up position was gotten, <c>false</c> otherwise.</returns>
     /// <param name="x">The x coordinate.</param>
     public static bool GetMapStartUpPos(int x) {
-        bool isStorageU = false;
+        bool isEven = false;
 
         // The C# remainder keeps the sign, so a negative odd x gives -1 here and returns false,
         // the same as a positive odd x.
         if (x % 2 == 0) {
-            isStorageU = true;
+            isEven = true;
         }
 
-        return isStorageU;
+        return isEven;
     }
 
     /// <summary>
@@ -951,11 +951,11 @@ public static class GameUtility
     public static int GetCardinalByDirection(int front, int direction) {
         // Only one wrap is applied, so both inputs are expected to lie in 0-5. Example: 4 + 3 = 7
         // gives 1. A sum of 12 or more, or any negative input, leaves the 0-5 range.
-        int cardial = front + direction;
-        if (cardial >= 6) {
-            cardial -= 6;
+        int cardinal = front + direction;
+        if (cardinal >= 6) {
+            cardinal -= 6;
         }
-        return cardial;
+        return cardinal;
     }
 
     /// <summary>
@@ -964,13 +964,13 @@ public static class GameUtility
     /// <returns>The move cost.</returns>
     /// <param name="isEnemy">If set to <c>true</c> is enemy.</param>
     /// <param name="direction">Direction.</param>
-    public static int[] GetMoveCostAroundHexSide(int faceToDirection, int modelNo, int branchObArmy, bool isHex) {
+    public static int[] GetMoveCostAroundHexSide(int faceToDirection, int modelNo, int branchOfArmy, bool isHex) {
 
         // The structure table is written relative to the structure's facing. Local side i is
         // stored at world side (face + i) mod 6. Example: facing 2 puts local side 0 at world side
         // 2.
         int[] costs = new int[6];
-        int[] costStructures = GetMoveCostAroundHexSideByStructure(modelNo, branchObArmy, isHex);
+        int[] costStructures = GetMoveCostAroundHexSideByStructure(modelNo, branchOfArmy, isHex);
 
         for (int i = 0; i < 6; i++) {
             int direct = GetCardinalByDirection(faceToDirection, i);
@@ -983,15 +983,15 @@ public static class GameUtility
     /// <summary>
     /// 兵種別の移動値配列を戻す
     /// </summary>
-    /// <returns>The move cost auraound hex side by structure.</returns>
+    /// <returns>The move cost around hex side by structure.</returns>
     /// <param name="modelNo">Model no.</param>
-    /// <param name="branchObArmy">Branch ob army.</param>
+    /// <param name="branchOfArmy">Branch ob army.</param>
     /// <param name="isHex">If set to <c>true</c> is hex.</param>
-    public static int[] GetMoveCostAroundHexSideByStructure(int modelNo, int branchObArmy, bool isHex) {
+    public static int[] GetMoveCostAroundHexSideByStructure(int modelNo, int branchOfArmy, bool isHex) {
         int[] costs = new int[6];
         // Model numbers outside 600-799 get all zeros, the array's default values.
         if (modelNo >= 600 && modelNo < 800) {
-            costs = GetMoveCostHexSideByBranchOfArmy(modelNo, branchObArmy, isHex);
+            costs = GetMoveCostHexSideByBranchOfArmy(modelNo, branchOfArmy, isHex);
         }
         return costs;
     }
@@ -1001,9 +1001,9 @@ public static class GameUtility
     /// </summary>
     /// <returns>The move cost hex side by branch of army.</returns>
     /// <param name="modelNo">Model no.</param>
-    /// <param name="branchObArmy">Branch ob army.</param>
+    /// <param name="branchOfArmy">Branch ob army.</param>
     /// <param name="isHex">If set to <c>true</c> is hex.</param>
-    public static int[] GetMoveCostHexSideByBranchOfArmy(int modelNo, int branchObArmy, bool isHex) {
+    public static int[] GetMoveCostHexSideByBranchOfArmy(int modelNo, int branchOfArmy, bool isHex) {
         // Every branch and model gets the same table here: -1 on the facing side and 0 on the
         // other five.
         return new int[6] { -1, 0, 0, 0, 0, 0 };
@@ -1013,12 +1013,12 @@ public static class GameUtility
     /// Each table lists six sides relative to the structure's facing. Branches 0 and 2 pay 10 on
     /// the listed sides, the other branches get -1 there, and 0 marks a side that adds nothing.
     /// </summary>
-    public static int[] Bak_GetMoveCostHexSideByBranchOfArmy(int modelNo, int branchObArmy, bool isHex) {
+    public static int[] Bak_GetMoveCostHexSideByBranchOfArmy(int modelNo, int branchOfArmy, bool isHex) {
         int[] costs;
         switch (modelNo) {
             case 701:
                 // 堀袋
-                switch (branchObArmy) {
+                switch (branchOfArmy) {
                     case 0:
                         costs = new int[6] { 10, 0, 0, 0, 0, 0 };
                         break;
@@ -1041,7 +1041,7 @@ public static class GameUtility
                 break;
             case 702:
                 // 土塁袋
-                switch (branchObArmy) {
+                switch (branchOfArmy) {
                     case 0:
                         // isHex selects whether only the facing side or the facing side and the
                         // next side carry the value.
@@ -1090,7 +1090,7 @@ public static class GameUtility
                 break;
             case 703:
                 // 柵袋
-                switch (branchObArmy) {
+                switch (branchOfArmy) {
                     case 0:
                         costs = new int[6] { 10, 10, 0, 0, 0, 10 };
                         break;
@@ -1114,7 +1114,7 @@ public static class GameUtility
 
             case 602:
                 // 壁柱
-                switch (branchObArmy) {
+                switch (branchOfArmy) {
                     case 0:
                         costs = new int[6] { 0, 10, 0, 0, 0, 10 };
                         break;
@@ -1168,7 +1168,7 @@ public static class GameUtility
         from.y = 0;
         to.y = 0; // 発生元と対象位置が違うとエラーが出るのでY軸をスルーさせる
 
-        float angle = GeAngleWithNothAsZero(from, to);
+        float angle = GetAngleWithNorthAsZero(from, to);
         // The six sides span 60° each, centred at 0°, 60°, 120° and so on. A ±0.5° band on each
         // 30° border returns a two-digit code that names both sides touching it, such as 12 for
         // the border between sides 1 and 2. GetQuaternionByCardinalDirections and
@@ -1207,7 +1207,7 @@ public static class GameUtility
     /// <returns>The angle with noth as zero.</returns>
     /// <param name="me">Me.</param>
     /// <param name="target">Target.</param>
-    public static float GeAngleWithNothAsZero(Vector3 me, Vector3 target) {
+    public static float GetAngleWithNorthAsZero(Vector3 me, Vector3 target) {
 
         // The angle is measured from +z, from 0 to 180 without sign, and takes its sign from x:
         // positive is clockwise, negative counter-clockwise. Example: target due east gives 90 and
@@ -1251,7 +1251,7 @@ public static class GameUtility
         me.y = 0;
         target.y = 0;
         // meから見てtargetがどのくらい回転しているか求める
-        float angle = GeAngleWithNothAsZero(target, me);
+        float angle = GetAngleWithNorthAsZero(target, me);
         // The random value breaks ties on the two-digit border codes and at exact sector angles.
         int rnd = GetRandomInt(0, 1);
 

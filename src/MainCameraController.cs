@@ -316,7 +316,7 @@ public class MainCameraController : MonoBehaviour
         _moveSpeed = distance / MOVE_SPEED_DENOMINATOR;
     }
 
-    public void SettPosition(Vector3 pos){
+    public void SetPosition(Vector3 pos){
         this.transform.position = pos;
     }
 

@@ -61,14 +61,14 @@ public class MapChip : MonoBehaviour
     private static readonly string[] FIELD_NAMES = { "平地", "草地", "荒野", "茂み", "森", "道", "河川", "池" };
 
     private static readonly int[] PROTECTIVE_EFFECTS = {
-        GameConst.PROTEDTIVE_EFFECT_PLAIN,
-        GameConst.PROTEDTIVE_EFFECT_GRASS,
-        GameConst.PROTEDTIVE_EFFECT_WASTELAND,
-        GameConst.PROTEDTIVE_EFFECT_BUSH,
-        GameConst.PROTEDTIVE_EFFECT_FOREST,
-        GameConst.PROTEDTIVE_EFFECT_ROAD,
-        GameConst.PROTEDTIVE_EFFECT_RIVER,
-        GameConst.PROTEDTIVE_EFFECT_POND
+        GameConst.PROTECTIVE_EFFECT_PLAIN,
+        GameConst.PROTECTIVE_EFFECT_GRASS,
+        GameConst.PROTECTIVE_EFFECT_WASTELAND,
+        GameConst.PROTECTIVE_EFFECT_BUSH,
+        GameConst.PROTECTIVE_EFFECT_FOREST,
+        GameConst.PROTECTIVE_EFFECT_ROAD,
+        GameConst.PROTECTIVE_EFFECT_RIVER,
+        GameConst.PROTECTIVE_EFFECT_POND
     };
 
     /// <summary>
@@ -174,7 +174,7 @@ public class MapChip : MonoBehaviour
     }
 
     /// <summary>
-    /// 地形の防御効果（GameConst.PROTEDTIVE_EFFECT_*）
+    /// 地形の防御効果（GameConst.PROTECTIVE_EFFECT_*）
     /// </summary>
     public int GetProtectiveEffect()
     {

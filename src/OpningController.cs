@@ -17,7 +17,7 @@ public class OpningController : MonoBehaviour
     //シナリオファイルの情報
     List<ScinarioManager> _snms = new List<ScinarioManager>();
     //シナリオファイルのパス情報
-    List<string> _sinarioFileNames = new List<string>();
+    List<string> _scinarioFileNames = new List<string>();
 
     // Start is called before the first frame update
     void Start()
@@ -41,7 +41,7 @@ public class OpningController : MonoBehaviour
         {
             // File names, managers and dropdown entries are added in the same order, so one index
             // selects the same scenario in each list.
-            _sinarioFileNames.Add(file.Name);
+            _scinarioFileNames.Add(file.Name);
             ScinarioManager snm = new ScinarioManager();
             ScinarioModel scinarioModel = snm.GetScinarioDataFromFile(file.FullName);
             _snms.Add(snm);
@@ -71,8 +71,8 @@ public class OpningController : MonoBehaviour
 
         // Only player sides 1 and 2 are read; option 0 of each side dropdown means
         // player-controlled.
-        var selectedScinariNo = scinarioPanel.transform.Find("ScinarioDropdown").GetComponent<Dropdown>().value;
-        GameController.SetScinarioFile(_sinarioFileNames[selectedScinariNo]);
+        var selectedScinarioNo = scinarioPanel.transform.Find("ScinarioDropdown").GetComponent<Dropdown>().value;
+        GameController.SetScinarioFile(_scinarioFileNames[selectedScinarioNo]);
 
         var selectedState1 = scinarioPanel.transform.Find("State1Dropdown").GetComponent<Dropdown>().value;
         var selectedState2 = scinarioPanel.transform.Find("State2Dropdown").GetComponent<Dropdown>().value;
@@ -216,8 +216,8 @@ public class OpningController : MonoBehaviour
         Transform scinarioPanel = GameObject.Find("OpningCanvas").transform.Find("OpningPanel").transform.Find("ScinarioPanel");
 
         //選択変更時にシナリオファイルによって画面の情報の更新
-        int selectedScinariNo = scinarioPanel.transform.Find("ScinarioDropdown").GetComponent<Dropdown>().value;
-        _selectedScinarioIndex = selectedScinariNo;
-        SelectScinario(selectedScinariNo);
+        int selectedScinarioNo = scinarioPanel.transform.Find("ScinarioDropdown").GetComponent<Dropdown>().value;
+        _selectedScinarioIndex = selectedScinarioNo;
+        SelectScinario(selectedScinarioNo);
     }
 }

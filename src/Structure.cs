@@ -161,11 +161,11 @@ public class Structure : MonoBehaviour
 	{
 		// Appends one extra material to every direct child renderer. Update writes the highlight
 		// texture into slot 1, which assumes each child renderer began with exactly one material.
-		_status = STATUS_NOMAL;
+		_status = STATUS_NORMAL;
 
-		foreach (Transform childlen in this.transform)
+		foreach (Transform children in this.transform)
 		{
-			Renderer renderer = childlen.gameObject.GetComponent<Renderer>();
+			Renderer renderer = children.gameObject.GetComponent<Renderer>();
 			if (renderer != null)
 			{
 				var materialArray = renderer.materials;
@@ -175,7 +175,7 @@ public class Structure : MonoBehaviour
 			}
 		}
 
-		Debug.Assert(_status == STATUS_NOMAL);
+		Debug.Assert(_status == STATUS_NORMAL);
 
 	}
 
@@ -188,9 +188,9 @@ public class Structure : MonoBehaviour
 		{
 			Texture2D texTarget = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_SELECT) as Texture2D;
 
-			foreach (Transform childlen in this.transform)
+			foreach (Transform children in this.transform)
 			{
-				Renderer renderer = childlen.GetComponent<Renderer>();
+				Renderer renderer = children.GetComponent<Renderer>();
 				if (renderer != null)
 				{
 					renderer.materials[1].mainTexture = (Texture)texTarget;
@@ -202,9 +202,9 @@ public class Structure : MonoBehaviour
 		else
 		{
 			Texture2D texture = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_NO_SELECT) as Texture2D;
-			foreach (Transform childlen in this.transform)
+			foreach (Transform children in this.transform)
 			{
-				Renderer renderer = childlen.GetComponent<Renderer>();
+				Renderer renderer = children.GetComponent<Renderer>();
 				if (renderer != null)
 				{
 					renderer.materials[1].mainTexture = (Texture)texture;
@@ -271,7 +271,7 @@ public class Structure : MonoBehaviour
 		}
 
 		_isAlive = true;
-		_status = STATUS_NOMAL;
+		_status = STATUS_NORMAL;
 
 	}
 
@@ -292,16 +292,16 @@ public class Structure : MonoBehaviour
 	/// </summary>
 	/// <param name="direction"></param>
 	/// <returns>今いるマスに応じた移動コスト</returns>
-	public int GetMoveCostHexSide(int direction, int branchObArmy)
+	public int GetMoveCostHexSide(int direction, int branchOfArmy)
 	{
 		// direction is a global side index 0-5 and indexes the rotated cost array.
-		return GetMoveCostAroundHexSides(branchObArmy)[direction];
+		return GetMoveCostAroundHexSides(branchOfArmy)[direction];
 	}
 	/// <summary>
 	/// 移動コストの確認(全目線)
 	/// </summary>
 	/// <returns>今いるマスに応じた移動コスト</returns>
-	public int[] GetMoveCostAroundHexSides(int branchObArmy)
+	public int[] GetMoveCostAroundHexSides(int branchOfArmy)
 	{
 		int[] costs = new int[6];
 
@@ -311,12 +311,12 @@ public class Structure : MonoBehaviour
 		if (_direction >= 6)
 			isOut = false;
 
-		int[] moveCosts = GameUtility.GetMoveCostAroundHexSideByStructure(_modelNo, branchObArmy , isOut);
+		int[] moveCosts = GameUtility.GetMoveCostAroundHexSideByStructure(_modelNo, branchOfArmy , isOut);
 		// Each base cost is keyed by a local side and moved to its global side. For facing 2,
 		// local 0 lands on global 2 and local 5 lands on (2+5)-6 = 1.
 		for (int i = 0; i < 6; i++)
 		{
-			var no = GetDirectionLocalToGrobal(i);
+			var no = GetDirectionLocalToGlobal(i);
 			costs[no] = moveCosts[i];
 		}
 
@@ -326,9 +326,9 @@ public class Structure : MonoBehaviour
 	/// <summary>
 	/// 構造物側から見た方向
 	/// </summary>
-	/// <param name="grobalDirection"></param>
+	/// <param name="globalDirection"></param>
 	/// <returns></returns>
-	public int GetDirectionGrobalToLocal(int grobalDirection)
+	public int GetDirectionGlobalToLocal(int globalDirection)
 	{
 		// Two-digit facings such as 10, 12, 23, 34, 45 and 50 map to an offset of 0-5. Any other
 		// value is used as the offset directly, so it must be 0-5 for the wrap below to keep the
@@ -359,9 +359,9 @@ public class Structure : MonoBehaviour
 				break;
 		}
 
-		// Subtracts the offset that GetDirectionLocalToGrobal adds; the +6 keeps the sum at 0 or
+		// Subtracts the offset that GetDirectionLocalToGlobal adds; the +6 keeps the sum at 0 or
 		// above, and a single -6 wraps it back below 6.
-		int ans = grobalDirection + 6;
+		int ans = globalDirection + 6;
 		ans -= localDirection;
 
 		if (ans >= 6)
@@ -376,7 +376,7 @@ public class Structure : MonoBehaviour
 	/// 方向
 	/// </summary>
 	/// <param name="localDirection"></param>
-	public int GetDirectionLocalToGrobal(int localDirection)
+	public int GetDirectionLocalToGlobal(int localDirection)
 	{
 
 		int globalDirection;
@@ -423,7 +423,7 @@ public class Structure : MonoBehaviour
 	{
 		// _isAlive turns false at once, but the GameObject and the effect are removed only after 3
 		// seconds. Until then IsInAction reports true.
-		_status = STATUS_WAY_TO_CLLAPSE;
+		_status = STATUS_WAY_TO_COLLAPSE;
 		_isAlive = false;
 
 		var e = ShowEffectToBeAttack(GetPosition(), _scale);
@@ -483,7 +483,7 @@ public class Structure : MonoBehaviour
 			// Resets to normal after 2.5 s unless destruction has started meanwhile.
 			if (_status == STATUS_TO_BE_ATTACKED)
 			{
-				_status = STATUS_NOMAL;
+				_status = STATUS_NORMAL;
 			}
 
 		}));
@@ -536,7 +536,7 @@ public class Structure : MonoBehaviour
 		switch (_status)
 		{
 			case STATUS_TO_BE_ATTACKED:
-			case STATUS_WAY_TO_CLLAPSE:
+			case STATUS_WAY_TO_COLLAPSE:
 				return true;
 		}
 		return false;
@@ -561,7 +561,7 @@ public class Structure : MonoBehaviour
 	/// <summary>
 	/// 通常状態
 	/// </summary>
-	public const int STATUS_NOMAL = 0;
+	public const int STATUS_NORMAL = 0;
 	/// <summary>
 	/// 攻撃状態
 	/// </summary>
@@ -569,7 +569,7 @@ public class Structure : MonoBehaviour
 	/// <summary>
 	/// 破壊状態
 	/// </summary>
-	public const int STATUS_WAY_TO_CLLAPSE = 91;
+	public const int STATUS_WAY_TO_COLLAPSE = 91;
 	/// <summary>
 	/// 破壊状態
 	/// </summary>

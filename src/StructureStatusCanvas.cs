@@ -32,9 +32,9 @@ public class StructureStatusCanvas : MonoBehaviour
 
     public void SetStructureName(string structureName, Color stateColor)
     {
-        Image reandImage = GetMyPanelTF().Find("StructureNameFrame").GetComponent<Image>();
-        reandImage.color = stateColor;
-        reandImage.transform.Find("StructureNameText").GetComponent<Text>().text = structureName;
+        Image nameFrameImage = GetMyPanelTF().Find("StructureNameFrame").GetComponent<Image>();
+        nameFrameImage.color = stateColor;
+        nameFrameImage.transform.Find("StructureNameText").GetComponent<Text>().text = structureName;
     }
 
     /*

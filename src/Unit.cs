@@ -49,7 +49,7 @@ public class Unit : MonoBehaviour
     //追加回答（攻撃対象物）
     private MapChip _targetMap;
     //追加回答（移動経路）
-    private List<MapChip> _movrRoutes = new List<MapChip>();
+    private List<MapChip> _moveRoutes = new List<MapChip>();
 
     // アクション（待機）
     public const int ACTION_STATUS_WAIT = 0;
@@ -139,7 +139,7 @@ public class Unit : MonoBehaviour
                 // Assumes the route is non-empty and the index is in range; MoveOnRoutes only
                 // starts a move for a list with at least one chip, and the index is reset to 0
                 // there and at the end of a route.
-                MapChip toMap = _movrRoutes[_moveRouteIndex];
+                MapChip toMap = _moveRoutes[_moveRouteIndex];
                 _toPosition = toMap.GetPlacePoint();
 
                 // マップのほうを向く
@@ -172,16 +172,16 @@ public class Unit : MonoBehaviour
                 if (_nowLocation >= 1)
                 {
                     // 場所の更新
-                    _map = _movrRoutes[_moveRouteIndex];
+                    _map = _moveRoutes[_moveRouteIndex];
                     
                     // After incrementing, the index points at the next leg's destination; it
                     // equals Count once the last chip has been reached.
                     _moveRouteIndex += 1;
 
-                    if (_moveRouteIndex < _movrRoutes.Count)
+                    if (_moveRouteIndex < _moveRoutes.Count)
                     {
                         // マップのほうを向く
-                        MapChip toMap = _movrRoutes[_moveRouteIndex];
+                        MapChip toMap = _moveRoutes[_moveRouteIndex];
                         // This facing runs after _map has moved to the reached chip, so the
                         // direction is measured from the unit's new chip.
                         UnitFaceTo( toMap );
@@ -190,7 +190,7 @@ public class Unit : MonoBehaviour
                         // point; the next leg therefore starts from that snapped point.
                         _fromPosition = this.transform.position;
 
-                        MapChip middleMap = _movrRoutes[_moveRouteIndex];
+                        MapChip middleMap = _moveRoutes[_moveRouteIndex];
                         _toPosition = middleMap.GetPlacePoint();
                         _nowLocation = 0;
                     }
@@ -220,7 +220,7 @@ public class Unit : MonoBehaviour
                 if ( _targetUnit != null )
                 {
                     // ターゲットの対象がユニットの場合
-                    if (_actionAttackType == GameConst.ACTION_ATTACK_TYPE_NOMAL)
+                    if (_actionAttackType == GameConst.ACTION_ATTACK_TYPE_NORMAL)
                     {
                         // 十字攻撃
                         GameObject effect = this.ShowEffectAttack(this.GetPosition(), _targetUnit.GetPosition());
@@ -444,7 +444,7 @@ public class Unit : MonoBehaviour
 
         // Every setter that changes points or endurance refreshes the canvas, which requires the
         // "UnitStatusCanvas(Clone)" child to exist.
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -462,7 +462,7 @@ public class Unit : MonoBehaviour
     {
         _nowActionPoint = nowActionPoint;
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -472,7 +472,7 @@ public class Unit : MonoBehaviour
     {
         _nowActionPoint = _actionPoint;
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -490,7 +490,7 @@ public class Unit : MonoBehaviour
     {
         _nowActionPoint -= point;
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -501,7 +501,7 @@ public class Unit : MonoBehaviour
         _endurance = endurance;
         _nowEndurance = endurance;
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -519,7 +519,7 @@ public class Unit : MonoBehaviour
     {
         _nowEndurance = nowEndurance;
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -529,7 +529,7 @@ public class Unit : MonoBehaviour
     {
         _nowEndurance = _endurance;
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -558,7 +558,7 @@ public class Unit : MonoBehaviour
         // Unlike ReceiveDamage, this does not clamp at 0 or destroy the unit.
         _nowEndurance -= point;
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
     }
 
     /**
@@ -601,7 +601,7 @@ public class Unit : MonoBehaviour
     /**
      * 所属軍名を取得する
      */
-    public string GetBranchObArmyName()
+    public string GetBranchOfArmyName()
     {
         // Infantry deliberately shares the "none" label with unknown branches.
         string result = "なし";
@@ -667,13 +667,13 @@ public class Unit : MonoBehaviour
     /**
      * ルート内のマップを移動させる
      */
-    public void MoveOnRoutes(List<MapChip> movrRoutes)
+    public void MoveOnRoutes(List<MapChip> moveRoutes)
     {
-        if (movrRoutes != null && movrRoutes.Count > 0)
+        if (moveRoutes != null && moveRoutes.Count > 0)
         {
             // The list is kept by reference, so changing it from outside during a move changes the
             // route being walked.
-            this._movrRoutes = movrRoutes;
+            this._moveRoutes = moveRoutes;
             this._moveRouteIndex = 0;
             this._actionStatus = Unit.ACTION_STATUS_MOVE;
             this._actionStatusSub = 0;
@@ -689,8 +689,8 @@ public class Unit : MonoBehaviour
     {
         if (_actionPurpose != null)
         {
-            List<MapChip> movrRoutes = _actionPurpose.GetNowMoveRouties();
-            MoveOnRoutes(movrRoutes);
+            List<MapChip> moveRoutes = _actionPurpose.GetNowMoveRoutes();
+            MoveOnRoutes(moveRoutes);
         }
     }
 
@@ -824,7 +824,7 @@ public class Unit : MonoBehaviour
             this.destruction();
         }
 
-        RefreshStatusCabvas();
+        RefreshStatusCanvas();
 
         return _nowEndurance;
     }
@@ -1090,12 +1090,12 @@ public class Unit : MonoBehaviour
      */
     public void SetBelongUnit( State state)
     {
-        Color attaskColor = state.GetColor();
-        this.gameObject.transform.Find("Commander.Flag.Cloth").GetComponent<Renderer>().material.color = attaskColor;
-        this.gameObject.transform.Find("Soldier.001.Flag.Cloth").GetComponent<Renderer>().material.color = attaskColor;
-        this.gameObject.transform.Find("Soldier.002.Flag.Cloth").GetComponent<Renderer>().material.color = attaskColor;
-        this.gameObject.transform.Find("Soldier.003.Flag.Cloth").GetComponent<Renderer>().material.color = attaskColor;
-        this.gameObject.transform.Find("Soldier.004.Flag.Cloth").GetComponent<Renderer>().material.color = attaskColor;
+        Color attackColor = state.GetColor();
+        this.gameObject.transform.Find("Commander.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
+        this.gameObject.transform.Find("Soldier.001.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
+        this.gameObject.transform.Find("Soldier.002.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
+        this.gameObject.transform.Find("Soldier.003.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
+        this.gameObject.transform.Find("Soldier.004.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
     }
 
     /**
@@ -1215,7 +1215,7 @@ public class Unit : MonoBehaviour
     /**
      * キャンパスのステータス情報をユニットのデータにて更新する
      */
-    private void RefreshStatusCabvas()
+    private void RefreshStatusCanvas()
     {
         UnitStatusCanvas unitStatusCanvas = this.GetUnitStatusCanvas();
         unitStatusCanvas.SetNowActionPoint(_nowActionPoint, _actionPoint);
@@ -1293,7 +1293,7 @@ public class Unit : MonoBehaviour
         switch (randomValue)
         {
             case 0:
-                result = GameConst.ACTION_ATTACK_TYPE_NOMAL;
+                result = GameConst.ACTION_ATTACK_TYPE_NORMAL;
                 break;
             case 1:
                 result = GameConst.ACTION_ATTACK_TYPE_ALLOUT;
@@ -1302,7 +1302,7 @@ public class Unit : MonoBehaviour
                 result = GameConst.ACTION_ATTACK_TYPE_CHARGE;
                 break;
             default:
-                result = GameConst.ACTION_ATTACK_TYPE_NOMAL;
+                result = GameConst.ACTION_ATTACK_TYPE_NORMAL;
                 break;
         }
 

@@ -27,9 +27,9 @@ public class UnitStatusCanvas : MonoBehaviour
 
     public void SetUnitName(string unitName, Color stateColor)
     {
-        Image reandImage = GetMyPanelTF().Find("UnitNameFrame").GetComponent<Image>();
-        reandImage.color = stateColor;
-        reandImage.transform.Find("UnitNameText").GetComponent<Text>().text = unitName;
+        Image nameFrameImage = GetMyPanelTF().Find("UnitNameFrame").GetComponent<Image>();
+        nameFrameImage.color = stateColor;
+        nameFrameImage.transform.Find("UnitNameText").GetComponent<Text>().text = unitName;
     }
 
     /**
