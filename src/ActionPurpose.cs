@@ -115,7 +115,7 @@ public class ActionPurpose
      */
     public void SetMoveTarget(MapChip map){
         //行為種類（移動）
-        _actionKind = 20;
+        _actionKind = GameConst.ACTION_PURPOSE_KIND_MOVE;
         //移動対象マップ
         _moveTargetMap = map;
     }

@@ -186,14 +186,14 @@ public class Structure : MonoBehaviour
 		// set again; _isHoldSelect stays until reset.
 		if (_isSelect || _isHoldSelect)
 		{
-			Texture2D texTarget = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_SELECT) as Texture2D;
+			Texture2D texTarget = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_SELECT);
 
 			foreach (Transform children in this.transform)
 			{
 				Renderer renderer = children.GetComponent<Renderer>();
 				if (renderer != null)
 				{
-					renderer.materials[1].mainTexture = (Texture)texTarget;
+					renderer.materials[1].mainTexture = texTarget;
 
 				}
 			}
@@ -201,13 +201,13 @@ public class Structure : MonoBehaviour
 		}
 		else
 		{
-			Texture2D texture = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_NO_SELECT) as Texture2D;
+			Texture2D texture = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_NO_SELECT);
 			foreach (Transform children in this.transform)
 			{
 				Renderer renderer = children.GetComponent<Renderer>();
 				if (renderer != null)
 				{
-					renderer.materials[1].mainTexture = (Texture)texture;
+					renderer.materials[1].mainTexture = texture;
 				}
 			}
 		}
@@ -336,22 +336,22 @@ public class Structure : MonoBehaviour
 		int localDirection;
 		switch (_direction)
 		{
-			case 10:
+			case GameConst.CARDINAL_DIRECTION_NNE:
 				localDirection = 0;
 				break;
-			case 12:
+			case GameConst.CARDINAL_DIRECTION_E:
 				localDirection = 1;
 				break;
-			case 23:
+			case GameConst.CARDINAL_DIRECTION_SSE:
 				localDirection = 2;
 				break;
-			case 34:
+			case GameConst.CARDINAL_DIRECTION_SSW:
 				localDirection = 3;
 				break;
-			case 45:
+			case GameConst.CARDINAL_DIRECTION_W:
 				localDirection = 4;
 				break;
-			case 50:
+			case GameConst.CARDINAL_DIRECTION_NNW:
 				localDirection = 5;
 				break;
 			default:
@@ -382,22 +382,22 @@ public class Structure : MonoBehaviour
 		int globalDirection;
 		switch (_direction)
 		{
-			case 10:
+			case GameConst.CARDINAL_DIRECTION_NNE:
 				globalDirection = 0;
 				break;
-			case 12:
+			case GameConst.CARDINAL_DIRECTION_E:
 				globalDirection = 1;
 				break;
-			case 23:
+			case GameConst.CARDINAL_DIRECTION_SSE:
 				globalDirection = 2;
 				break;
-			case 34:
+			case GameConst.CARDINAL_DIRECTION_SSW:
 				globalDirection = 3;
 				break;
-			case 45:
+			case GameConst.CARDINAL_DIRECTION_W:
 				globalDirection = 4;
 				break;
-			case 50:
+			case GameConst.CARDINAL_DIRECTION_NNW:
 				globalDirection = 5;
 				break;
 			default:
@@ -503,9 +503,7 @@ public class Structure : MonoBehaviour
 		// instance inherits the last scale set.
 		effect.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f) * scale;
 
-		GameObject ef = Instantiate(effect, efPos, Quaternion.Euler(-90f, 0f, 0f));
-
-		return ef;
+		return Instantiate(effect, efPos, Quaternion.Euler(-90f, 0f, 0f));
 	}
 	/// <summary>
 	/// アライブにセットする

@@ -110,9 +110,9 @@ public class Unit : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        _actionAttackType = 0;
+        _actionAttackType = GameConst.ACTION_ATTACK_TYPE_NORMAL;
         _actionStatus = Unit.ACTION_STATUS_WAIT;
-        _actionStatusSub = 0;
+        _actionStatusSub = Unit.ACTION_STATUS_WAIT_NOACTION;
     }
 
     // Update is called once per frame
@@ -200,7 +200,7 @@ public class Unit : MonoBehaviour
                         // the end of the old route.
                         _moveRouteIndex = 0;
                         _actionStatus = Unit.ACTION_STATUS_WAIT;
-                        _actionStatusSub = 0;
+                        _actionStatusSub = Unit.ACTION_STATUS_WAIT_NOACTION;
                         // The animator "Status" integer follows _actionStatus; it must be pushed
                         // after each change or the animation stays in the walk state.
                         this.DoAction(_actionStatus);
@@ -572,23 +572,23 @@ public class Unit : MonoBehaviour
         switch (_branchOfArmy)
         {
             case GameConst.BRANCH_OF_ARMY_NOTHING:       //歩兵
-                result = 1;
+                result = GameConst.ATTACK_RANGE_NOTHING;
                 break;
 
             case GameConst.BRANCH_OF_ARMY_CAVALRY:       //騎兵
-                result = 1;
+                result = GameConst.ATTACK_RANGE_CAVALRY;
                 break;
 
             case GameConst.BRANCH_OF_ARMY_SPEAR:       //槍兵
-                result = 1;
+                result = GameConst.ATTACK_RANGE_SPEAR;
                 break;
 
             case GameConst.BRANCH_OF_ARMY_BOW:       //弓兵
-                result = 3;
+                result = GameConst.ATTACK_RANGE_BOW;
                 break;
 
             case GameConst.BRANCH_OF_ARMY_ARQUEBUS:       //鉄砲兵
-                result = 4;
+                result = GameConst.ATTACK_RANGE_ARQUEBUS;
                 break;
 
             default:
@@ -676,7 +676,7 @@ public class Unit : MonoBehaviour
             this._moveRoutes = moveRoutes;
             this._moveRouteIndex = 0;
             this._actionStatus = Unit.ACTION_STATUS_MOVE;
-            this._actionStatusSub = 0;
+            this._actionStatusSub = Unit.ACTION_STATUS_MOVE_START;
             // An empty or null route leaves the state unchanged, so the unit never enters MOVE.
             this.DoAction(_actionStatus);
         }
@@ -1036,7 +1036,7 @@ public class Unit : MonoBehaviour
             // which DoAttackActionUnit sets before this call.
             Quaternion rotQuaternion = GameUtility.GetQuaternionByCardinalDirections(_direction);
 
-            effectGameObj = Instantiate(prefabViewObject, middlePoint, rotQuaternion) as GameObject;
+            effectGameObj = Instantiate(prefabViewObject, middlePoint, rotQuaternion);
         }
         else if (attackEffectType == GameConst.EFFECT_ATTACK_ARQUEBUS )
         {
@@ -1139,7 +1139,7 @@ public class Unit : MonoBehaviour
      */
     public int GetAttackEffectType()
     {
-        int attackEffectType = 0;
+        int attackEffectType = GameConst.EFFECT_ATTACK_NOTHING;
 
         // The result stays 0 only if the branch is neither melee nor one of the two ranged
         // branches; the default case makes that unreachable today.
@@ -1207,9 +1207,8 @@ public class Unit : MonoBehaviour
         // Finds the canvas by its instantiated clone name; renaming the prefab breaks every status
         // update.
         GameObject unitCanvasGameObj = this.gameObject.transform.Find("UnitStatusCanvas(Clone)").gameObject;
-        UnitStatusCanvas unitStatusCanvas = unitCanvasGameObj.GetComponent<UnitStatusCanvas>();
 
-        return unitStatusCanvas;
+        return unitCanvasGameObj.GetComponent<UnitStatusCanvas>();
     }
 
     /**
@@ -1504,7 +1503,7 @@ public class UnitMission
     // 有効なミッションタイプを取得する
     public int GetEffectMissionType()
     {
-        int result = 0;
+        int result = GameConst.UNIT_MISSION_TYPE_NONE;
 
         if (_isEffective)
         {

@@ -42,11 +42,11 @@ public class UnitStatusCanvas : MonoBehaviour
         string hexColorStr;
         // Branch codes 0 to 4 share a switch with the label below; unknown codes show as none.
         switch(branchOfArmy){
-            case 0: hexColorStr = "#646464";break;   //なし
-            case 1: hexColorStr = "#ff8064";break;   //騎兵
-            case 2: hexColorStr = "#32ff64";break;   //槍兵
-            case 3: hexColorStr = "#6480FF";break;   //弓兵
-            case 4: hexColorStr = "#ffff00";break;   //鉄砲
+            case GameConst.BRANCH_OF_ARMY_NOTHING: hexColorStr = "#646464";break;   //なし
+            case GameConst.BRANCH_OF_ARMY_CAVALRY: hexColorStr = "#ff8064";break;   //騎兵
+            case GameConst.BRANCH_OF_ARMY_SPEAR: hexColorStr = "#32ff64";break;   //槍兵
+            case GameConst.BRANCH_OF_ARMY_BOW: hexColorStr = "#6480FF";break;   //弓兵
+            case GameConst.BRANCH_OF_ARMY_ARQUEBUS: hexColorStr = "#ffff00";break;   //鉄砲
             default: hexColorStr = "#646464";break;  //その他はなし
         }
         image.color = GameUtility.GetColorByRGB(hexColorStr);
@@ -55,11 +55,11 @@ public class UnitStatusCanvas : MonoBehaviour
         var branchOfArmyText = image.transform.Find("BranchOfArmyText").GetComponent<Text>();
         string branchOfArmyStr;
         switch(branchOfArmy){
-            case 0: branchOfArmyStr = "なし";break;     //なし
-            case 1: branchOfArmyStr = "騎馬";break;     //騎兵
-            case 2: branchOfArmyStr = "槍兵";break;     //槍兵
-            case 3: branchOfArmyStr = "弓兵";break;     //弓兵
-            case 4: branchOfArmyStr = "鉄砲";break;     //鉄砲
+            case GameConst.BRANCH_OF_ARMY_NOTHING: branchOfArmyStr = "なし";break;     //なし
+            case GameConst.BRANCH_OF_ARMY_CAVALRY: branchOfArmyStr = "騎馬";break;     //騎兵
+            case GameConst.BRANCH_OF_ARMY_SPEAR: branchOfArmyStr = "槍兵";break;     //槍兵
+            case GameConst.BRANCH_OF_ARMY_BOW: branchOfArmyStr = "弓兵";break;     //弓兵
+            case GameConst.BRANCH_OF_ARMY_ARQUEBUS: branchOfArmyStr = "鉄砲";break;     //鉄砲
             default: branchOfArmyStr = "なし";break;    //その他はなし
         }
         branchOfArmyText.text = branchOfArmyStr;
