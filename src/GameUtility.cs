@@ -65,8 +65,7 @@ public static class GameUtility
     }
 
     public static Vector3 GetDifferenceVector(Vector3 from, Vector3 to) {
-        Vector3 diffVec = new Vector3(to.x - from.x, to.y - from.y, to.z - from.z);
-        return diffVec;
+        return new Vector3(to.x - from.x, to.y - from.y, to.z - from.z);
     }
 
     /// <summary>
@@ -364,17 +363,17 @@ public static class GameUtility
         // The two-digit border codes from GetCardinalDirection map to the 30° angles that lie
         // midway between two sides, for example 12 gives 90°. Any other value keeps the identity
         // rotation.
-        if (cardinal == 10) {
+        if (cardinal == GameConst.CARDINAL_DIRECTION_NNE) {
             q = Quaternion.Euler(0, 30, 0);
-        } else if (cardinal == 12) {
+        } else if (cardinal == GameConst.CARDINAL_DIRECTION_E) {
             q = Quaternion.Euler(0, 90, 0);
-        } else if (cardinal == 23) {
+        } else if (cardinal == GameConst.CARDINAL_DIRECTION_SSE) {
             q = Quaternion.Euler(0, 150, 0);
-        } else if (cardinal == 34) {
+        } else if (cardinal == GameConst.CARDINAL_DIRECTION_SSW) {
             q = Quaternion.Euler(0, 210, 0);
-        } else if (cardinal == 45) {
+        } else if (cardinal == GameConst.CARDINAL_DIRECTION_W) {
             q = Quaternion.Euler(0, 270, 0);
-        } else if (cardinal == 50) {
+        } else if (cardinal == GameConst.CARDINAL_DIRECTION_NNW) {
             q = Quaternion.Euler(0, 330, 0);
         }
         return q;
@@ -540,9 +539,7 @@ public static class GameUtility
 
             // Each neighbour recurses with one less count, and recursion stops once it reaches 0.
             if (count > 1) {
-                int ax = i.x;
-                int ay = i.y;
-                AddAroundPosNoDuplicat(ax, ay, count - 1, p);
+                AddAroundPosNoDuplicat(i.x, i.y, count - 1, p);
             }
         }
         return p;
@@ -557,7 +554,7 @@ public static class GameUtility
     public static int GetToMapDirectionByVector2(Vector2Int from, Vector2Int to) {
         // -1 means "to" is not one of the six neighbours of "from", including the case where both
         // are the same cell.
-        int dir = -1;
+        int dir = GameConst.DIRECTION_NOT;
         // 周囲の座標から取得
         List<Vector2Int> around = GetAroundPos(from.x, from.y);
         for (int i = 0; i < around.Count; i++) {
@@ -581,7 +578,7 @@ public static class GameUtility
     public static int GetToMapDirectionByVector3(Vector3 from, Vector3 to) {
         // Sides are 60° sectors centred on north (+z) and numbered clockwise. Their borders lie at
         // 30° off north, where |z/x| equals √3.
-        int dir = -1; // エラーコードとして-1を返す
+        int dir = GameConst.DIRECTION_NOT; // エラーコードとして-1を返す
         Vector3 vec = to - from;
         float div = 0;
         // A zero x would divide by zero below. Straight up goes to side 0, and straight down, or
@@ -625,7 +622,7 @@ public static class GameUtility
     /// <param name="from">From.</param>
     /// <param name="to">To.</param>
     public static int GetToMapDirectionByMapChip(MapChip from, MapChip to) {
-        int dir = -1;
+        int dir = GameConst.DIRECTION_NOT;
         // 周囲の座標から取得
         List<Vector2Int> around = GetAroundPos(from.GetFieldPosX(), from.GetFieldPosZ());
         for (int i = 0; i < around.Count; i++) {
@@ -658,19 +655,19 @@ public static class GameUtility
             int branch10 = 10;
             // 0山型or山丘 1丘型　2高原 3川
             switch (branchOfArmy) {
-                case 0:
+                case GameConst.BRANCH_OF_ARMY_NOTHING:
                     cost = branch4;
                     break;
-                case 1:
+                case GameConst.BRANCH_OF_ARMY_CAVALRY:
                     cost = branch3;
                     break;
-                case 2:
+                case GameConst.BRANCH_OF_ARMY_SPEAR:
                     cost = branch4;
                     break;
-                case 3:
+                case GameConst.BRANCH_OF_ARMY_BOW:
                     cost = branch4;
                     break;
-                case 4:
+                case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                     cost = branch4;
                     break;
                 default:
@@ -685,19 +682,19 @@ public static class GameUtility
             if (map.GetNaturalObject() >= 500 && map.GetNaturalObject() < 700) {
                 // Natural 500系 高原型1:山1.5 飛び道具、騎兵コスト増加
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         cost = branch6;
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         cost = branch7;
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         cost = branch6;
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         cost = branch7;
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         cost = branch7;
                         break;
                     default:
@@ -707,19 +704,19 @@ public static class GameUtility
             } else if (map.GetTerrainType().Equals("5")) {
                 // 高原型1:山1.5 飛び道具、騎兵コスト増加
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         cost = branch8;
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         cost = branch10;
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         cost = branch8;
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         cost = branch8;
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         cost = branch8;
                         break;
                     default:
@@ -729,19 +726,19 @@ public static class GameUtility
             } else if (map.GetTerrainType().Equals("9")) {
                 // 高原型2:1.5 drop,no change
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         cost = branch8;
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         cost = branch10;
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         cost = branch8;
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         cost = branch8;
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         cost = branch8;
                         break;
                     default:
@@ -751,19 +748,19 @@ public static class GameUtility
             } else if (map.GetTerrainType().Equals("7")) {
                 // 高原型2  1:2.5 pike:1.5
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         cost = branch3;
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         cost = 2;
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         cost = branch3;
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         cost = branch3;
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         cost = branch3;
                         break;
                     default:
@@ -774,19 +771,19 @@ public static class GameUtility
               && map.GetNaturalObject() >= 100 && map.GetNaturalObject() < 200) {
                 // 1丘 高原型1 tall:1.5　pike high bow 1
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         cost = branch4;
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         cost = branch4;
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         cost = branch4;
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         cost = branch5;
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         cost = branch5;
                         break;
                     default:
@@ -797,19 +794,19 @@ public static class GameUtility
               && map.GetNaturalObject() >= 200 && map.GetNaturalObject() < 300) {
                 // 2丘 高原型2　tall:2.5　pike high bow 1:5
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         cost = branch5;
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         cost = branch5;
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         cost = branch5;
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         cost = branch6;
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         cost = branch6;
                         break;
                     default:
@@ -820,19 +817,19 @@ public static class GameUtility
               && map.GetNaturalObject() >= 400 && map.GetNaturalObject() < 500) {
                 // 1丘 高原型4　tall:1.5　pike high bow 1:5 cavalry:2.5
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         cost = branch6;
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         cost = branch8;
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         cost = branch6;
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         cost = branch7;
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         cost = branch7;
                         break;
                     default:
@@ -890,15 +887,15 @@ public static class GameUtility
     /// <param name="branchOfArmy">Branch of army.</param>
     public static GameObject GetBranchOfArmyObject(int branchOfArmy) {
         GameObject modelObj = null;
-        if (branchOfArmy == 2) {
+        if (branchOfArmy == GameConst.BRANCH_OF_ARMY_SPEAR) {
             // Branches 0 and 2 and any unknown branch all load the spear model. Resources.Load
             // returns null when no prefab exists at the path.
             modelObj = (GameObject)Resources.Load("Prefabs/Unit/UnitSpearSoldier001");
-        } else if (branchOfArmy == 1) {
+        } else if (branchOfArmy == GameConst.BRANCH_OF_ARMY_CAVALRY) {
             modelObj = (GameObject)Resources.Load("Prefabs/Unit/UnitCavalrySoldier001");
-        } else if (branchOfArmy == 3) {
+        } else if (branchOfArmy == GameConst.BRANCH_OF_ARMY_BOW) {
             modelObj = (GameObject)Resources.Load("Prefabs/Unit/UnitBowSoldier001");
-        } else if (branchOfArmy == 4) {
+        } else if (branchOfArmy == GameConst.BRANCH_OF_ARMY_ARQUEBUS) {
             modelObj = (GameObject)Resources.Load("Prefabs/Unit/UnitArquebusSoldier001");
         } else {
             modelObj = (GameObject)Resources.Load("Prefabs/Unit/UnitSpearSoldier001"); // LowType
@@ -915,13 +912,13 @@ public static class GameUtility
         string str;
         // Unknown attack types fall back to the normal-attack name.
         switch (attackType) {
-            case 0:
+            case GameConst.ACTION_ATTACK_TYPE_NORMAL:
                 str = "通常攻撃";
                 break;
-            case 1:
+            case GameConst.ACTION_ATTACK_TYPE_ALLOUT:
                 str = "総攻撃";
                 break;
-            case 2:
+            case GameConst.ACTION_ATTACK_TYPE_CHARGE:
                 str = "突撃";
                 break;
             default:
@@ -938,8 +935,7 @@ public static class GameUtility
     /// <param name="direction">Direction.</param>
     public static int GetOppositeSide(int direction) {
         // Adding three sides turns the direction halfway round. Example: side 4 gives side 1.
-        int oppositeSide = GetCardinalByDirection(direction, 3);
-        return oppositeSide;
+        return GetCardinalByDirection(direction, 3);
     }
 
     /// <summary>
@@ -1019,19 +1015,19 @@ public static class GameUtility
             case 701:
                 // 堀袋
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         costs = new int[6] { 10, 0, 0, 0, 0, 0 };
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         costs = new int[6] { 10, 0, 0, 0, 0, 0 };
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         costs = new int[6] { -1, 0, 0, 0, 0, 0 };
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         costs = new int[6] { -1, 0, 0, 0, 0, 0 };
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         costs = new int[6] { -1, 0, 0, 0, 0, 0 };
                         break;
                     default:
@@ -1042,7 +1038,7 @@ public static class GameUtility
             case 702:
                 // 土塁袋
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         // isHex selects whether only the facing side or the facing side and the
                         // next side carry the value.
                         if (isHex) {
@@ -1051,28 +1047,28 @@ public static class GameUtility
                             costs = new int[6] { 10, 10, 0, 0, 0, 0 };
                         }
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         if (isHex) {
                             costs = new int[6] { 10, 0, 0, 0, 0, 0 };
                         } else {
                             costs = new int[6] { 10, 10, 0, 0, 0, 0 };
                         }
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         if (isHex) {
                             costs = new int[6] { -1, 0, 0, 0, 0, 0 };
                         } else {
                             costs = new int[6] { -1, -1, 0, 0, 0, 0 };
                         }
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         if (isHex) {
                             costs = new int[6] { -1, 0, 0, 0, 0, 0 };
                         } else {
                             costs = new int[6] { -1, -1, 0, 0, 0, 0 };
                         }
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         if (isHex) {
                             costs = new int[6] { -1, 0, 0, 0, 0, 0 };
                         } else {
@@ -1091,19 +1087,19 @@ public static class GameUtility
             case 703:
                 // 柵袋
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         costs = new int[6] { 10, 10, 0, 0, 0, 10 };
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         costs = new int[6] { 10, 10, 0, 0, 0, 10 };
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         costs = new int[6] { -1, -1, 0, 0, 0, -1 };
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         costs = new int[6] { -1, -1, 0, 0, 0, -1 };
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         costs = new int[6] { -1, -1, 0, 0, 0, -1 };
                         break;
                     default:
@@ -1115,19 +1111,19 @@ public static class GameUtility
             case 602:
                 // 壁柱
                 switch (branchOfArmy) {
-                    case 0:
+                    case GameConst.BRANCH_OF_ARMY_NOTHING:
                         costs = new int[6] { 0, 10, 0, 0, 0, 10 };
                         break;
-                    case 2:
+                    case GameConst.BRANCH_OF_ARMY_SPEAR:
                         costs = new int[6] { 0, 10, 0, 0, 0, 10 };
                         break;
-                    case 1:
+                    case GameConst.BRANCH_OF_ARMY_CAVALRY:
                         costs = new int[6] { 0, -1, 0, 0, 0, -1 };
                         break;
-                    case 3:
+                    case GameConst.BRANCH_OF_ARMY_BOW:
                         costs = new int[6] { 0, -1, 0, 0, 0, -1 };
                         break;
-                    case 4:
+                    case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
                         costs = new int[6] { 0, -1, 0, 0, 0, -1 };
                         break;
                     default:
@@ -1176,27 +1172,27 @@ public static class GameUtility
         if (angle > -29.5 && angle < 29.5) {
             direction = 0;
         } else if (angle >= 29.5 && angle <= 30.5) {
-            direction = 10;
+            direction = GameConst.CARDINAL_DIRECTION_NNE;
         } else if (angle > 30.5 && angle < 89.5) {
             direction = 1;
         } else if (angle >= 89.5 && angle <= 90.5) {
-            direction = 12;
+            direction = GameConst.CARDINAL_DIRECTION_E;
         } else if (angle > 90.5 && angle < 149.5) {
             direction = 2;
         } else if (angle >= 149.5 && angle <= 150.5) {
-            direction = 23;
+            direction = GameConst.CARDINAL_DIRECTION_SSE;
         } else if (angle > 150.5 || angle < -150.5) {
             direction = 3;
         } else if (angle >= -150.5 && angle <= -149.5) {
-            direction = 34;
+            direction = GameConst.CARDINAL_DIRECTION_SSW;
         } else if (angle > -150.5 && angle < -90.5) {// -90度付近は-540=>180へと補正を指定しないと誤判定する
             direction = 4;
         } else if (angle >= -90.5 && angle <= -89.5) {
-            direction = 45;
+            direction = GameConst.CARDINAL_DIRECTION_W;
         } else if (angle > -89.5 && angle < -30.5) {
             direction = 5;
         } else if (angle >= -30.5 && angle <= -29.5) {
-            direction = 50;
+            direction = GameConst.CARDINAL_DIRECTION_NNW;
         }
         return direction;
     }
@@ -1264,7 +1260,7 @@ public static class GameUtility
                     priority = new List<int> { 0, 5, 1, 4, 2, 3 };
                 }
                 break;
-            case 10:
+            case GameConst.CARDINAL_DIRECTION_NNE:
                 if (rnd == 0) {
                     priority = new List<int> { 0, 1, 5, 2, 4, 3 };
                 } else {
@@ -1279,7 +1275,7 @@ public static class GameUtility
                     priority = new List<int> { 1, 2, 0, 3, 5, 4 };
                 }
                 break;
-            case 12:
+            case GameConst.CARDINAL_DIRECTION_E:
                 if (rnd == 0) {
                     priority = new List<int> { 1, 2, 0, 3, 5, 4 };
                 } else {
@@ -1294,7 +1290,7 @@ public static class GameUtility
                     priority = new List<int> { 2, 3, 1, 4, 0, 5 };
                 }
                 break;
-            case 23:
+            case GameConst.CARDINAL_DIRECTION_SSE:
                 if (rnd == 0) {
                     priority = new List<int> { 2, 3, 1, 4, 0, 5 };
                 } else {
@@ -1309,7 +1305,7 @@ public static class GameUtility
                     priority = new List<int> { 3, 4, 2, 5, 1, 0 };
                 }
                 break;
-            case 34:
+            case GameConst.CARDINAL_DIRECTION_SSW:
                 if (rnd == 0) {
                     priority = new List<int> { 3, 4, 2, 5, 1, 0 };
                 } else {
@@ -1324,7 +1320,7 @@ public static class GameUtility
                     priority = new List<int> { 4, 5, 3, 0, 2, 1 };
                 }
                 break;
-            case 45:
+            case GameConst.CARDINAL_DIRECTION_W:
                 if (rnd == 0) {
                     priority = new List<int> { 4, 5, 3, 0, 2, 1 };
                 } else {
@@ -1339,7 +1335,7 @@ public static class GameUtility
                     priority = new List<int> { 5, 0, 4, 1, 3, 2 };
                 }
                 break;
-            case 50:
+            case GameConst.CARDINAL_DIRECTION_NNW:
                 if (rnd == 0) {
                     priority = new List<int> { 5, 0, 4, 1, 3, 2 };
                 } else {

@@ -151,7 +151,7 @@ public class MainCameraController : MonoBehaviour
     private bool IsChangeScale(Vector3 position, float delta){
         bool flag = true;
         // Only height is checked here, so zoom can push X or Z past the pan limits.
-        if(position.y < -800 && delta > 0){
+        if(position.y < MIN_CAMERA_Y && delta > 0){
             flag = false;
         }
         if(position.y > MAX_CAMERA_Y && delta < 0){

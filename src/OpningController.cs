@@ -195,16 +195,16 @@ public class OpningController : MonoBehaviour
         //タイプによって場合分け
         string vcStr = "";
         //部隊の全滅
-        if(vcm.type == 1){
+        if(vcm.type == GameConst.VICTORY_CONDITION_TYPE_UNIT_ANNIHILATE){
             //全て
             if(vcm.targetNo == 0){
                 vcStr = "敵部隊全滅";
             }else if(vcm.targetNo > 0){
                 vcStr = scinarioManager.GetUnitByNo(vcm.targetNo).name + "部隊の壊滅";
             }
-        }else if(vcm.type == 2){
+        }else if(vcm.type == GameConst.VICTORY_CONDITION_TYPE_STRUCTURE_DESTROY){
             vcStr = scinarioManager.GetStructureByNo(vcm.targetNo).structureName + "の破壊";
-        }else if(vcm.type == 3){
+        }else if(vcm.type == GameConst.VICTORY_CONDITION_TYPE_ARRIVAL){
             vcStr = "目標地点（" + vcm.posX.ToString() + "," + vcm.posZ.ToString() + "）への到達";
         }
         return vcStr;
