@@ -38,7 +38,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// 汎用制御１（モード１：未操作、２：行動選択、３：移動、４：攻撃）
     /// </summary>
-    private int _mode = 1;
+    private int _mode = GameConst.MODE_PLAYER_ACTION;
 
     /// <summary>
     /// 汎用制御レベル１
@@ -283,8 +283,8 @@ public class GameController : MonoBehaviour
         
         if (IsPlayerAction(_nowInActionStateNo))
         {
-            _mode = 1;
-            _modeLevel1 = 0;
+            _mode = GameConst.MODE_PLAYER_ACTION;
+            _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
             _modeLevel2 = 0;
             _cameraCanvas.transform.Find("StateActionEndButton").GetComponent<Button>().interactable = true;
 
@@ -299,8 +299,8 @@ public class GameController : MonoBehaviour
 
             // The computer side starts at level 10, so FixedUpdate begins taking units from the
             // queue.
-            _mode = 2;
-            _modeLevel1 = 10;
+            _mode = GameConst.MODE_NON_PLAYER_ACTION;
+            _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_START;
             _cameraCanvas.transform.Find("StateActionEndButton").GetComponent<Button>().interactable = false;
 
             //セーブ・ロード抑制
@@ -381,7 +381,7 @@ public class GameController : MonoBehaviour
         }
 
         // プレイヤーの操作時
-        if(_mode == 1) {
+        if(_mode == GameConst.MODE_PLAYER_ACTION) {
             PlayerAction(ray);
         }
     }
@@ -394,7 +394,7 @@ public class GameController : MonoBehaviour
         // The computer side advances one step per physics tick, using _modeLevel1 as its state: 10
         // starts a unit, 20 waits for its action, 30/34 wait for animations, 40 finishes a unit,
         // 90 ends the turn, and 0 idles until a delayed callback sets the next state.
-        if(_mode == 2)
+        if(_mode == GameConst.MODE_NON_PLAYER_ACTION)
         {
             NonPlayerAction();
         }
@@ -409,7 +409,7 @@ public class GameController : MonoBehaviour
     {
         // Player states: _modeLevel1 0 is free selection, 10 is the command panel open, 100 is
         // moving and 200 is attacking. _modeLevel2 is the sub-step within each.
-        if (_modeLevel1 == 0)
+        if (_modeLevel1 == GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT)
         {
             MapChip map = _fieldManager.SelectMap(ray);
             if(map != null)
@@ -431,8 +431,8 @@ public class GameController : MonoBehaviour
                             _selectedMap = map;
                             map.SetIsHoldSelect(true);
 
-                            _modeLevel1 = 10;
-                            _modeLevel2 = 1;
+                            _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_COMMAND_SELECT;
+                            _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
                         }
                     }
                     else
@@ -446,7 +446,7 @@ public class GameController : MonoBehaviour
                 }
             }
         }
-        else if(_modeLevel1 == 10)
+        else if(_modeLevel1 == GameConst.MODE_PLAYER_LEVEL1_COMMAND_SELECT)
         {
             // A click on the map while the command panel is open cancels the selection.
             if(IsClick() && EventSystem.current.IsPointerOverGameObject() == false)
@@ -459,13 +459,13 @@ public class GameController : MonoBehaviour
 
                 _clickCount = 0;
               
-                _modeLevel1 = 0;
-                _modeLevel2 = 1;
+                _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
+                _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
 
                 return;
             }
         }
-        else if (_modeLevel1 == 100)
+        else if (_modeLevel1 == GameConst.MODE_PLAYER_LEVEL1_ACTION_MOVE)
         {
             //移動処理
             ClearMapInformation();
@@ -473,7 +473,7 @@ public class GameController : MonoBehaviour
             ClearFieldUnitInformation();
 
             //移動を行うマスの選択中
-            if (_modeLevel2 == 110) {
+            if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_COMMAND_MOVE_SELECT) {
                 MapChip selectMap2 = _fieldManager.SelectMap(ray);
 
                 if(selectMap2 != null) {
@@ -517,9 +517,9 @@ public class GameController : MonoBehaviour
 
                             //目的地での残り移動ポイント（消費ポイント）のセット
                             int lastIndex = routes.Count - 1;
-                            int routMoveCost = routes[lastIndex]._workActionPoint;
-                            Debug.Log("moveCost[" + routMoveCost + "]");
-                            _selectedUnit.SetNowActionPoint(routMoveCost);
+                            int routeMoveCost = routes[lastIndex]._workActionPoint;
+                            Debug.Log("moveCost[" + routeMoveCost + "]");
+                            _selectedUnit.SetNowActionPoint(routeMoveCost);
 
                             //移動実行表示
                             string unitName = GameUtility.GetStringWithLightColorTag(_selectedUnit.GetUnitName(), _selectedUnit.GetState().GetColor());
@@ -527,15 +527,15 @@ public class GameController : MonoBehaviour
                             _fieldManager.ClearAllMapStatus(_selectedMap);
                             _selectedMap = null;
 
-                            _modeLevel2 = 111;
+                            _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_MOVE_START;
                         }
                         else
                         {
                             _fieldManager.ClearAllMapStatus(_selectedMap);
                             _selectedMap = null;
 
-                            _modeLevel1 = 0;
-                            _modeLevel2 = 1;
+                            _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
+                            _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
                         }
 
                         _clickCount = 0;
@@ -546,18 +546,18 @@ public class GameController : MonoBehaviour
             }
 
             //移動中
-            else if (_modeLevel2 == 111)
+            else if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_MOVE_START)
             {
                 // Starting the move and waiting for it are separate steps, so the start runs once
                 // and later frames only poll IsInAction.
                 _selectedUnit.MoveOnRoutesByActionPurpose();
-                _modeLevel2 = 112;
+                _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_MOVING;
 
                 return;
             }
 
             //移動完了待ち
-            else if (_modeLevel2 == 112)
+            else if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_MOVING)
             {
                 if (_selectedUnit.IsInAction() == false)
                 {
@@ -566,14 +566,14 @@ public class GameController : MonoBehaviour
 
                     _clickCount = 0;
 
-                    _modeLevel1 = 0;
-                    _modeLevel2 = 1;
+                    _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
+                    _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
                 }
 
                 return;
             }
         }
-        else if (_modeLevel1 == 200)
+        else if (_modeLevel1 == GameConst.MODE_PLAYER_LEVEL1_ACTION_ATTACK)
         {
             //攻撃処理
             ClearMapInformation();
@@ -581,7 +581,7 @@ public class GameController : MonoBehaviour
             ClearFieldUnitInformation();
 
             //選択中
-            if (_modeLevel2 == 220)
+            if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_COMMAND_ATTACK_SELECT)
             {
                 MapChip selectMap3 = _fieldManager.SelectMap(ray);
                 Structure structure = _fieldManager.GetStructureOnMouse(ray);
@@ -624,7 +624,7 @@ public class GameController : MonoBehaviour
                             {
                                 //攻撃対象の設定
                                 ap.SetAttackTarget(onEnemy, _selectedUnit.GetAttackType());
-                                _modeLevel2 = 221;
+                                _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ATTACK_UNIT_START;
                             }else if(onEnemyStructures.Count > 0) {
 
                                 // On a tile with several structures, the target is picked by which
@@ -637,7 +637,7 @@ public class GameController : MonoBehaviour
                                 //攻撃対象の設定
                                 ap.SetAttackTarget(structure2,selectMap3, _selectedUnit.GetAttackType());
 
-                                _modeLevel2 = 231;
+                                _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ATTACK_STRUCTURE_START;
                             }
 
                             _selectedUnit.SetActionPurpose(ap);
@@ -646,8 +646,8 @@ public class GameController : MonoBehaviour
                         {
                             _selectedUnit = null;
 
-                            _modeLevel1 = 0;
-                            _modeLevel2 = 1;
+                            _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
+                            _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
                         }
                         _clickCount = 0;
 
@@ -658,7 +658,7 @@ public class GameController : MonoBehaviour
                 }
             }
             //攻撃実行
-            else if (_modeLevel2 == 221)
+            else if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_ATTACK_UNIT_START)
             {
                 Unit toUnit = _selectedUnit.GetActionPurpose().GetAttackTargetUnit();
 
@@ -672,12 +672,12 @@ public class GameController : MonoBehaviour
 
                 toUnit.UnitToBeAttacked(_selectedUnit);
 
-                _modeLevel2 = 222;
+                _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ATTACKING_UNIT;
 
                 return;
             }
             //攻撃完了待ち
-            else if (_modeLevel2 == 222)
+            else if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_ATTACKING_UNIT)
             {
                 if(_selectedUnit.IsInAction() == false)
                 {
@@ -689,7 +689,7 @@ public class GameController : MonoBehaviour
                     // A normal attack or charge costs KeepingActionTime (5). An all-out attack
                     // spends every remaining point.
                     int spendActionPoint = KeepingActionTime;
-                    if(_selectedUnit.GetAttackType() == 1)
+                    if(_selectedUnit.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_ALLOUT)
                     {
                         // Read before damage is dealt, because GetUnitToUnitDamage uses the
                         // remaining points to scale an all-out attack.
@@ -711,7 +711,7 @@ public class GameController : MonoBehaviour
                     Debug.Log("GetAttackType[" + _selectedUnit.GetAttackType() + "] ***************************************");
                     // The charge runs only if the attacker survived the counter-attack, and it may
                     // move either unit. So the next step may need to wait for movement.
-                    if (_selectedUnit.GetNowEndurance() > 0 && _selectedUnit.GetAttackType() == 2)
+                    if (_selectedUnit.GetNowEndurance() > 0 && _selectedUnit.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_CHARGE)
                     {
                         DoChargeAction(_selectedUnit, toUnit);
                     }
@@ -721,14 +721,14 @@ public class GameController : MonoBehaviour
                     _selectedUnit.SpendActionPoint(spendActionPoint);
                     // The type is reset only after damage and the charge are settled, since both
                     // read it.
-                    _selectedUnit.SetAttackType(0);
+                    _selectedUnit.SetAttackType(GameConst.ACTION_ATTACK_TYPE_NORMAL);
 
                     _clickCount = 0;
 
                     //両方の移動完了を待つ
                     if (_selectedUnit.IsInAction() || toUnit.IsInAction())
                     {
-                        _modeLevel2 = 223;
+                        _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ATTACKING_UNIT_WAIT;
                     }
                     else
                     {
@@ -737,15 +737,15 @@ public class GameController : MonoBehaviour
 
                         _selectedUnit = null;
 
-                        _modeLevel1 = 0;
-                        _modeLevel2 = 1;
+                        _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
+                        _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
                     }
 
                     return;
                 }
             }
             //移動完了待ち
-            else if (_modeLevel2 == 223)
+            else if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_ATTACKING_UNIT_WAIT)
             {
                 Unit toUnit = _selectedUnit.GetActionPurpose().GetAttackTargetUnit();
                 //両方の移動完了を待つ
@@ -755,14 +755,14 @@ public class GameController : MonoBehaviour
 
                     _selectedUnit = null;
 
-                    _modeLevel1 = 0;
-                    _modeLevel2 = 1;
+                    _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
+                    _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
                 }
 
                 return;
             }
             //攻撃選択状態で構造物対象
-            else if (_modeLevel2 == 231)
+            else if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_ATTACK_STRUCTURE_START)
             {
                 ActionPurpose ap = _selectedUnit.GetActionPurpose();                
                 Structure toStructure = ap.GetAttackTargetStructure();
@@ -778,12 +778,12 @@ public class GameController : MonoBehaviour
                 _selectedUnit.DoAttack(toStructure,toMap, 0.3f);
                 toStructure.ToBeAttacked(toMap);
 
-                _modeLevel2 = 232;
+                _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ATTACKING_STRUCTURE;
 
                 return;
             }
             //攻撃完了待ち
-            else if (_modeLevel2 == 232)
+            else if (_modeLevel2 == GameConst.MODE_PLAYER_LEVEL2_ATTACKING_STRUCTURE)
             {
                 if (_selectedUnit.IsInAction() == false)
                 {
@@ -806,7 +806,7 @@ public class GameController : MonoBehaviour
 
                     //行動ポイント削減
                     int spendActionPoint = KeepingActionTime;
-                    if (_selectedUnit.GetAttackType() == 1)
+                    if (_selectedUnit.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_ALLOUT)
                     {
                         spendActionPoint = _selectedUnit.GetNowActionPoint();
                     }
@@ -820,8 +820,8 @@ public class GameController : MonoBehaviour
 
                     _clickCount = 0;
 
-                    _modeLevel1 = 0;
-                    _modeLevel2 = 1;
+                    _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
+                    _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_ACTION_WAIT;
 
                     return;
                 }
@@ -835,7 +835,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     private void NonPlayerAction()
     {
-        if (_modeLevel1 == 10)
+        if (_modeLevel1 == GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_START)
         {
             //ユニット毎の行動開始
             if (_nonPlayerUnits.Count > 0)
@@ -851,7 +851,7 @@ public class GameController : MonoBehaviour
                     DoNonPlayerUnitActionStart(_selectedUnit, _fieldManager);
                     _nonPlayerUnits.RemoveAt(0);
 
-                    _modeLevel1 = 20;
+                    _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_IN_ACTION;
 
                     // With the view fixed, the camera does not follow computer-controlled units.
                     if (!_isShowFixed)
@@ -865,17 +865,17 @@ public class GameController : MonoBehaviour
                 {
                     //表示・状態のクリア
                     ClearAllActionStatus();
-                    _modeLevel1 = 90;
+                    _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_ACTION_END;
                     return;
                 }
             }
             else
             {
-                _modeLevel1 = 90;
+                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_ACTION_END;
                 return;
             }
         }
-        else if (_modeLevel1 == 20)
+        else if (_modeLevel1 == GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_IN_ACTION)
         {
             if(_selectedUnit.IsInAction() == false)
             {
@@ -887,10 +887,10 @@ public class GameController : MonoBehaviour
 
                     // Kind 10 (wait) finishes through the delayed callback set in
                     // DoNonPlayerUnitActionStart, so nothing is done here.
-                    if (actionKind != 10)
+                    if (actionKind != GameConst.ACTION_PURPOSE_KIND_WAIT)
                     {
 
-                        if (actionKind == 30)
+                        if (actionKind == GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT)
                         {
                             Unit ap_AttackTargetUnit = ap.GetAttackTargetUnit();
 
@@ -904,7 +904,7 @@ public class GameController : MonoBehaviour
                             // this attack, so only an all-out attack spends the rest, after the
                             // damage that its remaining points raise.
                             int spendActionPoint2 = 0;
-                            if (_selectedUnit.GetAttackType() == 1)
+                            if (_selectedUnit.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_ALLOUT)
                             {
                                 spendActionPoint2 = _selectedUnit.GetNowActionPoint();
                             }
@@ -921,28 +921,28 @@ public class GameController : MonoBehaviour
                                 ConfirmedTheAttackToUnitResults(ap_AttackTargetUnit, _selectedUnit, _selectedUnit.GetAttackType());
                             }
                             //車剣攻撃か
-                            if (_selectedUnit.GetNowEndurance() > 0 && _selectedUnit.GetAttackType() == 2)
+                            if (_selectedUnit.GetNowEndurance() > 0 && _selectedUnit.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_CHARGE)
                             {
                                 DoChargeAction(_selectedUnit, ap_AttackTargetUnit);
                             }
 
                             if (_selectedUnit.IsInAction() || ap_AttackTargetUnit.IsInAction())
                             {
-                                _modeLevel1 = 30;
+                                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_IN_ACTION_WAIT;
                             }
                             else
                             {                                
-                                _modeLevel1 = 40;
+                                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END;
                             }
 
                         }
-                        else if (actionKind == 40)
+                        else if (actionKind == GameConst.ACTION_PURPOSE_KIND_ATTACK_STRUCTURE)
                         {
                             Structure ap_AttackTargetStructure = ap.GetAttackTargetStructure();
 
                             //行動ポイント削減（KeepingActionTimeはDoNonPlayerUnitActionStartで削減済み）
                             int spendActionPoint2 = 0;
-                            if (_selectedUnit.GetAttackType() == 1)
+                            if (_selectedUnit.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_ALLOUT)
                             {
                                 spendActionPoint2 = _selectedUnit.GetNowActionPoint();
                             }
@@ -957,15 +957,15 @@ public class GameController : MonoBehaviour
 
                             if (_selectedUnit.IsInAction())
                             {
-                                _modeLevel1 = 30;
+                                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_IN_ACTION_WAIT;
                             }
                             else if(ap_AttackTargetStructure.IsInAction())
                             {
-                                _modeLevel1 = 34;
+                                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_STRUCTURE_IN_ACTION_WAIT;
                             }
                             else
                             {
-                                _modeLevel1 = 40;
+                                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END;
                             }
 
                         }
@@ -982,50 +982,50 @@ public class GameController : MonoBehaviour
                                 DoNonPlayerUnitActionStart(_selectedUnit, _fieldManager);
 
                                 //移動のみの場合即終了
-                                if(_selectedUnit.GetActionPurpose().GetActionKind() == 10)
+                                if(_selectedUnit.GetActionPurpose().GetActionKind() == GameConst.ACTION_PURPOSE_KIND_WAIT)
                                 {
-                                    _modeLevel1 = 40;
+                                    _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END;
                                 }
                                 else
                                 {
-                                    _modeLevel1 = 20;
+                                    _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_IN_ACTION;
                                 }
                             }
                             else
                             {
                                 _fieldManager.ClearCanMoveWorkMap();
-                                _modeLevel1 = 40;
+                                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END;
                             }
                         }
                     }
                 }
             }
         }
-        else if(_modeLevel1 == 30)
+        else if(_modeLevel1 == GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_IN_ACTION_WAIT)
         {
             Unit ap_AttackTargetUnit = _selectedUnit.GetActionPurpose().GetAttackTargetUnit();
             // Both the attacker and a pushed defender must stop moving before the scenario end
             // check runs.
             if ( (_selectedUnit == null || !_selectedUnit.IsInAction()) && (ap_AttackTargetUnit == null || !ap_AttackTargetUnit.IsInAction()))
             {
-                _modeLevel1 = 40;
+                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END;
 
                 //ここでシナリオ終了判定
                 CheckScinarioEnd();
             }
         }
-        else if (_modeLevel1 == 34)
+        else if (_modeLevel1 == GameConst.MODE_NON_PLAYER_LEVEL1_STRUCTURE_IN_ACTION_WAIT)
         {
             Structure ap_AttackTargetStructure = _selectedUnit.GetActionPurpose().GetAttackTargetStructure();
             if ((_selectedUnit == null || !_selectedUnit.IsInAction()) && (ap_AttackTargetStructure == null || !ap_AttackTargetStructure.IsInAction()))
             {
-                _modeLevel1 = 40;
+                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END;
 
                 //ここでシナリオ終了判定
                 CheckScinarioEnd();
             }
         }
-        else if(_modeLevel1 == 40)
+        else if(_modeLevel1 == GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END)
         {
             //移動・攻撃終了
             if (_selectedUnit != null)
@@ -1046,18 +1046,18 @@ public class GameController : MonoBehaviour
                 //一定時間遅延
                 StartCoroutine(GameUtility.DelayMethod(NonPlayerActionDelay, () => {
 
-                    _modeLevel1 = 10;
+                    _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_START;
 
 
                 }));
-                _modeLevel1 = 0;
+                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_WAIT;
             }
             else
             {
-                _modeLevel1 = 90;
+                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_ACTION_END;
             }
         }
-        else if(_modeLevel1 == 90)
+        else if(_modeLevel1 == GameConst.MODE_NON_PLAYER_LEVEL1_ACTION_END)
         {
 
             // With the confirmation enabled, the turn passes only when the dialog's OK is pressed.
@@ -1097,7 +1097,7 @@ public class GameController : MonoBehaviour
             }
 
             // Idles until the dialog or the delayed callback calls StateActionEnd.
-            _modeLevel1 = 0;
+            _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_WAIT;
         }
     }
 
@@ -1123,20 +1123,20 @@ public class GameController : MonoBehaviour
             {
                 // Mission types: 1 is wait, 2 attack, 3 move, 4 defend. Other types, ineffective
                 // missions and units without a mission fall back to the generic plan.
-                if (um.GetMissionType() == 1) //待機
+                if (um.GetMissionType() == GameConst.UNIT_MISSION_TYPE_STANDBY) //待機
                 {
                     ap = new ActionPurpose(me);
-                    ap.SetActionKind(10);
+                    ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_WAIT);
                 }
-                else if (um.GetMissionType() == 2) //攻撃
+                else if (um.GetMissionType() == GameConst.UNIT_MISSION_TYPE_ATTACK) //攻撃
                 {
                     ap = MakeActionPurposeAttack(me, um);
                 }
-                else if (um.GetMissionType() == 3) //移動
+                else if (um.GetMissionType() == GameConst.UNIT_MISSION_TYPE_MOVE) //移動
                 {
                     ap = MakeActionPurposeMove(me, um);
                 }
-                else if (um.GetMissionType() == 4) //防衛
+                else if (um.GetMissionType() == GameConst.UNIT_MISSION_TYPE_PROTECT) //防衛
                 {
                     ap = MakeActionPurposeDefence(me, um);
                 }else
@@ -1163,22 +1163,22 @@ public class GameController : MonoBehaviour
 
         MapChip ap_AttackTargetMap = actionPurpose.GetAttackTargetMap();
 
-        if (actionKind == 10)
+        if (actionKind == GameConst.ACTION_PURPOSE_KIND_WAIT)
         {
             //移動情報の削除
             fieldManager.ClearCanMoveWorkMap();
             fieldManager.ClearCanAttackWorkMap();
 
             //行動終了
-            _modeLevel1 = 0;
+            _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_WAIT;
 
             //何もせず一定時間後行動終了
             StartCoroutine(GameUtility.DelayMethod(1.5f, () =>
             {
-                _modeLevel1 = 40;
+                _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_END;
             }));
         }
-        else if (actionKind == 30)
+        else if (actionKind == GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT)
         {
             //移動情報の削除
             fieldManager.ClearCanMoveWorkMap();
@@ -1207,7 +1207,7 @@ public class GameController : MonoBehaviour
             me.SpendActionPoint(KeepingActionTime);
             
         }
-        else if (actionKind == 40)
+        else if (actionKind == GameConst.ACTION_PURPOSE_KIND_ATTACK_STRUCTURE)
         {
             //移動情報の削除
             fieldManager.ClearCanMoveWorkMap();
@@ -1239,7 +1239,7 @@ public class GameController : MonoBehaviour
             me.SpendActionPoint(KeepingActionTime);
 
         }
-        else if (actionKind == 20)
+        else if (actionKind == GameConst.ACTION_PURPOSE_KIND_MOVE)
         {
             if (actionPurpose.GetNowMoveMap() != null)
             {
@@ -1301,7 +1301,7 @@ public class GameController : MonoBehaviour
         Structure targetStructure = null;
 
         //対象の種類別
-        if (um.GetTargetType() == 1)
+        if (um.GetTargetType() == GameConst.UNIT_MISSION_TARGET_TYPE_UNIT)
         {
             //対象が移動や攻撃範囲内か
             targetUnit = GetUnitByNo(um.GetTargetNo());
@@ -1311,7 +1311,7 @@ public class GameController : MonoBehaviour
             targetApDistance = GameUtility.GetMapDistance(nowUnitMap.GetFieldPosX(), nowUnitMap.GetFieldPosZ(), targetMap.GetFieldPosX(), targetMap.GetFieldPosZ());
             targetDefilade = _fieldManager.GetMapByPos(targetMap.GetFieldPosX(), targetMap.GetFieldPosZ()).GetDefilade();
         }
-        else if (um.GetTargetType() == 2)
+        else if (um.GetTargetType() == GameConst.UNIT_MISSION_TARGET_TYPE_STRUCTURE)
         {
             targetStructure = _fieldManager.GetStructureByNo(um.GetTargetNo());
             targetMap = _fieldManager.GetMapByPos(targetStructure.GetFieldPosX(), targetStructure.GetFieldPosZ());
@@ -1332,37 +1332,37 @@ public class GameController : MonoBehaviour
             if (targetUnit != null && canTargetAttack && targetStructure != null && canStructureAttack) {
                 if (GameUtility.GetRandomInt(0, 1) == 0)
                 {
-                    onMapApType = 30;
+                    onMapApType = GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT;
                 }
                 else
                 {
-                    onMapApType = 40;
+                    onMapApType = GameConst.ACTION_PURPOSE_KIND_ATTACK_STRUCTURE;
                 }
             }
             else
             {
                 if (targetUnit != null && canTargetAttack && (targetStructure == null || !canStructureAttack))
                 {
-                    onMapApType = 30;
+                    onMapApType = GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT;
                 }
                 else if(targetUnit == null || !canTargetAttack)
                 {
                     if (targetStructure != null && canStructureAttack)
                     {
-                        onMapApType = 40;
+                        onMapApType = GameConst.ACTION_PURPOSE_KIND_ATTACK_STRUCTURE;
                     }
                 }
             }
 
-            if(onMapApType == 30)
+            if(onMapApType == GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT)
             {
-                ap.SetActionKind(30);
-                ap.SetAttackTarget(targetUnit, 0);
+                ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT);
+                ap.SetAttackTarget(targetUnit, GameConst.ACTION_ATTACK_TYPE_NORMAL);
             }
-            else if(onMapApType == 40)
+            else if(onMapApType == GameConst.ACTION_PURPOSE_KIND_ATTACK_STRUCTURE)
             {
-                ap.SetActionKind(40);
-                ap.SetAttackTarget(targetStructure, targetMap, 0);
+                ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_ATTACK_STRUCTURE);
+                ap.SetAttackTarget(targetStructure, targetMap, GameConst.ACTION_ATTACK_TYPE_NORMAL);
             }   
         }
 
@@ -1382,32 +1382,32 @@ public class GameController : MonoBehaviour
             {
                 MapChip attackTargetMap = me.GetOnMap();
                 //攻撃目標の再設定
-                if (um.GetTargetType() == 1)
+                if (um.GetTargetType() == GameConst.UNIT_MISSION_TARGET_TYPE_UNIT)
                 {
                     //対象が移動や攻撃範囲内か
                     targetUnit = GetUnitByNo(um.GetTargetNo());
                     attackTargetMap = targetUnit.GetOnMap();
 
-                    ap.SetAttackTarget(targetUnit, 0);
+                    ap.SetAttackTarget(targetUnit, GameConst.ACTION_ATTACK_TYPE_NORMAL);
                 }
                 else
                 {
                     targetStructure = _fieldManager.GetStructureByNo(um.GetTargetNo());
                     attackTargetMap = _fieldManager.GetMapByPos(targetStructure.GetFieldPosX(), targetStructure.GetFieldPosZ());
 
-                    ap.SetAttackTarget(targetStructure, attackTargetMap, 0);
+                    ap.SetAttackTarget(targetStructure, attackTargetMap, GameConst.ACTION_ATTACK_TYPE_NORMAL);
                 }
 
 
                 moveMap = GetMovePurposeMap(me, attackTargetMap.GetFieldPosX(), attackTargetMap.GetFieldPosZ());
-                ap.SetActionKind(20);
+                ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_MOVE);
 
                 List<MapChip> routes = GetMoveRoutes(_selectedUnit, me.GetOnMap(), moveMap);
                 ap.SetNowMoveRoutes(routes);
             }
             else
             {
-                ap.SetActionKind(10);
+                ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_WAIT);
             }
         }
 
@@ -1436,7 +1436,7 @@ public class GameController : MonoBehaviour
 
         moveMap = GetMovePurposeMap(me, targetMap.GetFieldPosX(), targetMap.GetFieldPosZ());
 
-        ap.SetActionKind(20);
+        ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_MOVE);
 
         List<MapChip> routes = GetMoveRoutes(me, me.GetOnMap(), moveMap);
         ap.SetNowMoveRoutes(routes);
@@ -1459,7 +1459,7 @@ public class GameController : MonoBehaviour
         MapChip targetMap = null;
 
         //守る場所は移動を考えないのでフィールドだけで考える。
-        if (um.GetTargetType() == 1)
+        if (um.GetTargetType() == GameConst.UNIT_MISSION_TARGET_TYPE_UNIT)
         {
             targetMap = GetUnitByNo(um.GetTargetNo()).GetOnMap();
         }
@@ -1484,7 +1484,7 @@ public class GameController : MonoBehaviour
 
             if (enemy.GetOnMap()._workCanAttack)
             {
-                ap.SetActionKind(30);
+                ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT);
                 ap.SetAttackTarget(enemy, me.GetAttackType());
             }
         }
@@ -1505,14 +1505,14 @@ public class GameController : MonoBehaviour
                     _fieldManager.SearchCanMoveMap(me, me.GetOnMap().GetFieldPosX(), me.GetOnMap().GetFieldPosZ(), me.GetNowActionPoint());
 
                     MapChip forwardMap = GetMovePurposeMap(me, enemy.GetOnMap().GetFieldPosX(), enemy.GetOnMap().GetFieldPosZ());
-                    ap.SetActionKind(20);
+                    ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_MOVE);
 
                     List<MapChip> routes2 = GetMoveRoutes(me, me.GetOnMap(), forwardMap);
                     ap.SetNowMoveRoutes(routes2);
                 }
                 else
                 {
-                    ap.SetActionKind(10);
+                    ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_WAIT);
                 }
             }
 
@@ -1522,7 +1522,7 @@ public class GameController : MonoBehaviour
                 _fieldManager.SearchCanMoveMap(me, me.GetOnMap().GetFieldPosX(), me.GetOnMap().GetFieldPosZ(), me.GetNowActionPoint());
 
                 MapChip moveMap2 = GetMovePurposeMap(me, targetMap.GetFieldPosX(), targetMap.GetFieldPosZ());
-                ap.SetActionKind(20);
+                ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_MOVE);
 
                 List<MapChip> routes2 = GetMoveRoutes(me, me.GetOnMap(), moveMap2);
                 ap.SetNowMoveRoutes(routes2);
@@ -1619,19 +1619,19 @@ public class GameController : MonoBehaviour
         if (!IsGivePriorityToMove(nowUnitMap) && distToTarget <= myUnit.GetAttackRange() && targetDefilade < 2 && canTargetAttack && myUnit.GetNowActionPoint() >= KeepingActionTime)
         {
             //移動の必要がなく、生存時間ぎりぎりでないなら即アタック
-            if (targetUnit != null) ap.SetActionKind(30);
-            else if (targetStructure != null) ap.SetActionKind(40);
+            if (targetUnit != null) ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_ATTACK_UNIT);
+            else if (targetStructure != null) ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_ATTACK_STRUCTURE);
         }
         else if (moveMap != null && moveMap != nowUnitMap)
         {
-            ap.SetActionKind(20);
+            ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_MOVE);
 
             List<MapChip> routes = GetMoveRoutes(myUnit, nowUnitMap, moveMap);
             ap.SetNowMoveRoutes(routes);
         }
         else
         {
-            ap.SetActionKind(10);
+            ap.SetActionKind(GameConst.ACTION_PURPOSE_KIND_WAIT);
         }
 
 
@@ -1807,7 +1807,7 @@ public class GameController : MonoBehaviour
         bool[] isCanMoveAroundMaps =  _fieldManager.IsCanMoveAround(nowMap);
         // Directions here are offsets from the unit's facing. Offset 3 is directly behind; 2 and 4
         // are the rear diagonals; 1 and 5 are the front diagonals.
-        int backDirection = GameUtility.GetCardinalByDirection(forward, 3);
+        int backDirection = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_BACK);
 
         bool isCanMoveBackMap = isCanMoveAroundMaps[backDirection];
 
@@ -1825,10 +1825,10 @@ public class GameController : MonoBehaviour
             //斜め背後の選択
             //基本方角を決めて%で交互に行く
 
-            int forwardDl = GameUtility.GetCardinalByDirection(forward, 2);
-            int forwardDr = GameUtility.GetCardinalByDirection(forward, 4);
-            int forwardUl = GameUtility.GetCardinalByDirection(forward, 1);
-            int forwardUr = GameUtility.GetCardinalByDirection(forward, 5);
+            int forwardDl = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_BACK_RIGHT);
+            int forwardDr = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_BACK_LEFT);
+            int forwardUl = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_FRONT_RIGHT);
+            int forwardUr = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_FRONT_LEFT);
 
             
 
@@ -2385,7 +2385,7 @@ public class GameController : MonoBehaviour
         Vector2 localPoint;
         // A null camera is passed, which this conversion treats as an overlay canvas.
         bool isLocalPoint = RectTransformUtility.ScreenPointToLocalPointInRectangle(panel.transform.parent.GetComponent<RectTransform>(), screenPos, null, out localPoint);
-        position = (Vector2)localPoint;
+        position = localPoint;
 
         // Offset so the panel sits to the right of and slightly below the unit rather than
         // covering it.
@@ -2425,7 +2425,7 @@ public class GameController : MonoBehaviour
         panel.transform.Find("ChargeButton").gameObject.GetComponent<Button>().interactable = false;
         // Only branch-of-army values 0, 1 and 2 can charge, and only with at least ChargeApCost
         // (8) points.
-        if(branchOfArmy == 0 || branchOfArmy == 2 || branchOfArmy == 1)
+        if(branchOfArmy == GameConst.BRANCH_OF_ARMY_NOTHING || branchOfArmy == GameConst.BRANCH_OF_ARMY_SPEAR || branchOfArmy == GameConst.BRANCH_OF_ARMY_CAVALRY)
         {
             if (leftActionPoint >= ChargeApCost)
             {
@@ -2547,7 +2547,7 @@ public class GameController : MonoBehaviour
         _holdAction._mode = _mode;
         _holdAction._modeLevel1 = _modeLevel1;
         _holdAction._modeLevel2 = _modeLevel2;
-        _mode = 100;
+        _mode = GameConst.MODE_PAUSE;
     }
 
     /// <summary>
@@ -2598,8 +2598,8 @@ public class GameController : MonoBehaviour
         _fieldManager.SearchCanMoveMap(_selectedUnit, nowUnitMap.GetFieldPosX(), nowUnitMap.GetFieldPosZ(), _selectedUnit.GetNowActionPoint());
 
         _pointDown = Vector2.zero;
-        _modeLevel1 = 100;
-        _modeLevel2 = 110;
+        _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_MOVE;
+        _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_COMMAND_MOVE_SELECT;
     }
 
     /// <summary>
@@ -2607,7 +2607,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void OnAttackButtonClick()
     {
-        SelectCommandAttack(0);
+        SelectCommandAttack(GameConst.ACTION_ATTACK_TYPE_NORMAL);
     }
 
     /// <summary>
@@ -2615,7 +2615,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void OnAllOutAttackButtonClick()
     {
-        SelectCommandAttack(1);
+        SelectCommandAttack(GameConst.ACTION_ATTACK_TYPE_ALLOUT);
     }
 
     /// <summary>
@@ -2623,7 +2623,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void OnChargeButtonClick()
     {
-        SelectCommandAttack(2);
+        SelectCommandAttack(GameConst.ACTION_ATTACK_TYPE_CHARGE);
     }
 
     /// <summary>
@@ -2648,8 +2648,8 @@ public class GameController : MonoBehaviour
 
 
         _pointDown = Vector2.zero;
-        _modeLevel1 = 200;
-        _modeLevel2 = 220;
+        _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_ATTACK;
+        _modeLevel2 = GameConst.MODE_PLAYER_LEVEL2_COMMAND_ATTACK_SELECT;
     }
 
     /// <summary>
@@ -2732,7 +2732,7 @@ public class GameController : MonoBehaviour
             );
         // The panel is anchored to the unit's screen position, so it must be rebuilt after the
         // camera moves.
-        if (_mode == 1 && _modeLevel1 == 10)
+        if (_mode == GameConst.MODE_PLAYER_ACTION && _modeLevel1 == GameConst.MODE_PLAYER_LEVEL1_COMMAND_SELECT)
         {
             //表示ポジションの都合上、再度計算
             ClearCommandPanel();
@@ -2776,8 +2776,8 @@ public class GameController : MonoBehaviour
 
         if (IsPlayerAction(nextActionState.GetStateNo()))
         {
-            _mode = 1;
-            _modeLevel1 = 0;
+            _mode = GameConst.MODE_PLAYER_ACTION;
+            _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
             _modeLevel2 = 0;
             _cameraCanvas.transform.Find("StateActionEndButton").GetComponent<Button>().interactable = true;
 
@@ -2790,8 +2790,8 @@ public class GameController : MonoBehaviour
         {
             SetNonPlayerUnit(nextActionState.GetStateNo());
 
-            _mode = 2;
-            _modeLevel1 = 10;
+            _mode = GameConst.MODE_NON_PLAYER_ACTION;
+            _modeLevel1 = GameConst.MODE_NON_PLAYER_LEVEL1_UNIT_ACTION_START;
             _cameraCanvas.transform.Find("StateActionEndButton").GetComponent<Button>().interactable = false;
 
             //セーブ・ロード抑制
@@ -2858,7 +2858,7 @@ public class GameController : MonoBehaviour
                     _selectedMap = _selectedUnit.GetOnMap();
                     _selectedMap.SetIsHoldSelect(true);
 
-                    _modeLevel1 = 0;
+                    _modeLevel1 = GameConst.MODE_PLAYER_LEVEL1_ACTION_WAIT;
                 }
 
                 //現状で選択したユニットがいるマスをホルドする
@@ -2900,8 +2900,7 @@ public class GameController : MonoBehaviour
         for (int i = 0; i < tryRoutes.Count; i++)
         {
             int n = tryRoutes.Count - 1 - i;
-            MapChip m = tryRoutes[n];
-            moveRoutes.Add(m);
+            moveRoutes.Add(tryRoutes[n]);
         }
 
         return moveRoutes;
@@ -3060,12 +3059,12 @@ public class GameController : MonoBehaviour
         ///切込攻撃 重み＋2の重み
 
         float ram = GameUtility.GetRandomInt(5,15,damage) / 10f;
-        if(me.GetAttackType() == 1) //全力攻撃
+        if(me.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_ALLOUT) //全力攻撃
         {
             // The division is integer division, so an all-out attack adds 1 for every full 5
             // action points left. For example, 12 points adds 2, and 60 becomes 150 to 210.
             ram += me.GetNowActionPoint() / KeepingActionTime;
-        }else if(me.GetAttackType() == 2)//切込
+        }else if(me.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_CHARGE)//切込
         {
             // A charge adds a flat 2 to the factor. A 60-point base becomes 150 to 210.
             ram += 2;
@@ -3094,7 +3093,7 @@ public class GameController : MonoBehaviour
 
 
         float ram = 1;
-        if (me.GetAttackType() == 1) //全力攻撃
+        if (me.GetAttackType() == GameConst.ACTION_ATTACK_TYPE_ALLOUT) //全力攻撃
         {
             ram += me.GetNowActionPoint() / KeepingActionTime;
         }
@@ -3240,8 +3239,7 @@ public class GameController : MonoBehaviour
 
 
 
-                Vector3 position = new Vector3(100, y, 0);
-                unitPanel[unitPanelNo].transform.localPosition = position;
+                unitPanel[unitPanelNo].transform.localPosition = new Vector3(100, y, 0);
 
                 unitPanelNo++;
                 // Each entry is 60 units tall. The content height grows by the same amount so the
@@ -3258,9 +3256,9 @@ public class GameController : MonoBehaviour
         contentObj.GetComponent<RectTransform>().sizeDelta = rectSize;
 
         //Contentより上にCanvasがあるため、y座標の位置調整
-        Vector3 cposit = contentObj.transform.localPosition;
+        Vector3 contentPosition = contentObj.transform.localPosition;
         // The content is reset to the top so a rebuilt list starts scrolled up.
-        contentObj.transform.localPosition =new Vector3(cposit.x, 0, cposit.z);
+        contentObj.transform.localPosition =new Vector3(contentPosition.x, 0, contentPosition.z);
 
 
     }
@@ -3532,7 +3530,7 @@ public class GameController : MonoBehaviour
         if (units[1] >0 && units[2] > 0)
         {
             foreach(VictoryCondition vc in _victoryConditions) {
-                if (vc._type == 1) {
+                if (vc._type == GameConst.VICTORY_CONDITION_TYPE_UNIT_ANNIHILATE) {
                     //対象ユニットの場合
                     if (vc._target == 1)
                     {
@@ -3548,7 +3546,7 @@ public class GameController : MonoBehaviour
                     }
                 }
                 //対象構造物の場合
-                else if (vc._type == 2)
+                else if (vc._type == GameConst.VICTORY_CONDITION_TYPE_STRUCTURE_DESTROY)
                 {
                     foreach (Structure structure in _fieldManager.GetStructuresForAttack())
                     {
@@ -3613,7 +3611,7 @@ public class GameController : MonoBehaviour
            
             foreach (VictoryCondition vc in _victoryConditions)
             {
-                if (vc._type == 1)
+                if (vc._type == GameConst.VICTORY_CONDITION_TYPE_UNIT_ANNIHILATE)
                 {
                     //対象ユニットの場合
                     if (vc._target == 1)
@@ -3739,13 +3737,13 @@ public class GameController : MonoBehaviour
                 _maskCanvas.SetActive(true);
                 // _mode -1 after the delay matches neither Update branch nor FixedUpdate branch,
                 // so input and AI both stay frozen.
-                _mode = -1;
+                _mode = GameConst.MODE_GAME_END;
 
             }));
 
             // _mode 0 already stops the player and non-player loops during the 4-second delay
             // before the result shows.
-            _mode = 0;
+            _mode = GameConst.MODE_DEFAULT;
         }
     }
 
@@ -4036,8 +4034,7 @@ public class GameController : MonoBehaviour
         {
             for (int j = 0; j < sizeZ; j++)
             {
-                SaveMapModel smm = maps[i, j].GetSaveMapModel();
-                saveData.maps.Add(smm);
+                saveData.maps.Add(maps[i, j].GetSaveMapModel());
             }
         }
 
@@ -4045,24 +4042,21 @@ public class GameController : MonoBehaviour
         saveData.structures = new List<SaveStructureModel>();
         foreach (Structure structure in _fieldManager.GetStructures())
         {
-            SaveStructureModel ssm = structure.GetSaveStructureModel();
-            saveData.structures.Add(ssm);
+            saveData.structures.Add(structure.GetSaveStructureModel());
         }
 
         //陣営
         saveData.states = new List<SaveStateModel>();
         foreach (State state in _states)
         {
-            SaveStateModel sstm = state.GetSaveStateModel();
-            saveData.states.Add(sstm);
+            saveData.states.Add(state.GetSaveStateModel());
         }
 
         //ユニット
         saveData.units = new List<SaveUnitModel>();
         foreach (Unit unit in _units)
         {
-            SaveUnitModel sum = unit.GetSaveUnitModel();
-            saveData.units.Add(sum);
+            saveData.units.Add(unit.GetSaveUnitModel());
         }
 
         string json = JsonUtility.ToJson(saveData);
@@ -4140,8 +4134,7 @@ public class GameController : MonoBehaviour
         List<StructureModel> structureModels = new List<StructureModel>();
         foreach (SaveStructureModel ssm in saveData.structures)
         {
-            StructureModel sm = ConvertSaveToStructureModel(ssm);
-            structureModels.Add(sm);
+            structureModels.Add(ConvertSaveToStructureModel(ssm));
         }
         // Structures are created from their saved definition. Their current endurance and alive
         // flag are restored afterwards by matching numbers.
@@ -4293,16 +4286,16 @@ public class GameController : MonoBehaviour
             bool isEffective = false;
             int missionType = um.GetMissionType();
 
-            if (missionType == 1) //待機
+            if (missionType == GameConst.UNIT_MISSION_TYPE_STANDBY) //待機
             {
                 // For wait missions this call updates the mission before its effectiveness is
                 // read.
                 um.IsEffectiveWithDecreaseObey();
                 isEffective = um.IsEffective();
             }
-            else if (missionType == 2 || missionType == 4) //攻撃・防衛
+            else if (missionType == GameConst.UNIT_MISSION_TYPE_ATTACK || missionType == GameConst.UNIT_MISSION_TYPE_PROTECT) //攻撃・防衛
             {
-                if (um.GetTargetType() == 1)
+                if (um.GetTargetType() == GameConst.UNIT_MISSION_TARGET_TYPE_UNIT)
                 {
                     foreach (Unit unit in units)
                     {
@@ -4312,7 +4305,7 @@ public class GameController : MonoBehaviour
                         }
                     }
                 }
-                else if (um.GetTargetType() == 2)
+                else if (um.GetTargetType() == GameConst.UNIT_MISSION_TARGET_TYPE_STRUCTURE)
                 {
                     foreach (Structure structure in structures)
                     {
@@ -4323,7 +4316,7 @@ public class GameController : MonoBehaviour
                     }
                 }
             }
-            else if (missionType == 3) //移動
+            else if (missionType == GameConst.UNIT_MISSION_TYPE_MOVE) //移動
             {
                 // A move mission is finished once the unit stands on the target tile.
                 if (um.GetTargetPosX() == me.GetOnMap().GetFieldPosX() && um.GetTargetPosZ() == me.GetOnMap().GetFieldPosZ())
