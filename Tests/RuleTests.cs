@@ -45,7 +45,7 @@ public class RuleTests
         Assert.Equal(-1, GameUtility.GetToMapDirectionByMapChip(me, me));
         Assert.Equal(-1, GameUtility.GetToMapDirectionByMapChip(me, field.GetMapByPos(x, z + 2)));
         // Gathering twice round (a scale-3 structure's tiles) reaches all 19 tiles within 2 steps.
-        List<Vector2Int> area = GameUtility.AddAroundPosNoDuplicat(x, z, 2, new List<Vector2Int>());
+        List<Vector2Int> area = GameUtility.AddAroundPosNoDuplicate(x, z, 2, new List<Vector2Int>());
         Assert.Equal(19, area.Count);
         Assert.All(area, p => Assert.InRange(GameUtility.GetMapDistance(x, z, p.x, p.y), 0, 2));
     }

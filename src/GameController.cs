@@ -1825,10 +1825,10 @@ public class GameController : MonoBehaviour
             //斜め背後の選択
             //基本方角を決めて%で交互に行く
 
-            int forwardDl = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_BACK_RIGHT);
-            int forwardDr = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_BACK_LEFT);
-            int forwardUl = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_FRONT_RIGHT);
-            int forwardUr = GameUtility.GetCardinalByDirection(forward, GameConst.DIRECTION_FRONT_LEFT);
+            int forwardDl = GameUtility.GetCardinalByDirection(forward, 2);
+            int forwardDr = GameUtility.GetCardinalByDirection(forward, 4);
+            int forwardUl = GameUtility.GetCardinalByDirection(forward, 1);
+            int forwardUr = GameUtility.GetCardinalByDirection(forward, 5);
 
             
 

@@ -56,9 +56,9 @@ public static class GameUtility
         RaycastHit hit = new RaycastHit();
         // Only colliders on the "Map" layer can be hit. The nearest of them must be tagged
         // "Ground", so a non-Ground collider on that layer blocks the result.
-        int layerMask = LayerMask.NameToLayer("Map"); // Layer取得
-        int layer = 1 << layerMask;
-        if (Physics.Raycast(ray, out hit, Mathf.Infinity, layer)) {
+        int layer = LayerMask.NameToLayer("Map"); // Layer取得
+        int layerMask = 1 << layer;
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask)) {
             if (hit.collider.CompareTag("Ground")) isGround = true;
         }
         return isGround;
@@ -530,7 +530,7 @@ public static class GameUtility
     /// </summary>
     /// <returns>The count.</returns>
     /// <param name="around">Around.</param>
-    public static List<Vector2Int> AddAroundPosNoDuplicat(int x, int y, int count, List<Vector2Int> pos) {
+    public static List<Vector2Int> AddAroundPosNoDuplicate(int x, int y, int count, List<Vector2Int> pos) {
         // The caller's list is filled in place and also returned, so a cell already in it is never
         // added twice.
         List<Vector2Int> p = pos;
@@ -539,7 +539,7 @@ public static class GameUtility
 
             // Each neighbour recurses with one less count, and recursion stops once it reaches 0.
             if (count > 1) {
-                AddAroundPosNoDuplicat(i.x, i.y, count - 1, p);
+                AddAroundPosNoDuplicate(i.x, i.y, count - 1, p);
             }
         }
         return p;
@@ -646,32 +646,25 @@ public static class GameUtility
         // Cells at altitude 0 or below always cost 4, whatever the branch.
         int cost = 4;
         if (map.GetAltitude() > 0) {
-            int branch3 = 3;
-            int branch4 = 4;
-            int branch5 = 5;
-            int branch6 = 6;
-            int branch7 = 7;
-            int branch8 = 8;
-            int branch10 = 10;
             // 0山型or山丘 1丘型　2高原 3川
             switch (branchOfArmy) {
                 case GameConst.BRANCH_OF_ARMY_NOTHING:
-                    cost = branch4;
+                    cost = GameConst.MOVE_COST_PLAIN_NOTHING;
                     break;
                 case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                    cost = branch3;
+                    cost = GameConst.MOVE_COST_PLAIN_CAVALRY;
                     break;
                 case GameConst.BRANCH_OF_ARMY_SPEAR:
-                    cost = branch4;
+                    cost = GameConst.MOVE_COST_PLAIN_SPEAR;
                     break;
                 case GameConst.BRANCH_OF_ARMY_BOW:
-                    cost = branch4;
+                    cost = GameConst.MOVE_COST_PLAIN_BOW;
                     break;
                 case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                    cost = branch4;
+                    cost = GameConst.MOVE_COST_PLAIN_ARQUEBUS;
                     break;
                 default:
-                    cost = branch4;
+                    cost = GameConst.MOVE_COST_PLAIN_NOTHING;
                     break;
             }
 
@@ -683,88 +676,88 @@ public static class GameUtility
                 // Natural 500系 高原型1:山1.5 飛び道具、騎兵コスト増加
                 switch (branchOfArmy) {
                     case GameConst.BRANCH_OF_ARMY_NOTHING:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_FOREST_NOTHING;
                         break;
                     case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                        cost = branch7;
+                        cost = GameConst.MOVE_COST_FOREST_CAVALRY;
                         break;
                     case GameConst.BRANCH_OF_ARMY_SPEAR:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_FOREST_SPEAR;
                         break;
                     case GameConst.BRANCH_OF_ARMY_BOW:
-                        cost = branch7;
+                        cost = GameConst.MOVE_COST_FOREST_BOW;
                         break;
                     case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                        cost = branch7;
+                        cost = GameConst.MOVE_COST_FOREST_ARQUEBUS;
                         break;
                     default:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_FOREST_NOTHING;
                         break;
                 }
             } else if (map.GetTerrainType().Equals("5")) {
                 // 高原型1:山1.5 飛び道具、騎兵コスト増加
                 switch (branchOfArmy) {
                     case GameConst.BRANCH_OF_ARMY_NOTHING:
-                        cost = branch8;
+                        cost = GameConst.MOVE_COST_RIVER_NOTHING;
                         break;
                     case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                        cost = branch10;
+                        cost = GameConst.MOVE_COST_RIVER_CAVALRY;
                         break;
                     case GameConst.BRANCH_OF_ARMY_SPEAR:
-                        cost = branch8;
+                        cost = GameConst.MOVE_COST_RIVER_SPEAR;
                         break;
                     case GameConst.BRANCH_OF_ARMY_BOW:
-                        cost = branch8;
+                        cost = GameConst.MOVE_COST_RIVER_BOW;
                         break;
                     case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                        cost = branch8;
+                        cost = GameConst.MOVE_COST_RIVER_ARQUEBUS;
                         break;
                     default:
-                        cost = branch8;
+                        cost = GameConst.MOVE_COST_RIVER_NOTHING;
                         break;
                 }
             } else if (map.GetTerrainType().Equals("9")) {
                 // 高原型2:1.5 drop,no change
                 switch (branchOfArmy) {
                     case GameConst.BRANCH_OF_ARMY_NOTHING:
-                        cost = branch8;
+                        cost = 8;
                         break;
                     case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                        cost = branch10;
+                        cost = 10;
                         break;
                     case GameConst.BRANCH_OF_ARMY_SPEAR:
-                        cost = branch8;
+                        cost = 8;
                         break;
                     case GameConst.BRANCH_OF_ARMY_BOW:
-                        cost = branch8;
+                        cost = 8;
                         break;
                     case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                        cost = branch8;
+                        cost = 8;
                         break;
                     default:
-                        cost = branch8;
+                        cost = 8;
                         break;
                 }
             } else if (map.GetTerrainType().Equals("7")) {
                 // 高原型2  1:2.5 pike:1.5
                 switch (branchOfArmy) {
                     case GameConst.BRANCH_OF_ARMY_NOTHING:
-                        cost = branch3;
+                        cost = GameConst.MOVE_COST_ROAD_NOTHING;
                         break;
                     case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                        cost = 2;
+                        cost = GameConst.MOVE_COST_ROAD_CAVALRY;
                         break;
                     case GameConst.BRANCH_OF_ARMY_SPEAR:
-                        cost = branch3;
+                        cost = GameConst.MOVE_COST_ROAD_SPEAR;
                         break;
                     case GameConst.BRANCH_OF_ARMY_BOW:
-                        cost = branch3;
+                        cost = GameConst.MOVE_COST_ROAD_BOW;
                         break;
                     case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                        cost = branch3;
+                        cost = GameConst.MOVE_COST_ROAD_ARQUEBUS;
                         break;
                     default:
-                        cost = branch3;
+                        cost = GameConst.MOVE_COST_ROAD_NOTHING;
                         break;
                 }
             } else if (map.GetTerrainType().Equals("0")
@@ -772,22 +765,22 @@ public static class GameUtility
                 // 1丘 高原型1 tall:1.5　pike high bow 1
                 switch (branchOfArmy) {
                     case GameConst.BRANCH_OF_ARMY_NOTHING:
-                        cost = branch4;
+                        cost = GameConst.MOVE_COST_GRASS_NOTHING;
                         break;
                     case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                        cost = branch4;
+                        cost = GameConst.MOVE_COST_GRASS_CAVALRY;
                         break;
                     case GameConst.BRANCH_OF_ARMY_SPEAR:
-                        cost = branch4;
+                        cost = GameConst.MOVE_COST_GRASS_SPEAR;
                         break;
                     case GameConst.BRANCH_OF_ARMY_BOW:
-                        cost = branch5;
+                        cost = GameConst.MOVE_COST_GRASS_BOW;
                         break;
                     case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                        cost = branch5;
+                        cost = GameConst.MOVE_COST_GRASS_ARQUEBUS;
                         break;
                     default:
-                        cost = branch4;
+                        cost = GameConst.MOVE_COST_GRASS_NOTHING;
                         break;
                 }
             } else if (map.GetTerrainType().Equals("0")
@@ -795,22 +788,22 @@ public static class GameUtility
                 // 2丘 高原型2　tall:2.5　pike high bow 1:5
                 switch (branchOfArmy) {
                     case GameConst.BRANCH_OF_ARMY_NOTHING:
-                        cost = branch5;
+                        cost = GameConst.MOVE_COST_WASTELAND_NOTHING;
                         break;
                     case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                        cost = branch5;
+                        cost = GameConst.MOVE_COST_WASTELAND_CAVALRY;
                         break;
                     case GameConst.BRANCH_OF_ARMY_SPEAR:
-                        cost = branch5;
+                        cost = GameConst.MOVE_COST_WASTELAND_SPEAR;
                         break;
                     case GameConst.BRANCH_OF_ARMY_BOW:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_WASTELAND_BOW;
                         break;
                     case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_WASTELAND_ARQUEBUS;
                         break;
                     default:
-                        cost = branch5;
+                        cost = GameConst.MOVE_COST_WASTELAND_NOTHING;
                         break;
                 }
             } else if (map.GetTerrainType().Equals("0")
@@ -818,22 +811,22 @@ public static class GameUtility
                 // 1丘 高原型4　tall:1.5　pike high bow 1:5 cavalry:2.5
                 switch (branchOfArmy) {
                     case GameConst.BRANCH_OF_ARMY_NOTHING:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_BUSH_NOTHING;
                         break;
                     case GameConst.BRANCH_OF_ARMY_CAVALRY:
-                        cost = branch8;
+                        cost = GameConst.MOVE_COST_BUSH_CAVALRY;
                         break;
                     case GameConst.BRANCH_OF_ARMY_SPEAR:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_BUSH_SPEAR;
                         break;
                     case GameConst.BRANCH_OF_ARMY_BOW:
-                        cost = branch7;
+                        cost = GameConst.MOVE_COST_BUSH_BOW;
                         break;
                     case GameConst.BRANCH_OF_ARMY_ARQUEBUS:
-                        cost = branch7;
+                        cost = GameConst.MOVE_COST_BUSH_ARQUEBUS;
                         break;
                     default:
-                        cost = branch6;
+                        cost = GameConst.MOVE_COST_BUSH_NOTHING;
                         break;
                 }
             }

@@ -66,7 +66,7 @@ public class Structure : MonoBehaviour
 		fieldPoints.Add(new Vector2Int(_x, _z));
 		if (_scale>1)
 		{
-			GameUtility.AddAroundPosNoDuplicat(_x, _z, _scale - 1, fieldPoints);
+			GameUtility.AddAroundPosNoDuplicate(_x, _z, _scale - 1, fieldPoints);
 		}
 		return fieldPoints;
 	}

@@ -1090,12 +1090,12 @@ public class Unit : MonoBehaviour
      */
     public void SetBelongUnit( State state)
     {
-        Color attackColor = state.GetColor();
-        this.gameObject.transform.Find("Commander.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
-        this.gameObject.transform.Find("Soldier.001.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
-        this.gameObject.transform.Find("Soldier.002.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
-        this.gameObject.transform.Find("Soldier.003.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
-        this.gameObject.transform.Find("Soldier.004.Flag.Cloth").GetComponent<Renderer>().material.color = attackColor;
+        Color stateColor = state.GetColor();
+        this.gameObject.transform.Find("Commander.Flag.Cloth").GetComponent<Renderer>().material.color = stateColor;
+        this.gameObject.transform.Find("Soldier.001.Flag.Cloth").GetComponent<Renderer>().material.color = stateColor;
+        this.gameObject.transform.Find("Soldier.002.Flag.Cloth").GetComponent<Renderer>().material.color = stateColor;
+        this.gameObject.transform.Find("Soldier.003.Flag.Cloth").GetComponent<Renderer>().material.color = stateColor;
+        this.gameObject.transform.Find("Soldier.004.Flag.Cloth").GetComponent<Renderer>().material.color = stateColor;
     }
 
     /**
