@@ -163,9 +163,9 @@ public class Structure : MonoBehaviour
 		// texture into slot 1, which assumes each child renderer began with exactly one material.
 		_status = STATUS_NORMAL;
 
-		foreach (Transform children in this.transform)
+		foreach (Transform child in this.transform)
 		{
-			Renderer renderer = children.gameObject.GetComponent<Renderer>();
+			Renderer renderer = child.gameObject.GetComponent<Renderer>();
 			if (renderer != null)
 			{
 				var materialArray = renderer.materials;
@@ -188,9 +188,9 @@ public class Structure : MonoBehaviour
 		{
 			Texture2D texTarget = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_SELECT);
 
-			foreach (Transform children in this.transform)
+			foreach (Transform child in this.transform)
 			{
-				Renderer renderer = children.GetComponent<Renderer>();
+				Renderer renderer = child.GetComponent<Renderer>();
 				if (renderer != null)
 				{
 					renderer.materials[1].mainTexture = texTarget;
@@ -202,9 +202,9 @@ public class Structure : MonoBehaviour
 		else
 		{
 			Texture2D texture = Resources.Load<Texture2D>(GameConst.TEXTURE_PATH + TEXNAME_MAP_NO_SELECT);
-			foreach (Transform children in this.transform)
+			foreach (Transform child in this.transform)
 			{
-				Renderer renderer = children.GetComponent<Renderer>();
+				Renderer renderer = child.GetComponent<Renderer>();
 				if (renderer != null)
 				{
 					renderer.materials[1].mainTexture = texture;
