@@ -928,7 +928,7 @@ public static class GameUtility
     /// <param name="direction">Direction.</param>
     public static int GetOppositeSide(int direction) {
         // Adding three sides turns the direction halfway round. Example: side 4 gives side 1.
-        return GetCardinalByDirection(direction, 3);
+        return GetCardinalByDirection(direction, GameConst.DIRECTION_BACK);
     }
 
     /// <summary>
@@ -974,7 +974,7 @@ public static class GameUtility
     /// </summary>
     /// <returns>The move cost around hex side by structure.</returns>
     /// <param name="modelNo">Model no.</param>
-    /// <param name="branchOfArmy">Branch ob army.</param>
+    /// <param name="branchOfArmy">Branch of army.</param>
     /// <param name="isHex">If set to <c>true</c> is hex.</param>
     public static int[] GetMoveCostAroundHexSideByStructure(int modelNo, int branchOfArmy, bool isHex) {
         int[] costs = new int[6];
@@ -990,7 +990,7 @@ public static class GameUtility
     /// </summary>
     /// <returns>The move cost hex side by branch of army.</returns>
     /// <param name="modelNo">Model no.</param>
-    /// <param name="branchOfArmy">Branch ob army.</param>
+    /// <param name="branchOfArmy">Branch of army.</param>
     /// <param name="isHex">If set to <c>true</c> is hex.</param>
     public static int[] GetMoveCostHexSideByBranchOfArmy(int modelNo, int branchOfArmy, bool isHex) {
         // Every branch and model gets the same table here: -1 on the facing side and 0 on the
